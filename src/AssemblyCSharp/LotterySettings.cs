@@ -1,0 +1,12 @@
+namespace AssemblyCSharp
+{
+	/// <summary>
+	/// Holds no state.
+	/// </summary>
+	public class LotterySettings
+	{
+		public LotterySettings ()
+		{
+		}
+	}
+}

@@ -1,0 +1,15 @@
+namespace com.nordevo.fw.unity.notif
+{
+	/// <summary>
+	/// Kinds of analytics events; timed events come as start and end pairs.
+	/// </summary>
+	public enum AnalyticsType
+	{
+		SimpleEvent,
+		TimedEventStart,
+		TimedEventEnd,
+		ErrorEvent,
+		DemographicsEvent
+	}
+
+}

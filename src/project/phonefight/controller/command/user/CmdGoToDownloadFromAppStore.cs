@@ -1,0 +1,30 @@
+using com.nordevo.fw.unity.controller.command.impl;
+using com.nordevo.fw.unity.notif;
+
+using com.nordevo.project.phonefight.model.user.bundleversion;
+
+namespace com.nordevo.project.phonefight.controller.command.user
+{
+    /// <summary>
+    /// Sends the player to the app's update page.
+    /// </summary>
+    public class CmdGoToDownloadFromAppStore : com.nordevo.fw.unity.controller.command.impl.Command
+    {
+        #region constructors
+        public CmdGoToDownloadFromAppStore() : base()
+        {
+        }
+		#endregion
+
+        #region public methods
+        public override bool Execute(Notif n)
+        {
+            base.Execute(n);
+
+            MainScene.Scene.BundleVersionManager.GoToUpdateApp();
+			
+            return true;
+        }
+        #endregion
+    }
+}

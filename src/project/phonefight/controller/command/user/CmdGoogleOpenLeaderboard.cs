@@ -1,0 +1,109 @@
+using System;
+
+using com.nordevo.fw.unity.controller.command.impl;
+using com.nordevo.fw.unity.model;
+using com.nordevo.fw.unity.notif;
+
+using com.nordevo.project.phonefight.controller.command.user.model;
+using com.nordevo.project.phonefight.model.db;
+using com.nordevo.project.phonefight.model.user;
+using com.nordevo.project.phonefight.model.user.dto;
+using com.nordevo.project.phonefight.notif;
+using com.nordevo.project.phonefight.view.ui.popup;
+
+namespace com.nordevo.project.phonefight.controller.command.user
+{
+    /// <summary>
+    /// Opens the leaderboard, logging in to the games service first if needed.
+    /// </summary>
+    public class CmdGoogleOpenLeaderboard : com.nordevo.fw.unity.controller.command.impl.Command
+    {
+        #region instance variables
+		#endregion
+     
+        #region constructors
+        public CmdGoogleOpenLeaderboard() : base()
+        {
+        }
+		#endregion
+
+        #region public static methods
+
+        #endregion
+
+        #region public properties
+        #endregion
+
+        #region public methods
+        public override bool Execute(Notif n)
+        {
+            base.Execute(n);
+
+            // When not connected, the leaderboard opens only once a login success arrives.
+            if (mUser.GoogleSessionState != GoogleSessionState.GoogleSessionStateConnected)
+            {
+                mUser.AddNotifListener("ON_GOOGLE_ERROR_LOGIN", onUserModelLoginResult);
+                mUser.AddNotifListener("ON_GOOGLE_SUCCESS_LOGIN", onUserModelLoginResult);
+
+                mUser.GoogleLogin();
+            }
+            else
+            {
+                openLeaderboard();
+            }
+            return true;
+        }
+        /// <summary>
+        /// Removes both listeners on the first result; an error ends the command without opening
+        /// anything.
+        /// </summary>
+        private void onUserModelLoginResult(Notif n)
+        {
+            mUser.RemoveNotifListener("ON_GOOGLE_ERROR_LOGIN", onUserModelLoginResult);
+            mUser.RemoveNotifListener("ON_GOOGLE_SUCCESS_LOGIN", onUserModelLoginResult);
+
+            switch (n.Type)
+            {
+                case "ON_GOOGLE_SUCCESS_LOGIN":
+                    openLeaderboard();
+                    break;
+
+                case "ON_GOOGLE_ERROR_LOGIN":
+                    break;
+            }
+        }
+
+        private void openLeaderboard()
+        {
+            mUser.GoogleOpenLeaderboard();
+        }
+        #endregion
+
+        #region private properties
+        private UserModel mUser
+        {
+            get { return MainScene.Scene.UserModel; }
+        }
+        private AssetsManager mAssets
+        {
+            get { return MainScene.Scene.AssetsManager; }
+        }
+        private DbManager mDb
+        {
+            get { return MainScene.Scene.DbManager; }
+        }
+        private MobiManager mMobis
+        {
+            get { return MainScene.Scene.MobiManager; }
+        }
+        private MobiState mobiState
+        {
+            get { return mMobis.MobiState; }
+        }
+        private MobiDto mobiDto
+        {
+            get { return mMobis.Dto; }
+        }
+        #endregion
+    }
+}

@@ -1,0 +1,22 @@
+using com.nordevo.project.phonefight.notif;
+using System.Collections.Generic;
+
+namespace com.nordevo.project.phonefight.model.missions.tuto
+{
+	/// <summary>
+	/// Third of three identical one-step guides on uiListObjects; only the id differs.
+	/// </summary>
+	public class Mission_P_Equipment_V14_P3 : MissionStepByStep
+	{
+		public Mission_P_Equipment_V14_P3 () : base ()
+		{
+			id = "Mission_P_Equipment_V14_P3";
+
+			steps = new List<MissionStepNotif>(new MissionStepNotif[] {
+				new MissionStepNotif ("Mission_P_Equipment_V14_P3_Step_1","uiListObjects" ,"Mission_P_Equipment_V14_P3"),
+			});
+
+			gains = new List<gainandloss.GainLoss>(new gainandloss.GainLoss[] { });
+		}
+	}
+}

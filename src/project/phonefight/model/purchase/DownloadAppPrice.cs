@@ -1,0 +1,14 @@
+using com.nordevo.project.phonefight.ui;
+using com.nordevo.fw.unity.utils.collection;
+
+namespace com.nordevo.project.phonefight.model.purchase
+{
+	/// <summary>
+	/// A price of revenue type "DownloadApp", with no behaviour of its own.
+	/// </summary>
+	public class DownloadAppPrice : RevenueTypePrice
+	{
+		public DownloadAppPrice () : base("DownloadApp") {
+		}
+	}
+}

@@ -1,0 +1,38 @@
+using System.Collections.Generic;
+
+using com.nordevo.fw.unity.file;
+using com.nordevo.project.phonefight.model.gainandloss;
+using com.nordevo.project.phonefight.model.purchase;
+
+namespace com.nordevo.project.phonefight.model.shop.dto.nec {
+	/// <summary>
+	/// Fixed offer: watch a video to get coins.
+	/// </summary>
+	public class ShopItemNecCoinFree : ShopPack {
+
+		private GainLoss gain;
+
+		public ShopItemNecCoinFree() : base() {
+			this.name = "ShopItemNecCoinFree";
+			this.desc = string.Empty;
+			this.subtitle = string.Empty;
+			this.id = "ShopItemNecCoinFree";
+			this.spriteAssetIdGrouped = this.spriteAssetIdBig = this.spriteAssetIdMedium = new SpriteAssetID("popup_nec_buy_coin_free", "nec");
+			this.price = new WatchVideoPrice();
+			this.gain = new GainLoss("state.WeakCurrency", GainLossOperation.ADDITION, false, dbManager.GameSettings.GetInt("NecFreeGainCoin"));
+			gains = new List<GainLoss>() { gain };
+		}
+
+
+		/// <summary>
+		/// Reads the amount from game settings each time, so a settings change applies without
+		/// building a new offer.
+		/// </summary>
+		override public List<GainLoss> Gains {
+			get {
+				gain.GainValue = (object) dbManager.GameSettings.GetInt("NecFreeGainCoin");
+				return base.Gains;
+			}
+		}
+	}
+}

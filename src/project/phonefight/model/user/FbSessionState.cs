@@ -1,0 +1,12 @@
+namespace com.nordevo.project.phonefight.model.user {
+	
+	public enum FbSessionState {
+		/// <summary>
+		/// Default value, so an unset field reads as unknown rather than connected.
+		/// </summary>
+		FbSessionStateUnknown,/*FBSession might be nil if user is in an unkown state; i.e. either app hasn't logged in or logged out explcitly*/
+		FbSessionStateConnected,/*The app has either logged in implicitly via token cache or user explicitly logged in*/
+		FbSessionStateDisconnected,/*The app is logged out with the token cache cleared*/
+	}
+
+}

@@ -1,0 +1,65 @@
+using System;
+using System.Collections;
+using com.nordevo.fw.unity.notif;
+using com.nordevo.fw.unity.service;
+using com.nordevo.fw.unity.utils;
+using com.nordevo.project.phonefight.model.db;
+using com.nordevo.project.phonefight.model.user.dto;
+using com.nordevo.project.phonefight.model.item;
+using com.nordevo.fw.unity.utils.parsing;
+using com.nordevo.project.phonefight.model.skins;
+using com.nordevo.project.phonefight.model.skins.actions;
+using com.nordevo.project.phonefight.model.skins.effects;
+
+namespace com.nordevo.project.phonefight.service.db{
+	/// <summary>
+	/// Sends the common parameters with HD flags; the result is currently ignored.
+	/// </summary>
+	public class RaGetItemDatabase:RaBasic
+	{
+		
+		MainScene mainScene
+		{
+			get{
+			return this.scene as MainScene;
+			}
+		}
+		
+		DbManager dbManager
+		{
+			get { 
+				return mainScene.DbManager;
+				}
+		}
+		
+		public override Hashtable GetParams ()
+		{
+			Hashtable p = getBasicParams();
+			p.Add("isHD", scene.Config.ShouldPromptHdAssets);
+			p.Add("isHDIPad", scene.Config.IsHdIPad);
+			return p;
+		}
+		
+		public override void OnError (Error error)
+		{
+			DebugUtils.ERROR ("Erreur dans RaGetItemDatabase");
+			debug("OnError : "+error.Description);
+			base.OnError (error);
+		}
+		
+		/// <summary>
+		/// The try block is empty, so the catch cannot run and the reply is dropped.
+		/// </summary>
+		public override void  OnResult (object result)
+		{
+			try{
+			}catch(Exception e){
+				DebugUtils.Channel("devlog").LogError("RaGetItemDatabase : "+e.Message);
+			}
+		}
+		
+		public void debug(string m){
+			DebugUtils.Channel("devlog").Log("RaGetItemDatabase : "+m);
+		}
+	}
+}
