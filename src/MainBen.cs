@@ -5,20 +5,11 @@ using UnityEngine;
 
 using com.nordevo.fw;
 using com.nordevo.fw.unity.view.display;
-using com.nordevo.fw.unity.view.display.invokers;
 using com.nordevo.fw.unity.notif;
-using com.nordevo.fw.unity.view.io;
-using com.nordevo.fw.unity.view.io.loading;
-using com.nordevo.fw.unity.model.factories;
 using com.nordevo.fw.unity.collections.pools;
 
 using com.nordevo.project.phonefight;
 using com.nordevo.project.phonefight.conf;
-using com.nordevo.project.phonefight.entry;
-using com.nordevo.project.phonefight.model.manager;
-using com.nordevo.project.phonefight.model.data.enum_;
-using com.nordevo.project.phonefight.view.galaxy;
-using com.nordevo.project.phonefight.view.mini;
 using com.nordevo.project.phonefight.utils;
 
 ///<summary>

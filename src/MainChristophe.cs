@@ -5,28 +5,12 @@ using UnityEngine;
 using com.nordevo.fw;
 using com.nordevo.fw.unity.notif;
 using com.nordevo.fw.unity.view.display;
-using com.nordevo.fw.unity.view.display.invokers;
 using com.nordevo.fw.unity.collections;
 using com.nordevo.fw.unity.collections.pools;
 
 using com.nordevo.project.phonefight;
 using com.nordevo.project.phonefight.conf;
-using com.nordevo.project.phonefight.model.data.galaxy;
-using com.nordevo.project.phonefight.model.data.player;
-using com.nordevo.project.phonefight.model.data.shop;
-using com.nordevo.project.phonefight.model.data.enum_;
-using com.nordevo.project.phonefight.view.galaxy.utils;
-using com.nordevo.project.phonefight.view.galaxy;
-using com.nordevo.project.phonefight.view.mini;
-using com.nordevo.project.phonefight.view.utils;
-using com.nordevo.project.phonefight.view.shop;
-using com.nordevo.project.phonefight.view.transition;
 using com.nordevo.project.phonefight.utils;
-using com.nordevo.project.phonefight.view.tuto;
-using com.nordevo.project.phonefight.view.popup;
-using com.nordevo.project.phonefight.model.data;
-using com.nordevo.project.phonefight.view.view;
-using com.nordevo.project.phonefight.model.manager;
 using com.nordevo.project.phonefight.view.ui.popup;
 using com.nordevo.project.phonefight.view.ui;
 

@@ -4,16 +4,10 @@ using UnityEngine;
 
 using com.nordevo.fw;
 using com.nordevo.fw.unity.view.display;
-using com.nordevo.fw.unity.view.display.invokers;
-using com.nordevo.fw.unity.view.io;
 using com.nordevo.fw.unity.tween;
 using com.nordevo.fw.unity.collections.pools;
 
 using com.nordevo.project.phonefight;
-using com.nordevo.project.phonefight.model.data.galaxy;
-using com.nordevo.project.phonefight.entry;
-using com.nordevo.project.phonefight.view.galaxy;
-using com.nordevo.project.phonefight.view.mini;
 using com.nordevo.project.phonefight.conf;
 
 ///<summary>

@@ -1,5 +1,4 @@
 using UnityEngine;
-using com.nordevo.fw.unity.assets;
 using com.nordevo.fw.unity.utils;
 
 /// <summary>

@@ -4,7 +4,6 @@ using System.Collections.Generic;
 
 using com.nordevo.fw.unity.notif;
 using com.nordevo.fw.unity.view.display;
-using com.nordevo.fw.unity.view.io;
 
 
 namespace com.nordevo.fw

@@ -4,7 +4,6 @@ using com.nordevo.fw.unity.model.dto;
 using com.nordevo.fw.unity.notif;
 using com.nordevo.fw.unity.service;
 using com.nordevo.fw.unity.utils.parsing;
-using com.nordevo.fw.unity.utils.parsing.json;
 using com.nordevo.fw.unity.view.display;
 using com.nordevo.project.phonefight.conf;
 using com.nordevo.project.phonefight.enums;

@@ -3,7 +3,6 @@ using System.IO;
 using UnityEngine;
 using System.Collections.Generic;
 using com.nordevo.fw.unity.utils;
-using com.nordevo.fw.unity.@file.mounter;
 using com.nordevo.fw.unity.view.display;
 using com.nordevo.fw.unity.notif;
 using com.nordevo.fw.unity.coroutine;

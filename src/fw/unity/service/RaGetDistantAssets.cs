@@ -6,8 +6,6 @@ using com.nordevo.fw.unity.utils;
 using com.nordevo.fw.unity.utils.parsing;
 using com.nordevo.fw.unity.view.display;
 
-using ServiceConstants = com.nordevo.fw.unity.service.ServiceConstants;
-using JsonConstants = com.nordevo.fw.unity.utils.JsonConstants;
 using StringUtils = com.nordevo.fw.unity.utils.StringUtils;
 
 namespace com.nordevo.fw.unity.service

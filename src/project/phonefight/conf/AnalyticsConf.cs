@@ -1,4 +1,3 @@
-using com.nordevo.fw.unity.assets;
 
 namespace com.nordevo.project.phonefight.conf
 {

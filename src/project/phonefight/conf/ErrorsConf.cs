@@ -3,7 +3,6 @@ using System.Collections.Generic;
 
 using System.Xml;
 
-using com.nordevo.fw.unity.assets;
 using com.nordevo.fw.unity.utils;
 
 namespace com.nordevo.project.phonefight.conf

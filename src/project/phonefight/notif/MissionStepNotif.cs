@@ -1,4 +1,4 @@
-using MainScene;
+using static com.nordevo.project.phonefight.MainScene;
 using com.nordevo.fw.unity.notif;
 using com.nordevo.fw.unity.utils;
 using System.Collections;

@@ -2,11 +2,9 @@ using System.Collections;
 using com.nordevo.fw.unity.notif;
 using com.nordevo.fw.unity.service;
 using com.nordevo.fw.unity.utils;
-using com.nordevo.project.phonefight.model.fight.dto;
 using com.nordevo.project.phonefight.model.skins;
 using com.nordevo.project.phonefight.model.user;
 using com.nordevo.project.phonefight.model.user.dto;
-using com.nordevo.fw.unity.notif.service;
 
 
 namespace com.nordevo.project.phonefight.service

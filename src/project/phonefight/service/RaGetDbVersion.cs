@@ -2,8 +2,6 @@ using System.Collections;
 using com.nordevo.fw.unity.notif;
 using com.nordevo.fw.unity.service;
 using com.nordevo.fw.unity.utils;
-using com.nordevo.fw.unity.service.caching;
-using com.nordevo.fw.unity.notif.service;
 
 namespace com.nordevo.project.phonefight.service
 {

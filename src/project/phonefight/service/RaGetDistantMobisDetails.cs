@@ -2,7 +2,6 @@ using System.Collections;
 using com.nordevo.fw.unity.notif;
 using com.nordevo.fw.unity.service;
 using com.nordevo.fw.unity.utils;
-using com.nordevo.fw.unity.notif.service;
 using com.nordevo.project.phonefight.model.db;
 using com.nordevo.project.phonefight.model.user;
 using com.nordevo.project.phonefight.model.user.dto;

@@ -2,15 +2,10 @@ using System.Collections;
 using com.nordevo.fw.unity.notif;
 using com.nordevo.fw.unity.service;
 using com.nordevo.fw.unity.utils;
-using com.nordevo.fw.unity.service.caching;
-using com.nordevo.fw.unity.notif.service;
 using com.nordevo.project.phonefight.model.user.dto;
 using com.nordevo.project.phonefight.model.db;
 using com.nordevo.project.phonefight.model.user;
 using com.nordevo.project.phonefight.model.skins;
-using com.nordevo.fw.unity.image;
-using com.nordevo.project.phonefight.model.fight;
-using com.nordevo.project.phonefight.model.fight.dto;
 using com.nordevo.project.phonefight.model.hotornot;
 
 namespace com.nordevo.project.phonefight.service

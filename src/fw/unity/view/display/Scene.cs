@@ -16,7 +16,6 @@ using com.nordevo.fw.unity.view.display.shaders;
 using com.nordevo.fw.unity.view.control;
 using com.nordevo.fw.unity.tween;
 using com.nordevo.fw.unity.utils;
-using com.nordevo.fw.unity.view.control.inputable;
 
 namespace com.nordevo.fw.unity.view.display {
 	

@@ -1,18 +1,12 @@
 	
-using com.nordevo.fw.unity.assets.bin;
 	
 using com.nordevo.fw.unity.notif;
 
-using com.nordevo.fw.unity.tip;
-using com.nordevo.fw.unity.tip.bonus;
-using com.nordevo.fw.unity.tip.credit;
 	
 using com.nordevo.fw.unity.controller.command;
 using com.nordevo.fw.unity.controller.command.impl;
 	
-using com.nordevo.fw.unity.vo.play;
 	
-using com.nordevo.console;
 	
 namespace com.nordevo.project.phonefight.controller.command
 {

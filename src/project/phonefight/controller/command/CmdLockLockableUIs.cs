@@ -1,4 +1,3 @@
-using com.nordevo.fw.unity.assets.bin;
 
 using com.nordevo.fw.unity.notif;
 

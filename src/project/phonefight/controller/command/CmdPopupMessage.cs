@@ -1,11 +1,9 @@
-using com.nordevo.fw.unity.assets.bin;
 
 using com.nordevo.fw.unity.notif;
 
 using com.nordevo.fw.unity.controller.command;
 using com.nordevo.fw.unity.controller.command.impl;
 
-using com.nordevo.fw.unity.vo.play;
 
 using com.nordevo.fw.unity.view.display;
 

@@ -1,12 +1,10 @@
 using UnityEngine;
 using com.nordevo.fw.unity.notif;
-using com.nordevo.fw.com.nordevo.project.phonefight.model.analytics;
 using System.Collections.Generic;
 using com.nordevo.project.phonefight.conf;
 using com.nordevo.fw.unity.controller.command.impl;
 using com.nordevo.project.phonefight.view.ui.popup;
 using com.nordevo.project.phonefight.notif;
-using com.nordevo.project.phonefight.model.inventory;
 using com.nordevo.project.phonefight.model.purchase;
 using com.nordevo.project.phonefight.model.shop;
 using com.nordevo.project.phonefight.model.gainandloss;

@@ -4,12 +4,9 @@ using com.nordevo.fw.unity.model;
 using com.nordevo.fw.unity.notif;
 using com.nordevo.project.phonefight.model.care;
 using com.nordevo.project.phonefight.model.common.prompt;
-using com.nordevo.project.phonefight.model.theme;
 using com.nordevo.project.phonefight.model.user;
-using com.nordevo.project.phonefight.types;
 using UnityEngine;
 using com.nordevo.fw.unity.@file;
-using com.nordevo.project.phonefight.model.items;
 
 
 

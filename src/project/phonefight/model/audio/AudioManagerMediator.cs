@@ -1,17 +1,10 @@
 using com.nordevo.fw.unity.model;
-using com.nordevo.fw.unity.model.commons;
-using com.nordevo.fw.unity.model.data;
 using com.nordevo.project.phonefight.model.assets;
 using com.nordevo.project.phonefight.model.care;
-using com.nordevo.project.phonefight.model.clothes;
 using com.nordevo.project.phonefight.model.item;
-using com.nordevo.project.phonefight.model.theme;
-using com.nordevo.project.phonefight.model.tutorial;
 using com.nordevo.project.phonefight.model.user;
-using com.nordevo.project.phonefight.types;
 using UnityEngine;
 using com.nordevo.project.phonefight.model.db; 
-using com.nordevo.project.phonefight.model.theme_shell; 
 
 
 namespace com.nordevo.project.phonefight.model.audio

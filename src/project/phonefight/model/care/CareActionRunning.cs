@@ -5,7 +5,6 @@ using com.nordevo.fw.unity.notif;
 using com.nordevo.fw.unity.utils;
 using com.nordevo.fw.unity.utils.parsing;
 using com.nordevo.project.phonefight.model.time;
-using com.nordevo.project.phonefight.model.common.job;
 using com.nordevo.project.phonefight.model.skills;
 using com.nordevo.project.phonefight.notif;
 

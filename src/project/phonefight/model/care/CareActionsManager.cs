@@ -6,7 +6,6 @@ using System.Collections.Generic;
 using com.nordevo.fw.unity.utils;
 using com.nordevo.fw.unity.notif;
 using com.nordevo.fw.unity.model;
-using com.nordevo.project.phonefight.model.mm;
 using com.nordevo.project.phonefight.notif;
 using com.nordevo.project.phonefight.model.user;
 using com.nordevo.project.phonefight.utils;

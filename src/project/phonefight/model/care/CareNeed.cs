@@ -2,12 +2,9 @@ namespace com.nordevo.project.phonefight.model.care
 {
 using System;
 using System.Collections;
-using com.nordevo.fw.unity.config;
 using com.nordevo.fw.unity.notif;
 using com.nordevo.fw.unity.utils;
 using com.nordevo.fw.unity.utils.parsing;
-using com.nordevo.project.phonefight.model.storage;
-using com.nordevo.fw.unity.debug;
 using com.nordevo.project.phonefight.model.time;
 
 /// <summary>

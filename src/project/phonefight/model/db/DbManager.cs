@@ -10,7 +10,6 @@ using com.nordevo.fw.unity.model;
 using com.nordevo.fw.unity.notif;
 using com.nordevo.fw.unity.utils.parsing;
 using com.nordevo.fw.unity.utils;
-using com.nordevo.fw.unity.net;
 
 using com.nordevo.project.phonefight.utils;
 using com.nordevo.project.phonefight.notif;

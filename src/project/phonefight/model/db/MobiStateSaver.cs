@@ -4,14 +4,11 @@ using System.IO;
 using System.Runtime.Serialization.Formatters.Binary;
 using System.Threading;
 using System.Timers;
-using com.nordevo.fw.unity.querier;
-using com.nordevo.fw.unity.model.ServerCallsManager;
+using static com.nordevo.fw.unity.model.ServerCallsManager;
 using com.nordevo.fw.unity.notif;
 using com.nordevo.fw.unity.utils;
-using com.nordevo.project.phonefight.model.chat.player;
 using com.nordevo.project.phonefight.model.user;
 using com.nordevo.project.phonefight.notif;
-using com.nordevo.project.phonefight.ui.announcements;
 using Timer = System.Timers.Timer;
 
 namespace com.nordevo.project.phonefight.model.db

@@ -3,14 +3,11 @@ using System.IO;
 using System.Runtime.Serialization.Formatters.Binary;
 using System.Threading;
 using com.nordevo.fw.unity.utils;
-using com.nordevo.fw.unity.model.ServerCallsManager;
+using static com.nordevo.fw.unity.model.ServerCallsManager;
 using com.nordevo.fw.unity.notif;
-using com.nordevo.fw.unity.addons.thirdparty;
-using com.nordevo.fw.unity.ui.server_service;
 using com.nordevo.project.phonefight.model.user;
 using com.nordevo.project.phonefight.model.user.dto;
 using com.nordevo.project.phonefight.notif;
-using com.nordevo.project.phonefight.ui.announcements;
 using System.Timers;
 using Timer = System.Timers.Timer;
 

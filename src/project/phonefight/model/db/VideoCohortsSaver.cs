@@ -5,9 +5,6 @@ using System.Runtime.Serialization.Formatters.Binary;
 using System.Text;
 using System.Threading;
 using com.nordevo.fw.unity.utils;
-using com.nordevo.fw.unity.querier;
-using com.nordevo.fw.unity.addons.thirdparty;
-using com.nordevo.fw.unity.model.ServerCallsManager;
 using com.nordevo.fw.unity.notif;
 
 namespace com.nordevo.project.phonefight.model.db

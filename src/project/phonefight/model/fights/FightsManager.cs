@@ -5,7 +5,6 @@ using System.Text.RegularExpressions;
 using com.nordevo.fw.unity.model;
 using com.nordevo.fw.unity.notif;
 using com.nordevo.fw.unity.utils;
-using com.nordevo.fw.unity.model.almfactories;
 using com.nordevo.project.phonefight.model.db;
 using com.nordevo.project.phonefight.model.gainandloss;
 using com.nordevo.project.phonefight.model.purchase;
@@ -18,7 +17,6 @@ using com.nordevo.project.phonefight.service.fight;
 using com.nordevo.project.phonefight.view.ui.fights;
 using com.nordevo.project.phonefight.view.ui.popup;
 using com.nordevo.project.phonefight.utils;
-using com.nordevo.project.phonefight.service.user;
 using com.nordevo.fw.unity.view.display;
 namespace com.nordevo.project.phonefight.model.fights {
 	

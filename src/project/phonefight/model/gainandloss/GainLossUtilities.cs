@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 
-using com.nordevo.fw.unity.model.collection;
 using com.nordevo.project.phonefight.model.item.dto;
 using com.nordevo.project.phonefight.model.care;
 using com.nordevo.project.phonefight.model.skins;

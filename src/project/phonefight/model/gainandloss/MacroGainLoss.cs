@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using com.nordevo.fw.unity.model.statemachine;
 using com.nordevo.fw.unity.notif;
 
 namespace com.nordevo.project.phonefight.model.gainandloss

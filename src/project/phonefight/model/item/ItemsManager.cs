@@ -2,10 +2,8 @@ using System;
 using System.Linq;
 using System.Collections.Generic;
 
-using com.nordevo.project.phonefight.model.unlock;
 using com.nordevo.fw.unity.notif;
 using com.nordevo.project.phonefight.notif;
-using com.nordevo.project.phonefight.model.hud;
 using com.nordevo.project.phonefight.model.shop;
 using com.nordevo.project.phonefight.model.item.dto;
 

@@ -1,7 +1,6 @@
 using System;
 using System.Linq;
 using com.nordevo.fw.unity.model;
-using com.nordevo.fw.engine.notif;
 using com.nordevo.fw.unity.view.display;
 using com.nordevo.fw.unity.notif;
 using com.nordevo.project.phonefight.notif;
@@ -9,7 +8,6 @@ using com.nordevo.fw.unity.utils;
 using System.Collections;
 using System.Collections.Generic;
 using com.nordevo.project.phonefight.view.ui.tuto;
-using com.nordevo.project.phonefight.model.cache;
 using com.nordevo.project.phonefight.conf;
 using UnityEngine;
 using com.nordevo.project.phonefight.view.ui.awakening;

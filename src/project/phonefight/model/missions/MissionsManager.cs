@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using MainScene;
 using com.nordevo.fw.unity.@file;
 using com.nordevo.fw.unity.model;
 using com.nordevo.fw.unity.notif;

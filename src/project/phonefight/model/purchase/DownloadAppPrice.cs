@@ -1,5 +1,3 @@
-using com.nordevo.project.phonefight.ui;
-using com.nordevo.fw.unity.utils.collection;
 
 namespace com.nordevo.project.phonefight.model.purchase
 {

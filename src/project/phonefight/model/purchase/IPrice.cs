@@ -3,7 +3,6 @@ using com.nordevo.project.phonefight.utils;
 using com.nordevo.project.phonefight.model.common.prompt;
 using com.nordevo.fw.unity.controller.command;
 using com.nordevo.project.phonefight.model.user;
-using com.nordevo.fw.utils.lang;
 
 namespace com.nordevo.project.phonefight.model.purchase{
 	/// <summary>

@@ -1,5 +1,4 @@
 using UnityEngine;
-using com.nordevo.fw.utils.lang;
 using com.nordevo.project.phonefight.model.common.news;
 using com.nordevo.project.phonefight.model.common.rank;
 

@@ -1,20 +1,15 @@
 using System;
 using System.Collections;
 using System.Text;
-using com.nordevo.project.phonefight.ui;
-using com.nordevo.fw.unity.utils.collection;
 using com.nordevo.fw.unity.model;
 using Object = UnityEngine.Object;
 using com.nordevo.project.phonefight.model.user;
 using com.nordevo.project.phonefight.model.user.dto;
 using com.nordevo.fw.unity.utils;
 using com.nordevo.fw.unity.utils.parsing;
-using com.nordevo.fw.unity.utils.stringhelper;
 using com.nordevo.fw.unity.@file;
-using com.nordevo.fw.unity.utils.crypto;
 using com.nordevo.fw.unity.notif;
 
-using Console = com.nordevo.fw.unity.utils.console.Console;
 
 namespace com.nordevo.project.phonefight.model.purchase
 {

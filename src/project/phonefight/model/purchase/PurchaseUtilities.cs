@@ -5,7 +5,6 @@ using com.nordevo.fw.unity.controller.command;
 using com.nordevo.fw.unity.@file;
 using com.nordevo.fw.unity.utils.parsing;
 using com.nordevo.fw.unity.view.display;
-using com.nordevo.project.phonefight.model.achievement;
 using com.nordevo.project.phonefight.model.care;
 using com.nordevo.project.phonefight.model.common.news;
 using com.nordevo.project.phonefight.model.common.prompt;

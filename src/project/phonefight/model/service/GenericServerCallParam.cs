@@ -7,7 +7,6 @@ using com.nordevo.project.phonefight.model.db;
 using com.nordevo.project.phonefight.model.geoloc;
 using com.nordevo.project.phonefight.model.settings;
 
-using com.nordevo.project.phonefight.model.transaction;
 
 namespace com.nordevo.project.phonefight.model.service
 {

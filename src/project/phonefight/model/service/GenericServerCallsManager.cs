@@ -5,7 +5,6 @@ using com.nordevo.fw.unity.model;
 using com.nordevo.fw.unity.notif;
 
 using com.nordevo.project.phonefight.model.db;
-using com.nordevo.project.phonefight.model.transaction;
 using com.nordevo.project.phonefight.notif;
 
 namespace com.nordevo.project.phonefight.model.service

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 
 using com.nordevo.fw.unity.model;
 using com.nordevo.fw.unity.notif;
-using com.nordevo.project.phonefight.model.sound;
 using com.nordevo.project.phonefight.notif;
 
 namespace com.nordevo.project.phonefight.model.settings

@@ -6,7 +6,6 @@ using com.nordevo.project.phonefight.model.purchase.helpers;
 using com.nordevo.project.phonefight.model.purchase;
 using com.nordevo.fw.unity.notif;
 using com.nordevo.fw.unity.utils;
-using com.nordevo.fw.utils.lang;
 using com.nordevo.project.phonefight.model.common.news;
 using com.nordevo.project.phonefight.model.common.ownable;
 using com.nordevo.project.phonefight.model.common.rarity;

@@ -12,7 +12,6 @@ using com.nordevo.project.phonefight.model.gainandloss;
 using com.nordevo.project.phonefight.model.purchase;
 using com.nordevo.project.phonefight.model.skins;
 using com.nordevo.project.phonefight.notif;
-using DebugMM;
 
 namespace com.nordevo.project.phonefight.model.shop {
 	/// <summary>

@@ -1,6 +1,5 @@
 using System;
 using com.nordevo.fw.unity.file;
-using com.nordevo.fw.utils.lang;
 
 namespace com.nordevo.project.phonefight.model.skills
 {

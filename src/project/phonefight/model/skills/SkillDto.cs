@@ -10,7 +10,6 @@ using com.nordevo.project.phonefight.model.common.rank;
 using com.nordevo.project.phonefight.model.common.rarity;
 using com.nordevo.project.phonefight.model.gainandloss;
 
-using DebugMM;
 
 namespace com.nordevo.project.phonefight.model.skills {
 	/// <summary>

@@ -10,7 +10,6 @@ using com.nordevo.project.phonefight.model.common.identify;
 using com.nordevo.project.phonefight.model.gainandloss;
 using com.nordevo.project.phonefight.model.time;
 using com.nordevo.project.phonefight.model.user;
-using DebugMM;
 
 namespace com.nordevo.project.phonefight.model.skills {
 	/// <summary>

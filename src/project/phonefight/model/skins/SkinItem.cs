@@ -18,7 +18,6 @@ using com.nordevo.project.phonefight.view.ui.popup;
 using com.nordevo.project.phonefight.model.gainandloss;
 using com.nordevo.project.phonefight.view.ui.mobis.faces.skeletons.anchors;
 using com.nordevo.project.phonefight.model.common.prompt;
-using com.nordevo.project.phonefight.view.ui.widget;
 using com.nordevo.project.phonefight.model;
 using com.nordevo.project.phonefight.model.common.rarity;
 

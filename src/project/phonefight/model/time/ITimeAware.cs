@@ -1,5 +1,4 @@
 using System;
-using com.nordevo.fw.utils.lang;
 
 namespace com.nordevo.project.phonefight.model.time {
 

@@ -6,7 +6,6 @@ using com.nordevo.fw.unity.notif;
 using com.nordevo.fw.unity.utils;
 using com.nordevo.fw.unity.utils.parsing;
 using com.nordevo.project.phonefight.model.db;
-using com.nordevo.project.phonefight.model.game;
 using UnityEngine;
 using System.Timers;
 

@@ -7,9 +7,6 @@ using com.nordevo.fw.unity;
 using com.nordevo.fw.unity.model;
 using com.nordevo.fw.unity.notif;
 using com.nordevo.fw.unity.utils;
-using com.nordevo.project.phonefight.model.analytics;
-using com.nordevo.project.phonefight.model.game;
-using com.nordevo.project.phonefight.model.vp;
 
 namespace com.nordevo.project.phonefight.model.user {
 

@@ -5,14 +5,11 @@ using com.nordevo.project.phonefight.model.user.dto;
 using com.nordevo.fw.unity.notif;
 using com.nordevo.fw.unity.utils;
 using com.nordevo.fw.unity.model;
-using com.nordevo.fw.unity.model.user;
 using com.nordevo.project.phonefight.conf;
 using com.nordevo.project.phonefight.model.fights;
 using com.nordevo.project.phonefight.model.db;
 using com.nordevo.project.phonefight.model.care;
 using com.nordevo.project.phonefight.notif;
-using com.nordevo.project.phonefight.scene;
-using com.nordevo.project.phonefight.view.fight;
 
 namespace com.nordevo.project.phonefight.model.user
 {

@@ -16,7 +16,7 @@ using com.nordevo.project.phonefight.model.skins;
 using com.nordevo.project.phonefight.model.user.dto;
 using com.nordevo.project.phonefight.notif;
 using com.nordevo.project.phonefight.view.ui.popup;
-using DebugMM;
+using static DebugMM;
 using ICSharpCode.SharpZipLib;
 
 namespace com.nordevo.project.phonefight.model.user

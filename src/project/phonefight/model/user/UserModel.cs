@@ -11,7 +11,6 @@ using com.nordevo.project.phonefight.model.care;
 using com.nordevo.project.phonefight.model.purchase;
 using com.nordevo.project.phonefight.model.purchase.helpers;
 using com.nordevo.project.phonefight.model.user.dto;
-using com.nordevo.fw.unity.scene;
 
 namespace com.nordevo.project.phonefight.model.user
 {

@@ -4,7 +4,6 @@ using System.Collections.Generic;
 
 using com.nordevo.fw.unity.model;
 using com.nordevo.fw.unity.notif;
-using com.nordevo.fw.unity.scene;
 using com.nordevo.fw.unity.utils;
 
 using com.nordevo.project.phonefight.model.db;

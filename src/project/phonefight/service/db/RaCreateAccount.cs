@@ -1,7 +1,6 @@
 using System.Collections;
 using com.nordevo.fw.unity.service;
 using com.nordevo.fw.unity.notif;
-using com.nordevo.fw.unity.services.notification;
 using com.nordevo.fw.unity.utils;
 using com.nordevo.project.phonefight.model.db;
 using com.nordevo.project.phonefight.model.user;

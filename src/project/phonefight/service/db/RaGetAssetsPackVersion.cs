@@ -2,7 +2,6 @@ using System;
 using System.Collections;
 using com.nordevo.fw.unity.service;
 using com.nordevo.fw.unity.notif;
-using com.nordevo.fw.unity.services.notification;
 using com.nordevo.fw.unity.utils;
 using com.nordevo.project.phonefight.model.db;
 using com.nordevo.project.phonefight.model.service;

@@ -8,8 +8,6 @@ using com.nordevo.project.phonefight.model.user.dto;
 using com.nordevo.project.phonefight.model.item;
 using com.nordevo.fw.unity.utils.parsing;
 using com.nordevo.project.phonefight.model.skins;
-using com.nordevo.project.phonefight.model.skins.actions;
-using com.nordevo.project.phonefight.model.skins.effects;
 
 namespace com.nordevo.project.phonefight.service.db{
 	/// <summary>

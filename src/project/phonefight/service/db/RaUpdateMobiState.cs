@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections;
-using com.nordevo.fw.unity.service.request;
 using com.nordevo.fw.unity.utils;
 using com.nordevo.project.phonefight.model.user;
 using com.nordevo.project.phonefight.model.db;

@@ -1,6 +1,5 @@
 using System.Collections;
 using System.Collections.Generic;
-using com.nordevo.fw.unity.service.request;
 using com.nordevo.fw.unity.utils;
 using com.nordevo.project.phonefight.model.db;
 using com.nordevo.project.phonefight.model.fights;

@@ -2,7 +2,6 @@ using System;
 using System.Collections;
 using com.nordevo.fw.unity.utils;
 using com.nordevo.project.phonefight.model.purchase;
-using com.nordevo.project.phonefight.model.purchase.dto;
 
 namespace com.nordevo.project.phonefight.service.purchase
 {

@@ -1,11 +1,9 @@
 using System;
 using System.Collections;
 using com.nordevo.fw.unity.utils;
-using com.nordevo.project.phonefight.model.core;
 using com.nordevo.project.phonefight.model.db;
 using com.nordevo.project.phonefight.model.user;
 using com.nordevo.project.phonefight.model.user.dto;
-using com.nordevo.project.phonefight.model.parameters;
 
 #if UNITY_IPHONE
 using Twitter;

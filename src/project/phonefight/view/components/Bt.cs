@@ -1,11 +1,8 @@
 using UnityEngine;
-using com.nordevo.fw.unity.view.display.button.motion;
 using com.nordevo.fw.unity.collections.pools;
 using com.nordevo.fw.unity.tween;
 using com.nordevo.fw.unity.tween.easing;
 using com.nordevo.project.phonefight.view.components.notifs;
-using com.nordevo.fw.unity.view.display.button;
-using com.nordevo.project.phonefight.view.components.popups.notifs;
 using com.nordevo.fw.unity.notif;
 using com.nordevo.fw.unity.view.display;
 

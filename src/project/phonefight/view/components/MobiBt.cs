@@ -1,6 +1,5 @@
 using UnityEngine;
 
-using com.nordevo.project.phonefight.controller.data;
 using com.nordevo.project.phonefight.model;
 using com.nordevo.project.phonefight.view.components.notifs;
 

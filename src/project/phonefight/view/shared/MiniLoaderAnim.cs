@@ -1,6 +1,5 @@
 using com.nordevo.fw.unity.view.display;
 using com.nordevo.fw.unity.notif;
-using com.nordevo.fw.unity.log;
 
 namespace com.nordevo.project.phonefight.view.shared
 {

@@ -1,11 +1,9 @@
 using com.nordevo.fw.unity.collections.pools;
-using com.nordevo.fw.unity.log;
 using com.nordevo.fw.unity.notif;
 using com.nordevo.fw.unity.utils;
 using com.nordevo.fw.unity.view.display;
 using com.nordevo.project.phonefight.controller.command.states;
 using com.nordevo.project.phonefight.notif;
-using com.nordevo.project.phonefight.states;
 using com.nordevo.project.phonefight.utils;
 using com.nordevo.project.phonefight.view.components;
 using com.nordevo.project.phonefight.view.components.notifs;

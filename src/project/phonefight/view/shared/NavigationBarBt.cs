@@ -1,11 +1,9 @@
 using UnityEngine;
-using com.nordevo.fw.unity.view.display.display3d;
 using com.nordevo.fw.unity.view.display;
 using com.nordevo.fw.unity.notif;
 using com.nordevo.project.phonefight.view.components;
 using com.nordevo.project.phonefight.utils;
 using com.nordevo.project.phonefight.enums;
-using com.nordevo.project.phonefight.models;
 using com.nordevo.project.phonefight.notif;
 using com.nordevo.fw.unity.collections.pools;
 using com.nordevo.fw.unity.utils;

@@ -1,6 +1,5 @@
 using UnityEngine;
 using com.nordevo.fw.unity.view.display;
-using com.nordevo.fw.unity.view.display.display3d;
 using com.nordevo.fw.unity.@file;
 using com.nordevo.fw.unity.collections.pools;
 using com.nordevo.fw.unity.utils;

@@ -1,10 +1,8 @@
 using com.nordevo.fw.unity.view.display;
 using System.Collections.Generic;
-using com.nordevo.fw.unity.extensions;
 using UnityEngine;
 using com.nordevo.fw.unity.notif;
 using com.nordevo.fw.unity.collections.pools;
-using com.nordevo.fw.unity.view.mc;
 using com.nordevo.project.phonefight.enums;
 using com.nordevo.project.phonefight.utils;
 

@@ -1,7 +1,6 @@
 using com.nordevo.fw.unity.notif;
 using com.nordevo.fw.unity.view.display;
 using com.nordevo.fw.unity.tween;
-using com.nordevo.fw.unity.log;
 using com.nordevo.fw.unity.collections.pools;
 using com.nordevo.project.phonefight.enums;
 using UnityEngine;

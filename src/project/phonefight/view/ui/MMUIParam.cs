@@ -1,7 +1,6 @@
 using System.Collections;
 using com.nordevo.fw.unity.utils;
 using com.nordevo.fw.unity.utils.parsing;
-using com.nordevo.fw.unity.log;
 
 namespace com.nordevo.project.phonefight.view.ui
 {

@@ -4,16 +4,7 @@ using com.nordevo.fw.unity.notif;
 using com.nordevo.project.phonefight.notif;
 using com.nordevo.project.phonefight.conf;
 using com.nordevo.project.phonefight.model.care;
-using com.nordevo.fw.unity.minigames;
-using com.nordevo.fw.unity.minigames.map;
-using com.nordevo.fw.unity.minigames.core;
-using com.nordevo.project.phonefight.controller.command.minigames;
-using com.nordevo.fw.unity.minigames.objects.@base;
-using com.nordevo.project.phonefight.controller.minigames.objects;
-using com.nordevo.project.phonefight.model.minigames.spatialstore;
 using com.nordevo.project.phonefight.model.gainandloss;
-using com.nordevo.fw.unity.minigames.@base;
-using com.nordevo.project.phonefight.view.minigame.core;
 using com.nordevo.fw.unity.file;
 namespace com.nordevo.project.phonefight.controller.command.care
 {

@@ -1,18 +1,12 @@
 using UnityEngine;
 using com.nordevo.fw.unity.controller.command.impl;
 using com.nordevo.fw.unity.notif;
-using com.nordevo.fw.unity.video;
 using com.nordevo.project.phonefight.notif;
 using com.nordevo.fw.unity.file;
-using com.nordevo.project.phonefight.model.misc;
 using com.nordevo.fw.unity.model;
 using com.nordevo.fw.unity.utils;
-using com.nordevo.project.phonefight.model.content;
-using com.nordevo.project.phonefight.model.account;
 using com.nordevo.project.phonefight.model.gainandloss;
 using com.nordevo.project.phonefight.view.ui.popup;
-using com.nordevo.fw.com.nordevo.project.phonefight.model.analytics;
-using com.nordevo.project.phonefight.model.inventory;
 using com.nordevo.project.phonefight.view;
 
 namespace com.nordevo.project.phonefight.controller.command.ext

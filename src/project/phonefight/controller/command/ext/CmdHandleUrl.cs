@@ -2,7 +2,6 @@ using System.Collections;
 using com.nordevo.fw.unity.controller.command.impl;
 using com.nordevo.fw.unity.notif;
 using com.nordevo.fw.unity.utils;
-using com.nordevo.fw.unity.video;
 using com.nordevo.project.phonefight.notif;
 using com.nordevo.project.phonefight.model.missions;
 using com.nordevo.fw.unity.view;
@@ -10,15 +9,10 @@ using System;
 using com.nordevo.fw.unity.file;
 using com.nordevo.fw.unity.coroutine;
 using com.nordevo.fw.unity.model;
-using com.nordevo.fw.com.nordevo.project.phonefight.model.analytics;
 using com.nordevo.project.phonefight.model.gainandloss;
-using com.nordevo.project.phonefight.conf.minigames;
 using com.nordevo.project.phonefight.view;
-using com.nordevo.fw.unity.phone.AddressBook;
 using com.nordevo.project.phonefight.view.ui.popup;
 using UnityEngine;
-using com.nordevo.project.phonefight.model.account;
-using com.nordevo.project.phonefight.model.inventory;
 
 namespace com.nordevo.project.phonefight.controller.command.ext
 {

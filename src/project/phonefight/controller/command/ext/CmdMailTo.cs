@@ -1,7 +1,6 @@
 using System.Collections;
 using com.nordevo.fw.unity.controller.command.impl;
 using com.nordevo.fw.unity.notif;
-using com.nordevo.fw.unity.behsm.impl;
 using com.nordevo.project.phonefight.notif;
 using com.nordevo.project.phonefight.model.db;
 using com.nordevo.fw.unity.model;

@@ -1,6 +1,5 @@
 using com.nordevo.fw.unity.controller.command.impl;
 using com.nordevo.fw.unity.notif;
-using com.nordevo.fw.unity.behsm.impl;
 using com.nordevo.project.phonefight.model.db;
 using com.nordevo.fw.unity.model;
 using com.nordevo.fw.unity.view;

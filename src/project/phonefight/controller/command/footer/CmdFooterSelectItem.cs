@@ -3,49 +3,26 @@ using System.Collections.Generic;
 
 using com.nordevo.fw.unity;
 using com.nordevo.fw.unity.utils;
-using com.nordevo.fw.unity.utils.ui;
 using com.nordevo.fw.unity.utils.parsing;
 using com.nordevo.fw.unity.notif;
-using com.nordevo.fw.unity.view.scene;
-using com.nordevo.fw.unity.view.widget;
-using com.nordevo.fw.unity.model.localization;
 using com.nordevo.fw.unity.controller.command.impl;
 
 using com.nordevo.project.phonefight.notif;
 using com.nordevo.project.phonefight.utils;
-using com.nordevo.project.phonefight.view.widget;
-using com.nordevo.project.phonefight.utils.net.http;
-using com.nordevo.project.phonefight.model.avatar.dto;
-using com.nordevo.project.phonefight.model.avatar.parts;
 using com.nordevo.project.phonefight.model.fights.dto;
 using com.nordevo.project.phonefight.model.purchase;
-using com.nordevo.project.phonefight.model.fighttimer;
-using com.nordevo.project.phonefight.model.fighttimer.dto;
 using com.nordevo.project.phonefight.view.ui.popup;
-using com.nordevo.project.phonefight.view.render;
-using com.nordevo.project.phonefight.view.scene.state;
-using com.nordevo.project.phonefight.view.widget.bubble;
-using com.nordevo.project.phonefight.view.ui.button.list;
 using com.nordevo.project.phonefight.model;
-using com.nordevo.project.phonefight.model.request;
 using com.nordevo.project.phonefight.model.db;
-using com.nordevo.project.phonefight.model.db.dto;
 using com.nordevo.project.phonefight.model.item;
-using com.nordevo.project.phonefight.model.avatar;
-using com.nordevo.project.phonefight.model.purchase.dto;
 using com.nordevo.project.phonefight.model.purchase.helpers;
 using com.nordevo.project.phonefight.model.item.dto;
 using com.nordevo.project.phonefight.model.shop;
 using com.nordevo.project.phonefight.model.settings;
 using com.nordevo.project.phonefight.model.user;
-using com.nordevo.project.phonefight.model.carousel;
 using com.nordevo.project.phonefight.model.fights;
 using com.nordevo.project.phonefight.model.footer;
 using com.nordevo.project.phonefight.model.footer.impl;
-using com.nordevo.project.phonefight.model.shop.packs;
-using com.nordevo.project.phonefight.model.shop.iap;
-using com.nordevo.project.phonefight.model.life;
-using com.nordevo.project.phonefight.view.ui.popup.matchmaking;
 
 namespace com.nordevo.project.phonefight.controller.command.footer
 {

@@ -4,9 +4,7 @@ namespace com.nordevo.project.phonefight.controller.command.purchase
     using com.nordevo.project.phonefight.model.purchase;
     using com.nordevo.project.phonefight.notif;
     using com.nordevo.project.phonefight.model.shop;
-    using com.nordevo.project.phonefight.model.purchase.payment;
     using com.nordevo.project.phonefight.model.gainandloss;
-    using com.nordevo.project.phonefight.model.mobistate.cure;
 
     /// <summary>
     /// After an in-app purchase of a shop item: reports analytics, flags the pet state as having

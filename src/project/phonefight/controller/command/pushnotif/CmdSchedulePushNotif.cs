@@ -10,8 +10,6 @@ using com.nordevo.project.phonefight.utils;
 using com.nordevo.project.phonefight.model.settings;
 using com.nordevo.project.phonefight.model.user;
 using com.nordevo.project.phonefight.model.skins;
-using com.nordevo.project.phonefight.controller.consume;
-using com.nordevo.project.phonefight.model.preorder;
 
 namespace com.nordevo.project.phonefight.controller.command.pushnotif {
 	/**

@@ -3,7 +3,7 @@ using System.Collections;
 using com.nordevo.fw.unity.notif;
 using com.nordevo.project.phonefight.notif;
 using com.nordevo.project.phonefight.model.service;
-using com.nordevo.fw.unity.model.ServerCallsManager;
+using static com.nordevo.fw.unity.model.ServerCallsManager;
 using com.nordevo.project.phonefight.model.db;
 
 namespace com.nordevo.project.phonefight.controller.command.service {

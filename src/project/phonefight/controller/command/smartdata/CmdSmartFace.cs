@@ -5,7 +5,6 @@ using com.nordevo.fw.unity.notif;
 using com.nordevo.project.phonefight.conf;
 using com.nordevo.project.phonefight.model.user;
 using com.nordevo.project.phonefight.notif;
-using com.nordevo.project.phonefight.notif.stateparams;
 using com.nordevo.project.phonefight.controller.command.states.preparators;
 using com.nordevo.project.phonefight.view.ui.smartface;
 using com.nordevo.project.phonefight.utils;

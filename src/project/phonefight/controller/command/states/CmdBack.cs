@@ -4,7 +4,6 @@ using System;
 using com.nordevo.fw.unity.controller.command.impl;
 using com.nordevo.fw.unity.notif;
 using com.nordevo.project.phonefight.conf;
-using com.nordevo.project.phonefight.model.tutorial;
 using com.nordevo.project.phonefight.notif;
 using com.nordevo.project.phonefight.view.ui.popup;
 using com.nordevo.project.phonefight.view.ui.tuto;

@@ -8,10 +8,6 @@ using com.nordevo.project.phonefight.model.db;
 using com.nordevo.project.phonefight.model.user;
 using com.nordevo.project.phonefight.notif;
 using com.nordevo.project.phonefight.view.ui.loader;
-using com.nordevo.project.phonefight.view.ui.login;
-using com.nordevo.project.phonefight.view.ui.mainpanel;
-using com.nordevo.project.phonefight.view.ui.start;
-using com.nordevo.project.phonefight.notif.stateparams;
 using com.nordevo.project.phonefight.conf;
 
 #endregion

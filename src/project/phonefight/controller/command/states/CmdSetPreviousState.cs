@@ -6,9 +6,6 @@ using com.nordevo.project.phonefight.model.db;
 using com.nordevo.project.phonefight.model.user;
 using com.nordevo.project.phonefight.notif;
 using com.nordevo.project.phonefight.controller.command.states.preparators;
-using com.nordevo.project.phonefight.view.ui.login;
-using com.nordevo.project.phonefight.view.ui.start;
-using com.nordevo.project.phonefight.view.ui.mainpanel;
 using com.nordevo.project.phonefight.conf;
 
 namespace com.nordevo.project.phonefight.controller.command.states

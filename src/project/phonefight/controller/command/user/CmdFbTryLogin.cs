@@ -3,13 +3,10 @@ using System.Collections.Generic;
 using com.nordevo.fw.unity.controller.command.impl;
 using com.nordevo.fw.unity.notif;
 
-using com.nordevo.project.phonefight.controller.command.user.model;
 using com.nordevo.project.phonefight.model.user;
 using com.nordevo.project.phonefight.notif;
 using com.nordevo.project.phonefight.view.ui.popup;
 using com.nordevo.project.phonefight.view;
-using com.nordevo.fw.unity.view.scene.impl;
-using com.nordevo.project.phonefight.view.transitions;
 using com.nordevo.project.phonefight.utils;
 using UnityEngine;
 

@@ -1,7 +1,6 @@
 using com.nordevo.fw.unity.controller.command.impl;
 using com.nordevo.fw.unity.notif;
 
-using com.nordevo.project.phonefight.model.user.bundleversion;
 
 namespace com.nordevo.project.phonefight.controller.command.user
 {

@@ -2,7 +2,6 @@ using com.nordevo.fw.unity.controller.command.impl;
 using com.nordevo.fw.unity.model;
 using com.nordevo.fw.unity.notif;
 
-using com.nordevo.project.phonefight.controller.command.user.model;
 using com.nordevo.project.phonefight.model.db;
 using com.nordevo.project.phonefight.model.user;
 using com.nordevo.project.phonefight.model.user.dto;

@@ -7,7 +7,6 @@ using com.nordevo.fw.unity.utils;
 using com.nordevo.fw.unity.utils.parsing;
 using com.nordevo.fw.unity.file;
 using com.nordevo.project.phonefight.model.purchase;
-using com.nordevo.project.phonefight.model.common.acquire;
 using com.nordevo.project.phonefight.model.common.categories;
 using com.nordevo.project.phonefight.model.common.identify;
 using com.nordevo.project.phonefight.model.common.lockable;
@@ -18,8 +17,6 @@ using com.nordevo.project.phonefight.model.common.rank;
 using com.nordevo.project.phonefight.model.common.rarity;
 using com.nordevo.project.phonefight.model.gainandloss;
 using com.nordevo.project.phonefight.model.shop;
-using com.nordevo.project.phonefight.model.world;
-using com.nordevo.project.phonefight.model.labo;
 using com.nordevo.project.phonefight.model.user;
 using com.nordevo.project.phonefight.notif;
 

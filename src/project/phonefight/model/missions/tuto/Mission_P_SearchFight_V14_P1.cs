@@ -1,8 +1,5 @@
 using com.nordevo.project.phonefight.notif;
 using System.Collections.Generic;
-using com.nordevo.project.phonefight.model.custom.arrows;
-using com.nordevo.project.phonefight.hud.custom.buttons;
-using MainScene;
 
 namespace com.nordevo.project.phonefight.model.missions.tuto
 {

@@ -1,6 +1,4 @@
 using com.nordevo.project.phonefight.notif;
-using com.nordevo.project.phonefight.hud.custom.buttons;
-using com.nordevo.project.phonefight.hud.custom.listing;
 using System.Collections.Generic;
 
 

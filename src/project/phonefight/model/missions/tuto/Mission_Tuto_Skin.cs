@@ -1,26 +1,11 @@
 using System;
 using System.Collections.Generic;
-using com.nordevo.project.phonefight.model.dress;
 using com.nordevo.project.phonefight.model.gainandloss;
 using com.nordevo.project.phonefight.model.user;
-using com.nordevo.project.phonefight.model.user.caringmodel;
-using com.nordevo.project.phonefight.model.user.carinventory;
 using com.nordevo.fw.unity.notif;
-using com.nordevo.project.phonefight.ui;
 using com.nordevo.project.phonefight.notif;
-using com.nordevo.project.phonefight.ui.money.cash;
 using com.nordevo.fw.unity.model;
-using com.nordevo.fw.unity.@event;
-using com.nordevo.fw.monitoring.model.navstathelper;
-using com.nordevo.fw.unity.network;
-using com.nordevo.fw.unity.utils.stringhelper;
-using com.nordevo.fw.unity.music;
-using com.nordevo.fw.unity.myrandom.model;
-using com.nordevo.fw.unity.myrandom.controller;
-using com.nordevo.fw.unity.myrandom.data;
-using com.nordevo.fw.unity.myrandom;
 
-using Random = com.nordevo.fw.unity.myrandom.model.Random;
 
 namespace com.nordevo.project.phonefight.model.missions.tuto
 {

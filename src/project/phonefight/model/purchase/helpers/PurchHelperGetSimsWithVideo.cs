@@ -1,5 +1,4 @@
 using com.nordevo.project.phonefight.model.gainandloss;
-using com.nordevo.project.phonefight.model.sound;
 
 namespace com.nordevo.project.phonefight.model.purchase.helpers
 {

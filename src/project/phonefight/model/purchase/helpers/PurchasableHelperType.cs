@@ -1,4 +1,3 @@
-using com.nordevo.fw.utils.lang;
 
 namespace com.nordevo.project.phonefight.model.purchase.helpers{
 	/**

@@ -1,5 +1,4 @@
 using com.nordevo.fw.unity.utils;
-using com.nordevo.fw.unity.utils.dependencyinjection;
 using com.nordevo.project.phonefight.model.skins;
 using com.nordevo.project.phonefight.view.ui.mobis.faces.skeletons.anchors;
 namespace com.nordevo.project.phonefight.model.user.dto {

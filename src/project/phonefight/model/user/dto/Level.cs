@@ -6,7 +6,6 @@ using com.nordevo.fw.unity.notif;
 using com.nordevo.fw.unity.utils;
 using com.nordevo.fw.unity.utils.parsing;
 using com.nordevo.project.phonefight.model.gainandloss;
-using com.nordevo.project.phonefight.model.inventory;
 
 namespace com.nordevo.project.phonefight.model.user.dto {
 

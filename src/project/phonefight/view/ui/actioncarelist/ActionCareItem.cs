@@ -1,11 +1,9 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
-using com.nordevo.project.phonefight.model.byebye;
 using com.nordevo.project.phonefight.model.assets;
 using com.nordevo.project.phonefight.model.gainandloss;
 using com.nordevo.fw.unity.view.display;
-using com.nordevo.fw.unity.collections.stacks;
 using com.nordevo.fw.unity.collections.pools;
 using com.nordevo.project.phonefight.view.components.notifs;
 using com.nordevo.fw.unity.utils;
@@ -20,8 +18,6 @@ using com.nordevo.project.phonefight.view.ui.popup;
 using com.nordevo.project.phonefight.notif;
 using com.nordevo.project.phonefight.view.shared;
 using com.nordevo.project.phonefight.enums;
-using com.nordevo.project.phonefight.view.ui.gameshop;
-using com.nordevo.project.phonefight.constants;
 
 namespace com.nordevo.project.phonefight.view.ui.actioncarelist {
 	/// <summary>

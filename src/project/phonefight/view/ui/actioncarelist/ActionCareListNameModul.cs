@@ -2,7 +2,6 @@ using com.nordevo.fw.unity.collections.pools;
 using com.nordevo.fw.unity.notif;
 using com.nordevo.fw.unity.view.display;
 using com.nordevo.project.phonefight.notif;
-using com.nordevo.project.phonefight.service.account;
 using com.nordevo.project.phonefight.utils;
 using com.nordevo.project.phonefight.view.shared;
 

@@ -1,5 +1,4 @@
 using com.nordevo.fw.unity.collections.pools;
-using com.nordevo.fw.unity.collections.stacks;
 using com.nordevo.fw.unity.notif;
 using com.nordevo.fw.unity.utils;
 using com.nordevo.fw.unity.view.display;

@@ -20,7 +20,6 @@ using com.nordevo.project.phonefight.view.ui.popup;
 using com.nordevo.project.phonefight.view.ui.smartface;
 using com.nordevo.project.phonefight.view.ui.tuto;
 using UnityEngine;
-using com.nordevo.project.phonefight.view.ui.tournament;
 
 namespace com.nordevo.project.phonefight.view.ui.afterfight
 {

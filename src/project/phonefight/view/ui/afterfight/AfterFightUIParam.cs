@@ -3,7 +3,6 @@ using com.nordevo.project.phonefight.model.fights.dto;
 using com.nordevo.project.phonefight.model.user.dto;
 using com.nordevo.project.phonefight.view.ui.fights;
 using com.nordevo.fw.unity.view.display;
-using com.nordevo.fw.unity.mvp.view;
 
 namespace com.nordevo.project.phonefight.view.ui.afterfight {
 	/// <summary>

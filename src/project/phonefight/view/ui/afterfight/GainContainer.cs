@@ -1,12 +1,7 @@
-using com.nordevo.fw.modeler.dto;
-using com.nordevo.fw.unity.app.ioc;
 using com.nordevo.fw.unity.collections.pools;
-using com.nordevo.fw.unity.mvp.view;
 using com.nordevo.fw.unity.notif;
 using com.nordevo.fw.unity.view.display;
 using com.nordevo.fw.unity.utils;
-using com.nordevo.project.phonefight.controller.events;
-using com.nordevo.project.phonefight.controller.events.param;
 using com.nordevo.project.phonefight.utils;
 using com.nordevo.project.phonefight.model.gainandloss;
 using com.nordevo.project.phonefight.model.user.dto;

@@ -1,7 +1,4 @@
-using com.nordevo.fw.unity.app.ioc;
-using com.nordevo.fw.unity.mvp.view;
 using com.nordevo.fw.unity.notif;
-using com.nordevo.project.phonefight.model.items.dto;
 using com.nordevo.project.phonefight.view.shared;
 using com.nordevo.project.phonefight.view.ui;
 using com.nordevo.project.phonefight.view.ui.popup;

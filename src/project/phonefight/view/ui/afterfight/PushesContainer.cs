@@ -1,10 +1,7 @@
-using com.nordevo.fw.unity.app.ioc;
 using com.nordevo.fw.unity.collections.pools;
-using com.nordevo.fw.unity.mvp.view;
 using com.nordevo.fw.unity.notif;
 using com.nordevo.fw.unity.utils;
 using com.nordevo.fw.unity.view.display;
-using com.nordevo.project.phonefight.model.items.dto;
 using com.nordevo.project.phonefight.utils;
 using com.nordevo.project.phonefight.notif;
 using com.nordevo.project.phonefight.view.shared;

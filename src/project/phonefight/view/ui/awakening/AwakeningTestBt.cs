@@ -5,7 +5,6 @@ using com.nordevo.project.phonefight.notif;
 using com.nordevo.project.phonefight.view.components.notifs;
 using com.nordevo.project.phonefight.utils;
 using UnityEngine;
-using MiniJSON;
 
 namespace com.nordevo.project.phonefight.view.ui.awakening
 {

@@ -1,6 +1,5 @@
 using System;
 using System.Collections;
-using MiniJSON;
 
 namespace com.nordevo.project.phonefight.view.ui.awakening
 {

@@ -3,11 +3,8 @@ using System.Collections.Generic;
 using System;
 
 using com.nordevo.fw.unity;
-using com.nordevo.fw.unity.debug;
 using com.nordevo.fw.unity.notif;
 using com.nordevo.fw.unity.view.display;
-using com.nordevo.fw.unity.view.ui;
-using com.nordevo.fw.unity.view.events;
 using com.nordevo.fw.unity.collections.pools;
 
 using com.nordevo.project.phonefight.notif;

@@ -3,48 +3,24 @@ using System.Collections;
 
 using com.nordevo.fw.unity;
 
-using com.nordevo.fw.unity.debug;
 using com.nordevo.fw.unity.notif;
 using com.nordevo.fw.unity.collections.pools;
 using com.nordevo.fw.unity.utils;
 
 using com.nordevo.fw.unity.view.display;
-using com.nordevo.fw.unity.view.events;
-using com.nordevo.fw.unity.view.ui;
 
 
-using com.nordevo.project.phonefight.data.csv;
-using com.nordevo.project.phonefight.data.events;
-using com.nordevo.project.phonefight.data.localization;
-using com.nordevo.project.phonefight.controller.state;
-using com.nordevo.project.phonefight.controller.rendering;
 using com.nordevo.project.phonefight.model;
-using com.nordevo.project.phonefight.model.analytics;
 using com.nordevo.project.phonefight.model.missions;
-using com.nordevo.project.phonefight.model.customisation;
-using com.nordevo.project.phonefight.model.customisation.mobisystem;
-using com.nordevo.project.phonefight.model.pet.data;
 
 using com.nordevo.project.phonefight.notif;
 
 
-using com.nordevo.project.phonefight.view.ui.animation;
-using com.nordevo.project.phonefight.view.ui.buttons;
-using com.nordevo.project.phonefight.view.ui.mobi;
-using com.nordevo.project.phonefight.view.ui.customium;
-using com.nordevo.project.phonefight.view.ui.tooltip;
-using com.nordevo.project.phonefight.view.ui.messagebox;
-using com.nordevo.project.phonefight.view.ui.notification;
-using com.nordevo.project.phonefight.view.ui.challengeHub;
-using com.nordevo.project.phonefight.view.ui.newcollectableuniverse;
 
 
 using com.nordevo.project.phonefight.view.ui.tuto;
 using com.nordevo.project.phonefight.view.ui.smartface;
 using com.nordevo.project.phonefight.view.display;
-using com.nordevo.project.phonefight.view.ui.dailyRewards;
-using com.nordevo.project.phonefight.view.ui.mobiUi;
-using com.nordevo.project.phonefight.view.ui.tutoCuriosityEvent;
 using com.nordevo.project.phonefight.utils;
 
 

@@ -3,7 +3,6 @@ using com.nordevo.fw.unity.collections.pools;
 using com.nordevo.project.phonefight.view.components;
 using com.nordevo.project.phonefight.view.components.notifs;
 using com.nordevo.fw.unity.notif;
-using com.nordevo.fw.unity.render;
 using com.nordevo.fw.unity.utils;
 using com.nordevo.project.phonefight.utils;
 

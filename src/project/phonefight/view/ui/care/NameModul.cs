@@ -3,7 +3,6 @@ using com.nordevo.fw.unity.collections.pools;
 using com.nordevo.project.phonefight.view.shared;
 using com.nordevo.fw.unity.notif;
 using com.nordevo.project.phonefight.notif;
-using com.nordevo.fw.unity.render;
 using TouchNotif=com.nordevo.fw.unity.notif.TouchNotif;
 using com.nordevo.project.phonefight.utils;
 

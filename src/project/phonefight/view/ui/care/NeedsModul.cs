@@ -1,6 +1,5 @@
 namespace com.nordevo.project.phonefight.view.ui.care
 {
-	using NeedBt = com.nordevo.project.phonefight.view.ui.care.NeedBt;
 	using ExpandableBar = com.nordevo.project.phonefight.view.shared.ExpandableBar;
 	using Container = com.nordevo.fw.unity.view.display.Container;
 	using Shape = com.nordevo.fw.unity.view.display.Shape;

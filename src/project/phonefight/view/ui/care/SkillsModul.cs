@@ -1,6 +1,5 @@
 namespace com.nordevo.project.phonefight.view.ui.care
 {
-	using SkillBt = com.nordevo.project.phonefight.view.ui.care.SkillBt;
 	using MobiState = com.nordevo.project.phonefight.model.user.MobiState;
 	using Container = com.nordevo.fw.unity.view.display.Container;
 	using Shape = com.nordevo.fw.unity.view.display.Shape;

@@ -7,7 +7,6 @@ using com.nordevo.fw.unity.notif;
 using com.nordevo.fw.unity.utils;
 using com.nordevo.project.phonefight.utils;
 using com.nordevo.project.phonefight.notif;
-using com.nordevo.fw.unity.view.tween;
 using com.nordevo.project.phonefight.view.shared;
 
 namespace com.nordevo.project.phonefight.view.ui.care

@@ -1,9 +1,7 @@
 using UnityEngine;
 using com.nordevo.fw.unity.view.display;
 using com.nordevo.project.phonefight.model;
-using com.nordevo.project.phonefight.ui;
 using com.nordevo.fw.unity.collections.pools;
-using com.nordevo.fw.unity.view.ui;
 
 using com.nordevo.project.phonefight.utils;
 

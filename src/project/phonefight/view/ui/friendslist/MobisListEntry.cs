@@ -12,7 +12,6 @@ using com.nordevo.fw.unity.file;
 using com.nordevo.project.phonefight.model.user;
 using com.nordevo.project.phonefight.model.geoloc;
 using com.nordevo.fw.unity.notif;
-using com.nordevo.project.phonefight.config.dynamic.mobi;
 using com.nordevo.fw.unity.collections.pools;
 
 namespace com.nordevo.project.phonefight.view.ui.friendslist

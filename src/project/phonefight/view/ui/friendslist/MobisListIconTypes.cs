@@ -1,4 +1,3 @@
-using com.nordevo.project.phonefight.config.dynamic;
 
 namespace com.nordevo.project.phonefight.view.ui.friendslist
 {

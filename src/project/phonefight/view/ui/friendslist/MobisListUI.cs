@@ -6,7 +6,6 @@ using com.nordevo.fw.unity.notif;
 using com.nordevo.fw.unity.utils;
 using com.nordevo.fw.unity.view.display;
 using com.nordevo.fw.unity.view.display.materials;
-using com.nordevo.project.phonefight.config.dynamic.mobi;
 using com.nordevo.project.phonefight.enums;
 using com.nordevo.project.phonefight.model.geoloc;
 using com.nordevo.project.phonefight.model.user;

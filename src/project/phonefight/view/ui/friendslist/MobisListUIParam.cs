@@ -2,7 +2,6 @@ using com.nordevo.project.phonefight.view.ui;
 using System;
 using System.Collections;
 using com.nordevo.project.phonefight.model.user.dto;
-using com.nordevo.project.phonefight.config.dynamic;
 
 namespace com.nordevo.project.phonefight.view.ui.friendslist
 {

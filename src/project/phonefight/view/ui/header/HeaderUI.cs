@@ -1,13 +1,9 @@
 using UnityEngine;
 using com.nordevo.fw.unity.view.display;
-using com.nordevo.fw.unity.events;
-using com.nordevo.fw.unity.net;
-using com.nordevo.project.phonefight.ui;
 using com.nordevo.project.phonefight.model;
 
 using com.nordevo.project.phonefight.view.display;
 using com.nordevo.fw.unity.collections.pools;
-using com.nordevo.fw.unity.view.ui;
 
 using com.nordevo.project.phonefight.utils;
 

@@ -1,11 +1,9 @@
 using UnityEngine;
-using com.nordevo.fw.unity.view.ui;
 using com.nordevo.fw.unity.notif;
 using com.nordevo.fw.unity.view.display;
 using com.nordevo.fw.unity.model;
 using com.nordevo.project.phonefight.model;
 using com.nordevo.project.phonefight.view.display;
-using com.nordevo.project.phonefight.ui;
 using com.nordevo.fw.unity.collections.pools;
 
 namespace com.nordevo.project.phonefight.view.ui.intheshell

@@ -1,5 +1,4 @@
 using UnityEngine;
-using com.nordevo.fw.unity.view.ui;
 using com.nordevo.fw.unity.view.display;
 using com.nordevo.fw.unity.collections.pools;
 using com.nordevo.project.phonefight.view.display;

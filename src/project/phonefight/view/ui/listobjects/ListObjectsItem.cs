@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using com.nordevo.project.phonefight.utils;
 using com.nordevo.project.phonefight.notif;
 using com.nordevo.project.phonefight.model.item.dto;
-using com.nordevo.project.phonefight.model.user.vo;
 using com.nordevo.project.phonefight.view.shared;
 using com.nordevo.project.phonefight.view.ui.popup;
 using com.nordevo.project.phonefight.model.user;

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Timers;
 
-using com.nordevo.fw.unity.navigation;
 using com.nordevo.fw.unity.view.display;
 using com.nordevo.fw.unity.view.display.materials;
 using com.nordevo.fw.unity.collections.pools;

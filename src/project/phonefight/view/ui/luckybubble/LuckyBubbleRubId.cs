@@ -1,7 +1,4 @@
 using com.nordevo.fw.unity.collections;
-using com.nordevo.project.phonefight.config.warmwater;
-using com.nordevo.project.phonefight.config.store;
-using com.nordevo.project.phonefight.view.config.store;
 
 namespace com.nordevo.project.phonefight.view.ui.luckybubble
 {

@@ -1,4 +1,3 @@
-using com.nordevo.fw.unity.abstracts;
 using com.nordevo.fw.unity.collections.pools;
 using com.nordevo.fw.unity.notif;
 using com.nordevo.fw.unity.view.display;
@@ -8,7 +7,6 @@ using com.nordevo.fw.unity.tween.easing;
 using com.nordevo.project.phonefight.model.skins;
 using com.nordevo.project.phonefight.model.user;
 using com.nordevo.project.phonefight.model.item;
-using com.nordevo.project.phonefight.model.enums;
 using com.nordevo.project.phonefight.model.fights;
 using com.nordevo.project.phonefight.model.care;
 using com.nordevo.project.phonefight.enums;
@@ -18,11 +16,8 @@ using com.nordevo.project.phonefight.view.components;
 using com.nordevo.project.phonefight.view.components.notifs;
 using com.nordevo.project.phonefight.view.ui.care;
 using com.nordevo.project.phonefight.view.shared;
-using com.nordevo.project.phonefight.view.ui.care.slide;
 using com.nordevo.project.phonefight.view.ui.luckybubble;
 using com.nordevo.project.phonefight.view.ui.skins;
-using com.nordevo.project.phonefight.view.ui.skins.category.grid;
-using com.nordevo.project.phonefight.view.ui.skins.skin.slide;
 using com.nordevo.project.phonefight.model.shop;
 
 

@@ -1,15 +1,12 @@
 using System.Collections.Generic;
 using System;
 using com.nordevo.fw.unity.collections.pools;
-using com.nordevo.fw.unity.display.attributes;
 using com.nordevo.fw.unity.@file;
 using com.nordevo.fw.unity.model;
 using com.nordevo.fw.unity.notif;
 using com.nordevo.fw.unity.tween;
 using com.nordevo.fw.unity.tween.easing;
 using com.nordevo.fw.unity.view.display;
-using com.nordevo.fw.unity.view.ui;
-using com.nordevo.project.phonefight.intf;
 using com.nordevo.project.phonefight.model.care;
 using com.nordevo.project.phonefight.model.gainandloss;
 using com.nordevo.project.phonefight.model.missions;
@@ -27,7 +24,6 @@ using com.nordevo.project.phonefight.view.ui.popup;
 using com.nordevo.project.phonefight.view.ui.smartface;
 using com.nordevo.project.phonefight.view.ui.tuto;
 using UnityEngine;
-using DebugUtils=com.nordevo.fw.unity.DebugUtils;
 
 namespace com.nordevo.project.phonefight.view.ui.mainface
 {

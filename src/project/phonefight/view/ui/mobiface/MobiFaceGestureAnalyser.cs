@@ -2,17 +2,14 @@ using System;
 using System.Collections.Generic;
 
 
-using com.nordevo.fw.unity.basics;
 using com.nordevo.fw.unity.model;
 using com.nordevo.fw.unity.notif;
-using com.nordevo.fw.unity.tools.meta;
 using com.nordevo.project.phonefight.conf;
 using com.nordevo.project.phonefight.model.db;
 using com.nordevo.project.phonefight.model.user;
 using com.nordevo.project.phonefight.notif;
 using com.nordevo.project.phonefight.view.ui.mobis;
 using com.nordevo.project.phonefight.view.ui.mobis.faces;
-using com.nordevo.project.phonefight.view.ui.mobis.faces.meta;
 using UnityEngine;
 
 namespace com.nordevo.project.phonefight.view.ui.mobiface

@@ -1,11 +1,7 @@
 using UnityEngine;
 using com.nordevo.fw.unity.view.display;
 using com.nordevo.fw.unity.tween;
-using com.nordevo.fw.unity.view.ui;
-using com.nordevo.fw.unity.observable;
 using com.nordevo.fw.unity.notif;
-using com.nordevo.project.phonefight.managers;
-using com.nordevo.project.phonefight.view.character.mob;
 
 namespace com.nordevo.project.phonefight.view.ui.play
 

@@ -1,5 +1,4 @@
 using System.Text;
-using com.nordevo.fw.unity.db.generic;
 using com.nordevo.fw.unity.model;
 using com.nordevo.fw.unity.notif;
 using com.nordevo.fw.unity.utils;
@@ -9,8 +8,6 @@ using com.nordevo.fw.unity.collections.pools;
 using com.nordevo.project.phonefight.notif;
 using com.nordevo.project.phonefight.utils;
 using UnityEngine;
-using com.nordevo.project.phonefight.data.xml;
-using com.nordevo.project.phonefight.model.gacha;
 using com.nordevo.project.phonefight.model.db;
 using com.nordevo.project.phonefight.model.user;
 

@@ -1,4 +1,3 @@
-using com.nordevo.fw.unity.db.generic;
 using com.nordevo.fw.unity.model;
 using com.nordevo.fw.unity.notif;
 using com.nordevo.fw.unity.utils;
@@ -11,8 +10,6 @@ using com.nordevo.project.phonefight.view.components;
 using com.nordevo.project.phonefight.view.components.notifs;
 using com.nordevo.project.phonefight.view.ui;
 using UnityEngine;
-using com.nordevo.project.phonefight.data.xml;
-using com.nordevo.project.phonefight.model.gacha;
 
 using com.nordevo.project.phonefight.model.user;
 

@@ -1,25 +1,15 @@
-using MainScene;
 using UnityEngine;
 using com.nordevo.project.phonefight.notif;
 using com.nordevo.fw.unity.utils;
-using com.nordevo.fw.unity.version;
-using com.nordevo.fw.unity.timer;
-using com.nordevo.project.phonefight.view.ui.widget;
 using com.nordevo.project.phonefight.view.components;
 using com.nordevo.project.phonefight.view.components.notifs;
-using com.nordevo.project.phonefight.view.notif;
 using com.nordevo.fw.unity.collections.pools;
 using com.nordevo.fw.unity.view.display;
 using com.nordevo.fw.unity.notif;
 
-using com.nordevo.fw.unity.view.transition;
-using com.nordevo.project.phonefight.view.notifs;
 using com.nordevo.project.phonefight.view.shared;
 using com.nordevo.project.phonefight.model.shop;
-using com.nordevo.project.phonefight.view.console;
 using com.nordevo.project.phonefight.model.gainandloss;
-using com.nordevo.project.phonefight.model.skill;
-using com.nordevo.project.phonefight.model.mmbuff;
 using com.nordevo.project.phonefight.utils;
 using com.nordevo.project.phonefight.model.purchase;
 

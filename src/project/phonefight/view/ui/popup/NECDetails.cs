@@ -1,30 +1,16 @@
 using System;
-using MainScene;
 using com.nordevo.fw.unity.file;
-using com.nordevo.fw.unity.chat;
 using UnityEngine;
 using com.nordevo.fw.unity.utils;
-using com.nordevo.fw.unity.fsm;
 using com.nordevo.fw.unity.notif;
-using com.nordevo.fw.unity.network.mobiws;
-using com.nordevo.fw.unity.timer;
 using System.Text;
-using com.nordevo.fw.unity.view.transition;
 using com.nordevo.project.phonefight.view.components;
-using com.nordevo.project.phonefight.view.notif;
 using com.nordevo.fw.unity.collections.pools;
 using com.nordevo.fw.unity.view.display;
 
-using com.nordevo.project.phonefight.view.notifs;
 using com.nordevo.project.phonefight.view.shared;
 using com.nordevo.project.phonefight.model.shop;
-using com.nordevo.project.phonefight.view.console;
 using com.nordevo.project.phonefight.model.gainandloss;
-using com.nordevo.project.phonefight.model.mmobject;
-using com.nordevo.project.phonefight.model.mmbuff;
-using com.nordevo.fw.unity.media;
-using com.nordevo.fw.unity.dialog;
-using com.nordevo.project.phonefight.view.ui.widget;
 using com.nordevo.project.phonefight.utils;
 using com.nordevo.project.phonefight.model.purchase;
 

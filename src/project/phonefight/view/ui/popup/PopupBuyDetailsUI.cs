@@ -2,8 +2,6 @@ using System.Collections.Generic;
 using com.nordevo.fw.unity.notif;
 using com.nordevo.project.phonefight.view.ui.shop;
 using com.nordevo.project.phonefight.view.ui.actioncarelist;
-using com.nordevo.project.phonefight.view.ui.specialroulette;
-using com.nordevo.project.phonefight.view.ui.heart;
 using com.nordevo.project.phonefight.notif;
 using com.nordevo.project.phonefight.model.shop;
 using com.nordevo.project.phonefight.model.missions;

@@ -14,7 +14,6 @@ using com.nordevo.project.phonefight.view.ui.awakening;
 using com.nordevo.fw.unity.collections.pools;
 using com.nordevo.fw.unity.utils;
 using com.nordevo.fw.unity.model;
-using com.nordevo.fw.unity.sound;
 
 namespace com.nordevo.project.phonefight.view.ui.popup
 {

@@ -1,11 +1,8 @@
 using com.nordevo.project.phonefight.model.missions;
 using com.nordevo.project.phonefight.model.user;
 using com.nordevo.project.phonefight.model.user.dto;
-using com.nordevo.project.phonefight.model.utils.vo;
-using com.nordevo.project.phonefight.view.display.vo;
 using System.Collections.Generic;
 using com.nordevo.project.phonefight.view.ui.afterfight;
-using com.nordevo.project.phonefight.view.ui.popup.messagePopup;
 using com.nordevo.project.phonefight.view.ui.popup;
 using com.nordevo.fw.unity.collections.pools;
 using com.nordevo.project.phonefight.model.gainandloss;

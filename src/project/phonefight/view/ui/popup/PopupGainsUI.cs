@@ -1,17 +1,10 @@
 using com.nordevo.project.phonefight.model.missions;
 using com.nordevo.project.phonefight.notif;
-using com.nordevo.project.phonefight.view.shader;
-using com.nordevo.project.phonefight.view.utils;
 using com.nordevo.project.phonefight.enums;
 using System.Collections.Generic;
 using UnityEngine;
-using com.nordevo.fw.unity.constant;
 using com.nordevo.fw.unity.file;
 using com.nordevo.fw.unity.notif;
-using com.nordevo.fw.unity.util.delayedcall;
-using com.nordevo.fw.unity.view.display.vo;
-using com.nordevo.project.phonefight.view.ui.alert;
-using com.nordevo.project.phonefight.view.ui.popup.messagePopup;
 using com.nordevo.project.phonefight.view.ui.popup;
 using com.nordevo.fw.unity.collections.pools;
 using com.nordevo.project.phonefight.view.components;

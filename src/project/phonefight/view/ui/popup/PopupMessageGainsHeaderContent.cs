@@ -3,21 +3,13 @@ using com.nordevo.fw.unity.collections.pools;
 using com.nordevo.fw.unity.notif;
 using com.nordevo.fw.unity.utils;
 using com.nordevo.fw.unity.view.display;
-using com.nordevo.fw.unity.view.display.keyvalueview;
-using com.nordevo.fw.unity.view.display.vo;
 using com.nordevo.project.phonefight.enums;
 using com.nordevo.project.phonefight.model.gainandloss;
 using com.nordevo.project.phonefight.notif;
 using com.nordevo.project.phonefight.utils;
 using com.nordevo.project.phonefight.view.components;
 using com.nordevo.project.phonefight.view.components.notifs;
-using com.nordevo.project.phonefight.view.datasource.keyvaluesources;
-using com.nordevo.project.phonefight.view.datasource.keyvaluesources.vo;
-using com.nordevo.project.phonefight.view.display.vo;
 using com.nordevo.project.phonefight.view.shared;
-using com.nordevo.project.phonefight.view.ui.market.renderer;
-using com.nordevo.project.phonefight.view.ui.popup.messagePopup;
-using com.nordevo.project.phonefight.view.ui.utils;
 
 namespace com.nordevo.project.phonefight.view.ui.popup
 {

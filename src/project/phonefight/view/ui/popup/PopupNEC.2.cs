@@ -1,7 +1,4 @@
 using System;
-using MainScene;
-using com.nordevo.project.phonefight.view.ui.widget;
-using com.nordevo.fw.unity.view.transition;
 using com.nordevo.fw.unity.utils;
 using UnityEngine;
 using com.nordevo.fw.unity.notif;
@@ -14,10 +11,7 @@ using System.Collections;
 using System.Collections.Generic;
 using com.nordevo.fw.unity.collections.pools;
 using com.nordevo.fw.unity.file;
-using com.nordevo.project.phonefight.model.mmbuff;
-using com.nordevo.project.phonefight.view.notif;
 using com.nordevo.project.phonefight.view.shared;
-using com.nordevo.project.phonefight.view.console;
 using com.nordevo.project.phonefight.model.purchase;
 
 namespace com.nordevo.project.phonefight.view.ui.popup

@@ -4,10 +4,7 @@ using System.Collections;
 using com.nordevo.fw.unity.notif;
 using com.nordevo.fw.unity.utils;
 
-using com.nordevo.fw.unity.network.mobiws;
 
-using com.nordevo.project.phonefight.view.ui.widget;
-using MainScene;
 using com.nordevo.project.phonefight.utils;
 
 using com.nordevo.fw.unity.view.display;

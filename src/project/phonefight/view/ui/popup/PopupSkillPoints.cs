@@ -1,8 +1,5 @@
 using com.nordevo.fw.unity.notif;
 using com.nordevo.fw.unity.utils;
-using MainScene;
-using com.nordevo.fw.unity.version;
-using com.nordevo.fw.unity.view.transition;
 using com.nordevo.project.phonefight.utils;
 using com.nordevo.fw.unity.view.display;
 using com.nordevo.project.phonefight.view.components;

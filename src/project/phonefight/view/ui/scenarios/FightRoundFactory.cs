@@ -7,10 +7,8 @@ using com.nordevo.project.phonefight.view.ui.mobis.faces.anims.use;
 using com.nordevo.project.phonefight.view.ui.mobis.faces.anims.impact;
 using com.nordevo.fw.unity.notif;
 using com.nordevo.fw.unity.view.display;
-using com.nordevo.project.phonefight.view.fights.commands;
 using com.nordevo.project.phonefight.view.fights.notifs;
 using com.nordevo.project.phonefight.view.ui.mobis.faces.anims;
-using com.nordevo.project.phonefight.view.fights.ui;
 using com.nordevo.fw.unity.collections.pools;
 
 namespace com.nordevo.project.phonefight.view.ui.scenarios

@@ -7,7 +7,6 @@ using UnityEngine;
 using System.Collections.Generic;
 using com.nordevo.fw.unity.view.display.materials;
 using com.nordevo.project.phonefight.notif;
-using com.nordevo.project.phonefight.view.ui.search;
 using com.nordevo.project.phonefight.utils;
 using com.nordevo.project.phonefight.view.components.notifs;
 using com.nordevo.project.phonefight.model.user.dto;

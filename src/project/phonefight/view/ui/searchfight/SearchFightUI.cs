@@ -13,19 +13,15 @@ using com.nordevo.fw.unity.collections.pools;
 using com.nordevo.fw.unity.view.display.materials;
 using com.nordevo.project.phonefight.enums;
 using com.nordevo.project.phonefight.model.user;
-using com.nordevo.project.phonefight.view.ui.notif;
 using com.nordevo.project.phonefight.view.shared;
 using com.nordevo.project.phonefight.view.ui.popup;
-using com.nordevo.fw.unity.view.comps;
 using com.nordevo.project.phonefight.model.user.dto;
 using com.nordevo.project.phonefight.view.ui.fights;
 using com.nordevo.project.phonefight.view.display;
 using com.nordevo.project.phonefight.view.ui.tuto;
 using com.nordevo.fw.unity.@file;
-using com.nordevo.project.phonefight.view.components.uiwrapper;
 using com.nordevo.project.phonefight.view.ui.smartface;
 using com.nordevo.project.phonefight.view.components.notifs;
-using com.nordevo.project.phonefight.view.ui.state;
 
 namespace com.nordevo.project.phonefight.view.ui.searchfight 
 {

@@ -11,7 +11,6 @@ using com.nordevo.project.phonefight.view.display;
 using com.nordevo.project.phonefight.view.shared;
 using com.nordevo.project.phonefight.utils;
 using com.nordevo.project.phonefight.model.settings;
-using com.nordevo.project.phonefight.debugTools;
 using com.nordevo.project.phonefight.model.user;
 using com.nordevo.project.phonefight.notif;
 using com.nordevo.project.phonefight.view.components;

@@ -2,26 +2,17 @@ using System.Collections.Generic;
 
 using com.nordevo.fw.unity.view.display;
 using com.nordevo.fw.unity.collections.pools;
-using com.nordevo.fw.unity.read;
 using com.nordevo.fw.unity.notif;
 
 using com.nordevo.project.phonefight.enums;
 using com.nordevo.project.phonefight.view.components;
-using com.nordevo.project.phonefight.view.ui.utils;
 using com.nordevo.project.phonefight.notif;
-using com.nordevo.project.phonefight.user;
 using com.nordevo.project.phonefight.view.ui.popup;
 using com.nordevo.fw.unity.view.display.materials;
 using com.nordevo.project.phonefight.view.ui.shop;
 
 using com.nordevo.fw.unity.tween;
-using com.nordevo.fw.unity.tween.mutabletweens;
 using com.nordevo.fw.unity.tween.easing;
-using com.nordevo.fw.unity.tween.easing.bezier;
-using com.nordevo.fw.unity.tween.engine;
-using com.nordevo.fw.unity.view.display.text;
-using com.nordevo.fw.unity.view.display.fonts;
-using com.nordevo.fw.unity.view.display.colors;
 
 namespace com.nordevo.project.phonefight.view.ui.test
 {

@@ -1,7 +1,6 @@
 using System;
 using UnityEngine;
 using com.nordevo.project.phonefight.view.display ;
-using com.nordevo.project.phonefight.view.style;
 using com.nordevo.fw.unity.view.display;
 using com.nordevo.project.phonefight.view.components;
 using com.nordevo.project.phonefight.utils;

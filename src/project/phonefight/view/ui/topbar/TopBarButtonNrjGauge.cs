@@ -2,7 +2,6 @@ using UnityEngine;
 using com.nordevo.fw.unity.view.display;
 using com.nordevo.fw.unity.collections.pools;
 using com.nordevo.project.phonefight.utils;
-using com.nordevo.fw.unity.effects.filters;
 using com.nordevo.fw.unity.tween;
 
 namespace com.nordevo.project.phonefight.view.ui.topbar

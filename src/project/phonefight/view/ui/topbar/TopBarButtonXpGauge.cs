@@ -1,7 +1,6 @@
 using UnityEngine;
 using com.nordevo.fw.unity.collections.pools;
 using com.nordevo.fw.unity.view.display;
-using com.nordevo.fw.unity.effects.filters;
 using com.nordevo.fw.unity.notif;
 using com.nordevo.project.phonefight.utils;
 using com.nordevo.fw.unity.tween;

@@ -6,7 +6,6 @@ using com.nordevo.fw.unity.view.display;
 using com.nordevo.project.phonefight.model.fights;
 using com.nordevo.project.phonefight.model.fights.dto;
 using com.nordevo.project.phonefight.view.display;
-using com.nordevo.project.phonefight.model.fights.rest;
 using com.nordevo.fw.unity.utils;
 namespace com.nordevo.project.phonefight.view.ui.tournaments
 {

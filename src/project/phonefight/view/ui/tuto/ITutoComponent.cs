@@ -1,5 +1,4 @@
 using com.nordevo.fw.unity.utils;
-using com.nordevo.fw.utils.lang;
 
 namespace com.nordevo.project.phonefight.view.ui.tuto {
 

@@ -3,10 +3,8 @@ using UnityEngine;
 using com.nordevo.fw;
 using com.nordevo.fw.unity.notif;
 using com.nordevo.fw.unity.view.display;
-using com.nordevo.fw.unity.model.enum_;
 using com.nordevo.fw.unity.controller.command.impl;
 
-using com.nordevo.project.phonefight.template;
 
 namespace com.nordevo.fw.unity.controller.command.impl.input
 {

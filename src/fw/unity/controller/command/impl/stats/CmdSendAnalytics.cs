@@ -5,7 +5,6 @@ using com.nordevo.fw.unity.notif;
 using com.nordevo.fw.unity.view.display;
 using com.nordevo.fw.unity.model;
 
-using com.nordevo.project.phonefight.model.data.player;
 using com.nordevo.project.phonefight.conf;
 
 namespace com.nordevo.fw.unity.controller.command.impl.stats

@@ -5,7 +5,6 @@ using com.nordevo.project.phonefight.utils;
 using com.nordevo.project.phonefight.model.db;
 using com.nordevo.project.phonefight.model.user;
 using com.nordevo.project.phonefight.model.settings;
-using com.nordevo.project.phonefight.model.mission;
 using com.nordevo.project.phonefight.model.skins;
 using com.nordevo.project.phonefight.view.ui.skins.list;
 using System.Collections;

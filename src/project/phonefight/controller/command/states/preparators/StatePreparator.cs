@@ -5,7 +5,6 @@ using System.Collections.Generic;
 
 using com.nordevo.fw.unity.model;
 using com.nordevo.fw.unity.@file;
-using com.nordevo.fw.unity.control;
 using com.nordevo.fw.unity.utils.parsing;
 
 using com.nordevo.project.phonefight.model.item;

@@ -6,7 +6,6 @@ using UnityEngine;
 using com.nordevo.fw.unity.@file;
 using com.nordevo.fw.unity.notif;
 using com.nordevo.fw.unity.model;
-using com.nordevo.fw.unity.control;
 
 using com.nordevo.project.phonefight.model.item;
 using com.nordevo.project.phonefight.notif;

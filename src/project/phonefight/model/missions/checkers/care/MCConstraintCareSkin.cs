@@ -3,7 +3,7 @@ using System.Collections;
 using com.nordevo.fw.unity.utils;
 using com.nordevo.project.phonefight.view.ui.mobis.faces.skeletons.anchors;
 using com.nordevo.project.phonefight.model.skins;
-using MainScene;
+using static com.nordevo.project.phonefight.MainScene;
 
 namespace com.nordevo.project.phonefight.model.missions.checkers.care
 {

@@ -1,7 +1,7 @@
 using System;
 using System.Collections;
 using com.nordevo.fw.unity.utils;
-using MainScene;
+using static com.nordevo.project.phonefight.MainScene;
 using com.nordevo.project.phonefight.model.care;
 using com.nordevo.project.phonefight.notif;
 using com.nordevo.project.phonefight.model.user;

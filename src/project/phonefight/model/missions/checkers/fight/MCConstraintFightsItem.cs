@@ -3,7 +3,7 @@ namespace com.nordevo.project.phonefight.model.missions.checkers.fight {
 	using System;
 	using System.Collections;
 	using System.Collections.Generic;
-	using MainScene;
+	using static com.nordevo.project.phonefight.MainScene;
 	using com.nordevo.fw.unity.utils;
 	using com.nordevo.project.phonefight.model.item.dto;
 	

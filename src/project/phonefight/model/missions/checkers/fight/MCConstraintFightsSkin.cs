@@ -2,7 +2,7 @@ using System;
 using System.Collections;
 
 using com.nordevo.project.phonefight.model.skins;
-using MainScene;
+using static com.nordevo.project.phonefight.MainScene;
 using com.nordevo.fw.unity.utils;
 using com.nordevo.project.phonefight.view.ui.mobis.faces.skeletons.anchors;
 

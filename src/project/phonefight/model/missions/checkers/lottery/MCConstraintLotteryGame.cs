@@ -2,7 +2,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 
-using MainScene;
+using static com.nordevo.project.phonefight.MainScene;
 using com.nordevo.fw.unity.utils;
 using com.nordevo.project.phonefight.model.lottery.dto;
 using com.nordevo.project.phonefight.model.gainandloss;

@@ -4,7 +4,6 @@ using com.nordevo.fw.unity.file;
 using com.nordevo.project.phonefight.model.gainandloss;
 using com.nordevo.project.phonefight.model.purchase;
 
-using DebugMM;
 
 namespace com.nordevo.project.phonefight.model.shop.dto.nec {
 	/// <summary>

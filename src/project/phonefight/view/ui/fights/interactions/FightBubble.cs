@@ -2,7 +2,6 @@ using System;
 using com.nordevo.fw.unity.notif;
 using com.nordevo.fw.unity.tween;
 using com.nordevo.fw.unity.view.display;
-using com.nordevo.fw.unity.view.display.bitmap;
 using com.nordevo.project.phonefight.model.fights.dto;
 using com.nordevo.project.phonefight.utils;
 using com.nordevo.project.phonefight.view.ui.fights.ui.anims;

@@ -1,7 +1,6 @@
 using UnityEngine;
 using com.nordevo.fw.unity.view.display;
 using com.nordevo.fw.unity.tween;
-using com.nordevo.fw.unity.collections.albums;
 using com.nordevo.project.phonefight.view.ui.fights.infos.ui.elements;
 using com.nordevo.project.phonefight.enums;
 using com.nordevo.project.phonefight.utils;

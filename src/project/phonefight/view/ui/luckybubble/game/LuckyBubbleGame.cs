@@ -1,5 +1,4 @@
 using com.nordevo.fw.unity.collections.pools;
-using com.nordevo.fw.unity.display.filters;
 using com.nordevo.fw.unity.notif;
 using com.nordevo.fw.unity.tween;
 using com.nordevo.fw.unity.tween.commands;
@@ -8,7 +7,6 @@ using com.nordevo.fw.unity.view.display;
 using com.nordevo.project.phonefight.model.item.dto;
 using com.nordevo.project.phonefight.model.lottery.dto;
 using com.nordevo.project.phonefight.model.skins;
-using com.nordevo.project.phonefight.nativeparser.dto;
 using com.nordevo.project.phonefight.notif;
 using com.nordevo.project.phonefight.utils;
 using com.nordevo.project.phonefight.view.ui.mobiface;

@@ -3,20 +3,16 @@ using System;
 using com.nordevo.fw.unity.notif;
 using com.nordevo.fw.unity.tween;
 using com.nordevo.fw.unity.tween.easing;
-using com.nordevo.fw.unity.tween.filters;
 using com.nordevo.fw.unity.utils;
 using com.nordevo.fw.unity.view.display;
 using com.nordevo.fw.unity.view.display.particles;
 using com.nordevo.fw.unity.collections.pools;
 using System.Diagnostics;
 
-using Debug = com.nordevo.fw.unity.log.Debug;
-using Object = com.nordevo.fw.unity.log.Object;
 using String = System.String;
 using UnityEngine;
 using com.nordevo.project.phonefight.utils;
 using com.nordevo.project.phonefight.view.components;
-using com.nordevo.project.phonefight.view.ui.luckyland;
 
 
 namespace com.nordevo.project.phonefight.view.ui.luckybubble.game

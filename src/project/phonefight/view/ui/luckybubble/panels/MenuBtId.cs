@@ -1,8 +1,4 @@
-using com.nordevo.project.phonefight.config.master;
-using com.nordevo.fw.unity.res.oggetto;
 using com.nordevo.project.phonefight.view.ui.luckybubble;
-using com.nordevo.project.phonefight.config.luckybubble;
-using com.nordevo.fw.utils.lang;
 
 namespace com.nordevo.project.phonefight.view.ui.luckybubble.panels
 {

@@ -7,7 +7,6 @@ using com.nordevo.fw.unity.tween.easing;
 using com.nordevo.fw.unity.utils;
 using com.nordevo.fw.unity.view.display;
 using com.nordevo.fw.unity.view.display.materials;
-using com.nordevo.project.phonefight.assets;
 using com.nordevo.project.phonefight.enums;
 using com.nordevo.project.phonefight.model.gainandloss;
 using com.nordevo.project.phonefight.model.user;

@@ -10,7 +10,6 @@ using com.nordevo.project.phonefight.model.gainandloss;
 using com.nordevo.project.phonefight.notif;
 using com.nordevo.project.phonefight.utils;
 using com.nordevo.project.phonefight.view.ui.mobiface;
-using FW.unity.Desk;
 using UnityEngine;
 
 namespace com.nordevo.project.phonefight.view.ui.mainface.profits

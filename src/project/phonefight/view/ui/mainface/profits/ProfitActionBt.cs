@@ -1,14 +1,9 @@
-using com.nordevo.fw.unity.pool;
-using com.nordevo.fw.unity.view.sprites;
 using UnityEngine;
-using com.nordevo.fw.unity.model.size;
 using com.nordevo.fw.unity.view.display;
 using com.nordevo.fw.unity.notif;
-using com.nordevo.fw.unity.model.color;
 
 using com.nordevo.project.phonefight.view.components;
 using com.nordevo.fw.unity.collections.pools;
-using com.nordevo.fw.unity.resource;
 using com.nordevo.project.phonefight.utils;
 using com.nordevo.fw.unity.utils;
 

@@ -4,7 +4,6 @@ using System.Timers;
 
 using com.nordevo.fw.unity.model;
 using com.nordevo.fw.unity.notif;
-using com.nordevo.fw.unity.time;
 using com.nordevo.fw.unity.utils;
 using com.nordevo.fw.unity.view.control;
 
@@ -12,14 +11,11 @@ using com.nordevo.project.phonefight.conf;
 using com.nordevo.project.phonefight.model.db;
 using com.nordevo.project.phonefight.model.user;
 using com.nordevo.project.phonefight.notif;
-using com.nordevo.project.phonefight.view.ui.mobifaceScreen;
 using com.nordevo.project.phonefight.view.ui.mobis;
 using com.nordevo.project.phonefight.view.ui.shop;
 using com.nordevo.project.phonefight.view.ui.smartface;
-using com.nordevo.fw.unity.view.controller;
 
 
-using com.nordevo.project.phonefight.view.ui.personnality;
 
 namespace com.nordevo.project.phonefight.view.ui.mainface.smartface
 {

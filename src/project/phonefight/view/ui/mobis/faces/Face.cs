@@ -3,7 +3,6 @@ using com.nordevo.fw.unity.notif;
 using com.nordevo.fw.unity.view.display;
 using com.nordevo.fw.unity.view.display.materials;
 using com.nordevo.project.phonefight.enums;
-using com.nordevo.project.phonefight.log;
 using com.nordevo.project.phonefight.model.skins;
 using com.nordevo.project.phonefight.notif;
 using com.nordevo.project.phonefight.utils;

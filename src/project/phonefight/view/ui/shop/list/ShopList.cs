@@ -1,12 +1,10 @@
 using System;
 using System.Collections;
-using com.nordevo.fw.unity.display;
 using System.Collections.Generic;
 using UnityEngine;
 using com.nordevo.fw.unity.view.display;
 using com.nordevo.project.phonefight.model.shop;
 using com.nordevo.project.phonefight.utils;
-using com.nordevo.project.phonefight.model.character;
 using com.nordevo.project.phonefight.view.components.scrolls;
 
 namespace com.nordevo.project.phonefight.view.ui.shop.list

@@ -5,26 +5,18 @@ using com.nordevo.fw.unity.view;
 using com.nordevo.fw.unity.view.display;
 using com.nordevo.fw.unity.view.display.materials;
 using com.nordevo.fw.unity.notif;
-using com.nordevo.fw.unity.text;
-using com.nordevo.fw.unity.threed;
 using com.nordevo.fw.unity.collections.pools;
 
-using com.nordevo.project.phonefight.managers;
 using com.nordevo.project.phonefight.utils;
 using com.nordevo.project.phonefight.view.shared;
-using com.nordevo.project.phonefight.view.popups.specialevent;
-using com.nordevo.project.phonefight.view.fight.xp;
 using com.nordevo.project.phonefight.view.ui.shop.list.elements;
 using com.nordevo.project.phonefight.model.shop;
 using com.nordevo.project.phonefight.model.item.dto;
-using com.nordevo.project.phonefight.model.purchase.item;
 using com.nordevo.project.phonefight.view.components.scrolls;
 using com.nordevo.project.phonefight.view.components;
 using com.nordevo.project.phonefight.model.item;
-using com.nordevo.project.phonefight.model.badge;
 using com.nordevo.project.phonefight.enums;
 using com.nordevo.project.phonefight.view.components.notifs;
-using com.nordevo.project.phonefight.popups.purchase;
 using com.nordevo.project.phonefight.view.ui.popup;
 using com.nordevo.project.phonefight.notif;
 

@@ -4,18 +4,14 @@ using com.nordevo.fw.unity.utils;
 using com.nordevo.fw.unity.view;
 using com.nordevo.fw.unity.view.display;
 using com.nordevo.fw.unity.view.display.materials;
-using com.nordevo.fw.unity.text;
-using com.nordevo.fw.unity.threed;
 using com.nordevo.fw.unity.collections.pools;
 
-using com.nordevo.project.phonefight.managers;
 using com.nordevo.project.phonefight.utils;
 using com.nordevo.project.phonefight.model.shop;
 using com.nordevo.project.phonefight.model.item.dto;
 using com.nordevo.project.phonefight.view.components.scrolls;
 using com.nordevo.project.phonefight.view.components;
 using com.nordevo.project.phonefight.view.ui.shop.list.elements;
-using com.nordevo.fw.unity.view.display.materials.shaders;
 
 namespace com.nordevo.project.phonefight.view.ui.shop.list
 {

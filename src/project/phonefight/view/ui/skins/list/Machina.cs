@@ -1,7 +1,6 @@
 using com.nordevo.fw.unity.collections.pools;
 using com.nordevo.fw.unity.notif;
 using com.nordevo.fw.unity.view.display;
-using com.nordevo.fw.unity.view.display.filters;
 using com.nordevo.fw.unity.tween;
 using com.nordevo.fw.unity.tween.easing;
 using com.nordevo.fw.unity.utils;

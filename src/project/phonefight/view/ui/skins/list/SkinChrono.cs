@@ -1,7 +1,6 @@
 using System;
 using com.nordevo.fw.unity.collections.pools;
 using com.nordevo.fw.unity.notif;
-using com.nordevo.fw.unity.translation.view;
 using com.nordevo.fw.unity.tween;
 using com.nordevo.fw.unity.tween.easing;
 using com.nordevo.fw.unity.utils;

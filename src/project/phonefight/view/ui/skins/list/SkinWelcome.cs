@@ -7,19 +7,10 @@ using com.nordevo.fw.unity.utils;
 using com.nordevo.project.phonefight.view.components;
 using com.nordevo.fw.unity.view.display;
 using com.nordevo.fw.unity.view.display.materials;
-using com.nordevo.fw.unity.utils.colors;
-using com.nordevo.project.phonefight.data.sprites;
 using com.nordevo.project.phonefight.view.shared;
-using com.nordevo.project.phonefight.data.sounds;
-using com.nordevo.project.phonefight.view.ui.fight2.notifs;
 using com.nordevo.project.phonefight.model.skins;
-using com.nordevo.project.phonefight.data.core;
-using com.nordevo.project.phonefight.model.challenges;
-using com.nordevo.project.phonefight.model.states;
-using com.nordevo.project.phonefight.skins;
 using com.nordevo.fw.unity.collections.pools;
 using com.nordevo.project.phonefight.enums;
-using com.nordevo.project.phonefight.view.shared.fight.elements;
 
 namespace com.nordevo.project.phonefight.view.ui.skins.list
 {

@@ -1,16 +1,11 @@
 using UnityEngine;
 using com.nordevo.fw.unity.notif;
 using com.nordevo.fw.unity.tween;
-using com.nordevo.project.phonefight.data.sounds;
-using com.nordevo.project.phonefight.data.sprites;
-using com.nordevo.fw.unity.utils.sounds;
-using com.nordevo.fw.unity.utils.colors;
 using com.nordevo.project.phonefight.enums;
 using com.nordevo.fw.unity.view.display;
 using com.nordevo.fw.unity.tween.easing;
 using com.nordevo.project.phonefight.view.ui.skins.list;
 using com.nordevo.project.phonefight.view.ui.skins.notifs;
-using com.nordevo.project.phonefight.skins;
 using com.nordevo.fw.unity.utils;
 using com.nordevo.fw.unity.collections.pools;
 using com.nordevo.project.phonefight.utils;

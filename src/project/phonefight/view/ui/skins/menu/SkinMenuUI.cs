@@ -8,7 +8,6 @@ using com.nordevo.fw.unity.view.display;
 using com.nordevo.project.phonefight.view.shared;
 using com.nordevo.fw.unity.tween;
 using com.nordevo.fw.unity.tween.easing;
-using com.nordevo.project.phonefight.view.controller.cmd;
 using com.nordevo.project.phonefight.view.display;
 using com.nordevo.project.phonefight.model.missions;
 using com.nordevo.project.phonefight.utils;

@@ -1,6 +1,5 @@
 using com.nordevo.fw.unity.@file;
 using com.nordevo.fw.unity.collections.pools;
-using com.nordevo.fw.unity.loader;
 using com.nordevo.fw.unity.model;
 using com.nordevo.fw.unity.notif;
 using com.nordevo.fw.unity.utils.parsing;

@@ -8,14 +8,10 @@ using System.Collections.Generic;
 using com.nordevo.project.phonefight.model.footer;
 using com.nordevo.project.phonefight.model.item;
 using com.nordevo.project.phonefight.model.item.dto;
-using com.nordevo.project.phonefight.model.item.dto.category;
-using com.nordevo.project.phonefight.model.player;
-using com.nordevo.project.phonefight.model.state.concretestate;
 using com.nordevo.project.phonefight.model.gainandloss;
 using com.nordevo.project.phonefight.utils;
 using com.nordevo.project.phonefight.view.components;
 using com.nordevo.project.phonefight.notif;
-using com.nordevo.project.phonefight.view.ui.utils;
 using com.nordevo.project.phonefight.view.shared;
 using com.nordevo.project.phonefight.view.ui.shop;
 using com.nordevo.project.phonefight.view.components.notifs;
@@ -24,7 +20,6 @@ using com.nordevo.project.phonefight.view.ui.popup;
 using com.nordevo.fw.unity.@file;
 using com.nordevo.fw.unity.model;
 using com.nordevo.fw.unity.collections.pools;
-using com.nordevo.fw.unity.display.asset;
 using com.nordevo.fw.unity.utils;
 
 

@@ -9,13 +9,9 @@ using com.nordevo.project.phonefight.utils;
 using com.nordevo.project.phonefight.model.footer;
 using com.nordevo.project.phonefight.model.item;
 using com.nordevo.project.phonefight.model.item.dto;
-using com.nordevo.project.phonefight.model.item.dto.category;
-using com.nordevo.project.phonefight.model.player;
-using com.nordevo.project.phonefight.model.state.concretestate;
 using com.nordevo.project.phonefight.model.gainandloss;
 using com.nordevo.project.phonefight.view.components;
 using com.nordevo.project.phonefight.notif;
-using com.nordevo.project.phonefight.view.ui.utils;
 using com.nordevo.project.phonefight.view.shared;
 using com.nordevo.project.phonefight.view.ui.shop;
 using com.nordevo.project.phonefight.view.components.notifs;
@@ -23,9 +19,6 @@ using com.nordevo.project.phonefight.view.ui.popup;
 using com.nordevo.fw.unity.file;
 using com.nordevo.fw.unity.utils;
 
-using com.nordevo.project.phonefight.user;
-using com.nordevo.project.phonefight.model.missionEconomy;
-using com.nordevo.project.phonefight.exception;
 
 namespace com.nordevo.project.phonefight.view.ui.smartfooter.footers
 {

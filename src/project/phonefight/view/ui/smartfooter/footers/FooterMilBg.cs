@@ -5,7 +5,6 @@ using com.nordevo.fw.unity.view.display;
 using com.nordevo.fw.unity.file;
 using com.nordevo.fw.unity.notif;
 using com.nordevo.fw.unity.utils;
-using com.nordevo.fw.unity.display.asset;
 
 using com.nordevo.project.phonefight.view.components;
 

@@ -1,7 +1,5 @@
 using com.nordevo.fw.unity.view.display;
 using com.nordevo.fw.unity.notif;
-using com.nordevo.fw.unity.view.display.colors;
-using com.nordevo.fw.unity.view.display.fonts;
 using com.nordevo.fw.unity.collections.pools;
 using com.nordevo.fw.unity.utils;
 using com.nordevo.fw.unity.tween;

@@ -4,13 +4,10 @@ using com.nordevo.fw.unity.utils;
 using com.nordevo.fw.unity.tween;
 using com.nordevo.fw.unity.tween.easing;
 using com.nordevo.fw.unity.model;
-using com.nordevo.fw.unity.display.asset;
 using com.nordevo.fw.unity.geom;
-using com.nordevo.fw.unity.model.constants;
 
 using com.nordevo.project.phonefight.view.components;
 using com.nordevo.project.phonefight.model.footer.impl;
-using com.nordevo.project.phonefight.manager.impl;
 
 using com.nordevo.fw.unity.collections.pools;
 using com.nordevo.fw.unity.view.display.materials;

@@ -8,10 +8,8 @@ using com.nordevo.fw.unity.view.display;
 using com.nordevo.fw.unity.collections.pools;
 using com.nordevo.fw.unity.notif;
 using com.nordevo.fw.unity.utils;
-using com.nordevo.fw.unity.display.asset;
 using com.nordevo.project.phonefight.view.components;
 
-using com.nordevo.fw.unity.model.constants;
 
 using com.nordevo.fw.unity.view.display.materials;
 using com.nordevo.project.phonefight.enums;

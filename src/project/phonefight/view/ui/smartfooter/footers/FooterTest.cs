@@ -1,6 +1,4 @@
 using com.nordevo.fw.unity.view.display;
-using com.nordevo.fw.unity.view.display.fonts;
-using com.nordevo.fw.unity.read;
 using com.nordevo.fw.unity.collections.pools;
 using com.nordevo.fw.unity.utils;
 using com.nordevo.fw.unity.notif;
@@ -8,10 +6,8 @@ using com.nordevo.fw.unity.tween;
 using com.nordevo.fw.unity.model;
 using com.nordevo.fw.unity.@file;
 
-using com.nordevo.project.phonefight.view.ui.utils;
 using com.nordevo.project.phonefight.view.shared;
 using com.nordevo.project.phonefight.utils;
-using com.nordevo.project.phonefight.model.state.concretestate;
 using com.nordevo.project.phonefight.notif;
 using com.nordevo.project.phonefight.view.ui.shop;
 using com.nordevo.project.phonefight.view.components;

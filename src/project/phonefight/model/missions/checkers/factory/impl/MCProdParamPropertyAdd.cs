@@ -1,9 +1,8 @@
 using System;
 using System.Collections;
 
-using MainScene;
+using static com.nordevo.project.phonefight.MainScene;
 using com.nordevo.fw.unity.utils;
-using com.nordevo.project.phonefight.model.config;
 
 namespace com.nordevo.project.phonefight.model.missions.checkers.factory.impl
 {

@@ -1,6 +1,5 @@
 using com.nordevo.fw.unity.view.display;
 using com.nordevo.fw.unity.tween;
-using com.nordevo.project.phonefight.assets;
 using com.nordevo.project.phonefight.view.ui.mobis.faces.skeletons;
 using UnityEngine;
 using com.nordevo.project.phonefight.tween.commands;

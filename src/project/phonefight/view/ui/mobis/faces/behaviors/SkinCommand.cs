@@ -1,10 +1,7 @@
 using com.nordevo.fw.unity.tween;
 using com.nordevo.fw.unity.tween.easing;
-using com.nordevo.fw.unity.tween.manager;
 using com.nordevo.fw.unity.utils;
 using com.nordevo.fw.unity.view.display;
-using com.nordevo.fw.unity.view.display.impl;
-using com.nordevo.fw.unity.xml;
 using ICSharpCode.SharpZipLib.Zip;
 using UnityEngine;
 using com.nordevo.project.phonefight.view.ui.mobis.faces.skeletons.anchors;

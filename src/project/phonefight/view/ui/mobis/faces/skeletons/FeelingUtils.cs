@@ -1,4 +1,3 @@
-using com.nordevo.project.phonefight.view.character.mob;
 
 namespace com.nordevo.project.phonefight.view.ui.mobis.faces.skeletons
 

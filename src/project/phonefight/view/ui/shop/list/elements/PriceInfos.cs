@@ -6,15 +6,11 @@ using com.nordevo.fw.unity.utils;
 using com.nordevo.fw.unity.view;
 using com.nordevo.fw.unity.view.display;
 using com.nordevo.fw.unity.view.display.materials;
-using com.nordevo.fw.unity.text;
-using com.nordevo.fw.unity.threed;
 using com.nordevo.fw.unity.collections.pools;
 
-using com.nordevo.project.phonefight.managers;
 using com.nordevo.project.phonefight.utils;
 using com.nordevo.project.phonefight.view.components;
 using com.nordevo.project.phonefight.view.shared;
-using com.nordevo.project.phonefight.model.purchase.item;
 using com.nordevo.project.phonefight.model.shop;
 using com.nordevo.project.phonefight.model.purchase;
 

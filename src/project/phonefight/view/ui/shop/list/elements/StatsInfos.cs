@@ -7,13 +7,9 @@ using com.nordevo.fw.unity.utils;
 using com.nordevo.fw.unity.view;
 using com.nordevo.fw.unity.view.display;
 using com.nordevo.fw.unity.view.display.materials;
-using com.nordevo.fw.unity.text;
-using com.nordevo.fw.unity.threed;
 using com.nordevo.fw.unity.collections.pools;
-using com.nordevo.project.phonefight.managers;
 using com.nordevo.project.phonefight.utils;
 using com.nordevo.project.phonefight.model.gainandloss;
-using com.nordevo.project.phonefight.model.improvement;
 using com.nordevo.project.phonefight.enums;
 
 namespace com.nordevo.project.phonefight.view.ui.shop.list.elements

@@ -1,10 +1,7 @@
 using com.nordevo.fw.unity.tween;
-using com.nordevo.project.phonefight.view.ui.elements;
 using com.nordevo.project.phonefight.view.ui.mobis.faces.behaviors;
-using com.nordevo.project.phonefight.view.ui.mobis.faces.elements;
 using com.nordevo.project.phonefight.view.ui.mobis.faces.skeletons.anchors;
 using com.nordevo.project.phonefight.utils;
-using com.nordevo.project.phonefight.view.ui.pages.screens;
 
 namespace com.nordevo.project.phonefight.view.ui.mobis.faces.behaviors.types
 {

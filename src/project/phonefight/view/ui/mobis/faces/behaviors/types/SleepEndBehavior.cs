@@ -1,6 +1,5 @@
 using UnityEngine;
 using com.nordevo.fw.unity.tween;
-using com.nordevo.project.phonefight.view.ui.mobis.faces.skeletons.skins;
 using com.nordevo.project.phonefight.view.ui.mobis.faces.skeletons.anchors;
 using com.nordevo.project.phonefight.view.ui.mobis.faces.behaviors;
 using com.nordevo.project.phonefight.utils;
