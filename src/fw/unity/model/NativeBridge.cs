@@ -71,7 +71,7 @@ namespace com.nordevo.fw.unity.model
             this.Scene.Framer.DeferCallForNextFrame(this.ProcessIos);
         }
 
-        public void ProcessAndroid(Notif n)
+        public void ProcessAndroid(Notif n = null)
         {
             this.Scene.Framer.CancelDeferedCall(this.ProcessAndroid);
             if (aCalls.Count < 1) return;
@@ -87,7 +87,7 @@ namespace com.nordevo.fw.unity.model
             JNI.CallVoidMethod(this.JavaClass, this.getActivityCacheDir, JNI.NewStringUTF(s));
         }
 
-        public void ProcessIos(Notif n)
+        public void ProcessIos(Notif n = null)
         {
             this.Scene.Framer.CancelDeferedCall(this.ProcessIos);
             if (aCalls.Count < 1) return;

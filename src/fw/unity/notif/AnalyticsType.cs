@@ -6,6 +6,7 @@ namespace com.nordevo.fw.unity.notif
 	public enum AnalyticsType
 	{
 		SimpleEvent,
+		Event = SimpleEvent, // name CmdSendAnalytics uses for a simple event
 		TimedEventStart,
 		TimedEventEnd,
 		ErrorEvent,

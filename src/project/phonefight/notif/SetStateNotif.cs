@@ -21,13 +21,13 @@ namespace com.nordevo.project.phonefight.notif
         }
 
         /// <summary>
-        /// Every two-argument call lands here, so a string second argument becomes StateParam, not
-        /// StateID. For example, ("T", "menu") gives a null StateID.
+        /// A set-state notif names its state with the second argument; other types carry it as
+        /// their param (e.g. the action id of a view lock).
         /// </summary>
         public SetStateNotif(string type, object param) : base(type, true)
         {
-            this.StateID = null;
-            this.StateParam = param;
+            if (type == NTF_CMD_SET_STATE) this.StateID = param as string;
+            else this.StateParam = param;
         }
 
         public SetStateNotif(string type) : base(type, true)

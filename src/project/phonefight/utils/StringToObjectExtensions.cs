@@ -33,7 +33,7 @@ namespace com.nordevo.project.phonefight.utils
 			}
 		}
 
-		static public void Localize( Hashtable ht)
+		static public void Localize( this Hashtable ht)
 		{
 			aHtsToLocalize = new List<KeyValuePair<string,Hashtable>>();
 			aHtsToCurrencize = new List<KeyValuePair<string, Hashtable>>();
@@ -106,7 +106,7 @@ namespace com.nordevo.project.phonefight.utils
 		/// number based on the player's level. For example, with level 4,
 		/// "&lt;{LEVEL}*2;min:10&gt;" gives 10, since 8 is raised to the minimum of 10.
 		/// </summary>
-		static public void Evaluate( Hashtable ht)
+		static public void Evaluate( this Hashtable ht)
 		{
 			htHtsToEvaluate = new Hashtable();
 			_evaluate(ht);

@@ -175,7 +175,7 @@ namespace com.nordevo.project.phonefight.model.assets
 				{
 					return new SpriteAssetID("shared_icon_affection_mini", "shared");
 				}
-				else if (a.NeedType == CareNeed.Type.FEED)
+				else if (a.NeedType == CareNeed.Type.FEEDING)
 				{
 					return new SpriteAssetID("shared_icon_feeding_mini", "shared");
 				}

@@ -7,6 +7,7 @@ using com.nordevo.fw.unity.utils.parsing;
 using com.nordevo.project.phonefight.model.time;
 using com.nordevo.project.phonefight.model.skills;
 using com.nordevo.project.phonefight.notif;
+using com.nordevo.fw.unity.file;
 
 namespace com.nordevo.project.phonefight.model.care {
 	/// <summary>

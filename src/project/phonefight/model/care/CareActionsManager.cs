@@ -919,7 +919,7 @@ namespace com.nordevo.project.phonefight.model.care
 							_newActions.Add(ca);
 						}
 					}
-					if (ca.InGameType != CareActionDto.InGameCareActionType.NONE)
+					if (ca.InGameType != CareActionDto.InGameCareActionType.None)
 					{
 						dInGameTypeActions.Add(ca.InGameType.ToString(), ca);
 					}
@@ -929,7 +929,7 @@ namespace com.nordevo.project.phonefight.model.care
 				{
 					CareActionDto dejaCa = dActionsByID[ca.ID];
 					dejaCa.UpdateDataWithCareAction(ca);
-					if (dejaCa.InGameType != CareActionDto.InGameCareActionType.NONE)
+					if (dejaCa.InGameType != CareActionDto.InGameCareActionType.None)
 					{
 						dInGameTypeActions.Add(dejaCa.InGameType.ToString(), dejaCa);
 					}

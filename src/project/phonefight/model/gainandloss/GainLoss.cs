@@ -788,7 +788,7 @@ namespace com.nordevo.project.phonefight.model.gainandloss
 			return res;
 		}
 
-		public virtual bool Execute (Notif n)
+		public virtual bool Execute (Notif n = null)
 		{
 			bool reeach = true;
 			// A random item or skin is first resolved to a concrete unowned pick, and fails when

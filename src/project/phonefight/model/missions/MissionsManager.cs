@@ -661,8 +661,8 @@ namespace com.nordevo.project.phonefight.model.missions
 
 
 
-		DbManager dbManager { get { return Scene.DbManager; } }
-		MobiState mobiState { get { return Scene.MobiManager.MobiState; } }
+		DbManager dbManager { get { return MainScene.Scene.DbManager; } }
+		MobiState mobiState { get { return MainScene.Scene.MobiManager.MobiState; } }
 
 
 

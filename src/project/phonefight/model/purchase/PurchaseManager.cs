@@ -141,8 +141,8 @@ namespace com.nordevo.project.phonefight.model.purchase
 			this.nb.AddNotifListener("onRevenueActionResult", this.onNativeCallResult);
 
 			if (price is WatchVideoPrice) {
-				this.MainScene.Scene.SoundManager.SwitchBgVolOff(); //must switch bg music off, because unity stops the music while playing video
-				if (this.MainScene.Scene.VideoCohortsManager.IsVideoAvailable == false) {
+				MainScene.Scene.SoundManager.SwitchBgVolOff(); //must switch bg music off, because unity stops the music while playing video
+				if (MainScene.Scene.VideoCohortsManager.IsVideoAvailable == false) {
 					this.onNativeCallResult(new JsonNotif("onRevenueActionResult", false, @"{""success"":false, ""result"":{""id"":""INT_ERR_ID__NOT_ENOUGH_CASH_VIDEO"", ""code"":-1}}"));
 					return;
 				}
@@ -163,9 +163,9 @@ namespace com.nordevo.project.phonefight.model.purchase
 		private void onNativeCallResult(Notif n) {
 
 			string jsonData = (n as JsonNotif).JsonData;
-			Hashtable ht = this.MainScene.Scene.JsonParser.DecodeToHashtable(jsonData);
+			Hashtable ht = MainScene.Scene.JsonParser.DecodeToHashtable(jsonData);
 
-			this.MainScene.Scene.SoundManager.SwitchBgVolOn();
+			MainScene.Scene.SoundManager.SwitchBgVolOn();
 
 			this.Scene.DispatchNotif(new SetStateNotif("NTF_CMD_UNLOCK_VIEW_FOR_ACTION_ID", "PurchaseManager_AsyncPricePurchase"));
 
@@ -201,14 +201,14 @@ namespace com.nordevo.project.phonefight.model.purchase
 			}
 
 			if (purchasable.Price is WatchVideoPrice) {
-				this.MainScene.Scene.VideoCohortsManager.IncrementWatchedVideosNumToday();
+				MainScene.Scene.VideoCohortsManager.IncrementWatchedVideosNumToday();
 				AnalyticsNotif analyticsNotif = new AnalyticsNotif();
 				analyticsNotif.InitSimpleEvent("VideoView");
 				this.Scene.DispatchNotif(analyticsNotif);
 			}
 
 			// -------- Purchase handling
-			MobiState ms = this.MainScene.Scene.MobiManager.MobiState;
+			MobiState ms = MainScene.Scene.MobiManager.MobiState;
 			IPrice price = purchasable.Price;
 			if (price is InAppPurchasePrice) {
 				bool success = true;
@@ -217,7 +217,7 @@ namespace com.nordevo.project.phonefight.model.purchase
 
 				if (this.Scene.Config.EnvIsAndroid) {
 					do {
-						MobiManager m = this.MainScene.Scene.MobiManager;
+						MobiManager m = MainScene.Scene.MobiManager;
 						if (m == null) { break; };
 						MobiDto mDto = m.Dto;
 						if (mDto == null) { break; };
@@ -235,7 +235,7 @@ namespace com.nordevo.project.phonefight.model.purchase
 							break;
 						}
 
-						string token = this.MainScene.Scene.DbManager.GameSettings.GetString("token");
+						string token = MainScene.Scene.DbManager.GameSettings.GetString("token");
 
 						if (token == null){
 							success = false;
@@ -258,7 +258,7 @@ namespace com.nordevo.project.phonefight.model.purchase
 
 						string signDataJson = @"{""sku"":""" + sku.ToLower() + @""",""stamp"":""" + purchTime + @""",""mid"":""" + purchMid + @""",""purchInd"":" + purchInd + "}" ;
 			
-						if (this.MainScene.Scene.Enc.VerifySign(signDataJson, token, sign) == false){
+						if (MainScene.Scene.Enc.VerifySign(signDataJson, token, sign) == false){
 							success = false;
 							pbError = @"verify sign";
 							jsonErrorReport = @"{""error"":""" + pbError + @""",""sku"":""" + ht[@"productId"] + @""",""payload"":""" + ht[@"receipt"] + @"""}";
@@ -279,7 +279,7 @@ namespace com.nordevo.project.phonefight.model.purchase
 				this.Scene.DispatchNotif(notif);
 
 				if (this.Scene.Config.EnvIsAndroid) {
-					Hashtable ht2 = success == true ? new Hashtable() : this.MainScene.Scene.JsonParser.DecodeToHashtable(jsonErrorReport);
+					Hashtable ht2 = success == true ? new Hashtable() : MainScene.Scene.JsonParser.DecodeToHashtable(jsonErrorReport);
 					//we add the original json if existing (sended by ios) else we add the payload (which can be null?)
 					if (ht[@"originalJson"] != null) { ht2.Add(@"originalJson", ht[@"originalJson"]); } 
 					else if (ht[@"receipt"] != null && !ht2.ContainsKey(@"payload")) { ht2.Add(@"payload", ht[@"receipt"]); } //In case of an error which already adds the 'payload' we do not want to duplicate it AddInAppPurchaseReceipt() will add it if not existing
@@ -330,7 +330,7 @@ namespace com.nordevo.project.phonefight.model.purchase
 
 			bool mustSavePref = false;
 
-			PPHelper ppH = this.MainScene.Scene.PPHelper;
+			PPHelper ppH = MainScene.Scene.PPHelper;
 
 			string IAP_CURINDS = ppH.GetStringSafe("MIL_MM_IAP_CURINDS", 6, "[]");
 			ArrayList cInds = jsonParser.DecodeToArrayList(IAP_CURINDS);
@@ -411,7 +411,7 @@ namespace com.nordevo.project.phonefight.model.purchase
 		}
 
 		private NativeBridge nb {
-			get { return this.MainScene.Scene.NativeBridge; }
+			get { return MainScene.Scene.NativeBridge; }
 		}
 		
 		
@@ -455,7 +455,7 @@ namespace com.nordevo.project.phonefight.model.purchase
 					return;
 				} if (p is CareActionDto) {
 					//because all careaction are models and in this case, they must be purchased not pushed, unless when in interscene (showurgentmessage)
-					this.MainScene.Scene.CareActionsManager.________________________registerCareAction(p as CareActionDto);
+					MainScene.Scene.CareActionsManager.________________________registerCareAction(p as CareActionDto);
 				}
 
 			}
@@ -525,7 +525,7 @@ namespace com.nordevo.project.phonefight.model.purchase
 		private List<string> rewardsToProcess;
 
 		private IStringToObject jsonParser {
-			get { return this.MainScene.Scene.JsonParser; }
+			get { return MainScene.Scene.JsonParser; }
 		}
 
 		private void loadRewardsToProcess() {

@@ -221,7 +221,7 @@ namespace com.nordevo.project.phonefight.model.skins
 		/// "old" holds assets only this skin uses, "new" holds assets only the other skin uses;
 		/// shared ones appear in neither.
 		/// </summary>
-		public Hashtable CompareAssetsIdsWith(SkinDescription otherSkin)
+		public Dictionary<string, object> CompareAssetsIdsWith(SkinDescription otherSkin)
 		{
 			List<string> mine = this.GetAllSkinItemsAssetsIdsBigUnique();
 			List<string> others = otherSkin.GetAllSkinItemsAssetsIdsBigUnique();
@@ -237,7 +237,7 @@ namespace com.nordevo.project.phonefight.model.skins
 				if(mine.Contains(s)) continue;
 				diffNew.Add(s);
 			}
-			Hashtable result = new Hashtable();
+			Dictionary<string, object> result = new Dictionary<string, object>();
 			result.Add("new", diffNew);
 			result.Add("old", diffOld);
 			return result;

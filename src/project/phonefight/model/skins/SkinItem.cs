@@ -366,6 +366,26 @@ namespace com.nordevo.project.phonefight.model.skins {
 			return true;
 		}
 		
+		public string				ToServerJson() {
+			return this.jsonParser.EncodeHashtable(this.ToServerHashtable());
+		}
+
+		/// <summary>
+		/// The inverse of FromServerHashtable, with the server keys.
+		/// </summary>
+		public Hashtable			ToServerHashtable() {
+			Hashtable ht = new Hashtable();
+			ht.Add("id", this.id);
+			ht.Add("cat", this.categoryId);
+			ht.Add("ra", this.ranking);
+			ht.Add("rs", this.rarityScore);
+			ht.Add("ulvl", this.unlockingLevel);
+			if(this.spriteAssetIdGrouped != null) {
+				ht.Add("spriteAssetIdGrouped", this.spriteAssetIdGrouped.AssetID);
+			}
+			return ht;
+		}
+		
 		public void debug(string m) {
 			DebugUtils.Channel ("jordan").Log ("SkinItem : " + m);
 		}

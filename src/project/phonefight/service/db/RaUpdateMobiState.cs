@@ -28,7 +28,7 @@ namespace com.nordevo.project.phonefight.service.db
 			// Stats are sent only when the key exists; the key is deleted only after a successful
 			// result, so after an error they are sent again next time.
 			if (mainScene.PPHelper.HasKey("stats_sessions")){
-				returnValues.Add("stats_sessions",MainScene.Scene.JsonParser.DecodeToHashtable(mainScene.PPHelper.GetStringSafe("stats_sessions")));
+				returnValues.Add("stats_sessions",MainScene.Scene.JsonParser.DecodeToHashtable(mainScene.PPHelper.GetStringSafe("stats_sessions", 1)));
 			}
 			return returnValues;
 		}

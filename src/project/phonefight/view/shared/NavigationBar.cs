@@ -219,7 +219,7 @@ namespace com.nordevo.project.phonefight.view.shared
 			Y = YZero;
 		}
 
-		public void Lock( bool isLocked )
+		public void Lock( bool isLocked = true )
 		{
 			if( isLocked ){
 				btBack.Deactivate();

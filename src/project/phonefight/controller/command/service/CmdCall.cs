@@ -5,6 +5,7 @@ using com.nordevo.project.phonefight.notif;
 using com.nordevo.project.phonefight.model.service;
 using static com.nordevo.fw.unity.model.ServerCallsManager;
 using com.nordevo.project.phonefight.model.db;
+using com.nordevo.fw.unity.model;
 
 namespace com.nordevo.project.phonefight.controller.command.service {
 	public class CmdCall : fw.unity.controller.command.impl.Command {

@@ -122,7 +122,7 @@ namespace com.nordevo.project.phonefight.controller.command.user
         {
             if (fight == null)
                 return;
-            DistantMobiDescription opponentDto = mMobis.GetMobiDetails(fight.OpponentMID);
+            DistantMobiDescription opponentDto = mMobis.GetMobiDetails(fight.OpponentMID, true);
             if (opponentDto == null)
                 return;
 

@@ -31,7 +31,7 @@ namespace com.nordevo.project.phonefight.controller.command.user
             {
                 return false;
             }
-            else if (mGeo.Status == GeolocManager.GeoStatus.NotDetermined)
+            else if (mGeo.Status == GeolocManager.GeoStatus.None)
             {
                 // Not determined yet: an explanatory popup comes before the system prompt, so the
                 // player knows why it is asked.

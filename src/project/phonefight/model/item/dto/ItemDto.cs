@@ -308,6 +308,44 @@ namespace com.nordevo.project.phonefight.model.item.dto
 			return true;
 		}
 
+		public string ToServerJson()
+		{
+			return this.jsonParser.EncodeHashtable(this.ToServerHashtable());
+		}
+
+		/// <summary>
+		/// The inverse of FromServerHashtable, with the same short keys.
+		/// </summary>
+		public Hashtable ToServerHashtable()
+		{
+			Hashtable ht = new Hashtable();
+			ht["i"] = id; ht["ei"] = encryptedId; ht["n"] = name; ht["d"] = desc; ht["s"] = subtitle;
+			ht["f"] = familiyId; ht["c"] = categoryId; ht["directPurchase"] = isDirectPurchase;
+			ht["uaid"] = useAnimId; ht["iaid"] = impactAnimId; ht["usid"] = useSoundId; ht["isid"] = impactSoundId;
+			ht["nw"] = isNew; ht["g"] = isGold; ht["st"] = isSelfTargeted; ht["fx"] = hasSpecialEffect;
+			ht["ran"] = ranking; ht["rar"] = rarityScore; ht["ulvl"] = unlockingLevel;
+			if (spriteAssetIdBig != null) ht["sab"] = spriteAssetIdBig.ToHashtable();
+			if (spriteAssetIdMedium != null) ht["sam"] = spriteAssetIdMedium.ToHashtable();
+			if (spriteAssetIdGrouped != null) ht["sag"] = spriteAssetIdGrouped.ToHashtable();
+			ht["pe"] = effectsToHashtable(permanentEffects);
+			ht["ue"] = effectsToHashtable(useEffects);
+			if (price != null) ht["p"] = PurchaseUtilities.GetPriceHashtable(price);
+			if (promoPrice != null) ht["pp"] = PurchaseUtilities.GetPriceHashtable(promoPrice);
+			return ht;
+		}
+
+		private static Hashtable effectsToHashtable(List<GainLoss> effects)
+		{
+			Hashtable ht = new Hashtable();
+			if (effects == null) return ht;
+			foreach (GainLoss gl in effects)
+			{
+				string key = gl.TargetPropId == "state.RealPower" ? "f" : gl.TargetPropId == "state.RealAgility" ? "a" : gl.TargetPropId == "state.RealIntelligence" ? "i" : "d";
+				ht[key] = gl.GainValue;
+			}
+			return ht;
+		}
+
 		#region debug
 		public void debug(string m)
 		{

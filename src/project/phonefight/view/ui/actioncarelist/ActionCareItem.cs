@@ -180,7 +180,7 @@ namespace com.nordevo.project.phonefight.view.ui.actioncarelist {
 					eventData.Add("InGameType", action.InGameType.ToString());
 					analytics.InitSimpleEvent("CarePopupView", eventData);
 					MainScene.Scene.DispatchNotif(analytics);
-					if (action.InGameType != ActionCareInGameType.NONE) {
+					if (action.InGameType != CareActionDto.InGameCareActionType.None) {
 						analytics = new AnalyticsNotif();
 						analytics.InitSimpleEvent("CarePopupView" + action.InGameType.ToString(), eventData);
 						MainScene.Scene.DispatchNotif(analytics);
@@ -207,7 +207,7 @@ namespace com.nordevo.project.phonefight.view.ui.actioncarelist {
 					onHelpUp(null);
 					return;
 				}
-				if(action.InGameType != ActionCareInGameType.NONE){
+				if(action.InGameType != CareActionDto.InGameCareActionType.None){
 					// In-game actions may be handled by the manager, which reports whether a popup
 					// took over.
 					var shouldPopup = manager.ProcessInGameCareAction(action.InGameType);

@@ -4,6 +4,7 @@ using com.nordevo.fw.unity.tween;
 using com.nordevo.fw.unity.notif;
 using com.nordevo.fw.unity.collections.pools;
 using com.nordevo.project.phonefight.utils;
+using UnityEngine;
 
 namespace com.nordevo.project.phonefight.view.ui.awakening
 {

@@ -467,14 +467,14 @@ namespace com.nordevo.project.phonefight.view.ui.awakening {
 		private void tryUpdate() {
 			debug ("try update");
 			StartLoadingAnim();
-			dbSynchroManager.AddNotifListener(DbSynchroManager.ON_PROCESS_START, onDbSynchroNotif);
-			dbSynchroManager.AddNotifListener(DbSynchroManager.ON_PROCESS_END_WITH_SUCCESS, onDbSynchroNotif);
-			dbSynchroManager.AddNotifListener(DbSynchroManager.ON_PROCESS_END_WITH_FATAL_ERROR, onDbSynchroNotif);
-			dbSynchroManager.AddNotifListener(DbSynchroManager.ON_PROCESS_END_WITH_ERROR, onDbSynchroNotif);
-			dbSynchroManager.AddNotifListener(DbSynchroManager.ON_DOWNLOAD_START, onDbSynchroNotif);
-			dbSynchroManager.AddNotifListener(DbSynchroManager.ON_DOWNLOAD_PROGRESS, onDbSynchroNotif);
-			dbSynchroManager.AddNotifListener(DbSynchroManager.ON_DOWNLOAD_SUCCESS, onDbSynchroNotif);
-			dbSynchroManager.AddNotifListener(DbSynchroManager.ON_DOWNLOAD_ERROR, onDbSynchroNotif);
+			dbSynchroManager.AddNotifListener(DbSynchroNotif.ON_PROCESS_START, onDbSynchroNotif);
+			dbSynchroManager.AddNotifListener(DbSynchroNotif.ON_PROCESS_END_WITH_SUCCESS, onDbSynchroNotif);
+			dbSynchroManager.AddNotifListener(DbSynchroNotif.ON_PROCESS_END_WITH_FATAL_ERROR, onDbSynchroNotif);
+			dbSynchroManager.AddNotifListener(DbSynchroNotif.ON_PROCESS_END_WITH_ERROR, onDbSynchroNotif);
+			dbSynchroManager.AddNotifListener(DbSynchroNotif.ON_DOWNLOAD_START, onDbSynchroNotif);
+			dbSynchroManager.AddNotifListener(DbSynchroNotif.ON_DOWNLOAD_PROGRESS, onDbSynchroNotif);
+			dbSynchroManager.AddNotifListener(DbSynchroNotif.ON_DOWNLOAD_SUCCESS, onDbSynchroNotif);
+			dbSynchroManager.AddNotifListener(DbSynchroNotif.ON_DOWNLOAD_ERROR, onDbSynchroNotif);
 			dbSynchroManager.Synchronize();
 		}
 		
@@ -514,9 +514,9 @@ namespace com.nordevo.project.phonefight.view.ui.awakening {
 			DbSynchroNotif dbSynchroNotif = ntf as DbSynchroNotif;
 			debug(dbSynchroNotif.Type);
 			
-			if (dbSynchroNotif.Type == DbSynchroManager.ON_PROCESS_START) {
+			if (dbSynchroNotif.Type == DbSynchroNotif.ON_PROCESS_START) {
 				return;
-			} else if (dbSynchroNotif.Type == DbSynchroManager.ON_PROCESS_END_WITH_SUCCESS) {
+			} else if (dbSynchroNotif.Type == DbSynchroNotif.ON_PROCESS_END_WITH_SUCCESS) {
 				// On success and fatal error all synchro listeners are removed before the prompt,
 				// so a retry through tryUpdate can register them again without duplicates.
 				removeAllDbSynchroManagerNotifListeners();
@@ -531,10 +531,10 @@ namespace com.nordevo.project.phonefight.view.ui.awakening {
 				DispatchNotif(new SmartFaceNotif(SmartFaceNotif.NTF_CMD_SMART_FACE, smartFaceParam));
 				
 				
-			} else if (dbSynchroNotif.Type == DbSynchroManager.ON_DOWNLOAD_PROGRESS) {
+			} else if (dbSynchroNotif.Type == DbSynchroNotif.ON_DOWNLOAD_PROGRESS) {
 				// Progress is taken as a fraction: 0.456 is shown as "46 %".
 				loader.Text = Math.Round ((double)(dbSynchroNotif.Progress*100)) + " %";
-			} else if (dbSynchroNotif.Type == DbSynchroManager.ON_PROCESS_END_WITH_FATAL_ERROR) {
+			} else if (dbSynchroNotif.Type == DbSynchroNotif.ON_PROCESS_END_WITH_FATAL_ERROR) {
 				removeAllDbSynchroManagerNotifListeners();
 				EndLoadingAnim();
 				SmartFaceParam smartFaceParam = new SmartFaceParam ();
@@ -548,14 +548,14 @@ namespace com.nordevo.project.phonefight.view.ui.awakening {
 		}
 		
 		private void removeAllDbSynchroManagerNotifListeners() {
-			dbSynchroManager.RemoveNotifListener(DbSynchroManager.ON_PROCESS_START, onDbSynchroNotif);
-			dbSynchroManager.RemoveNotifListener(DbSynchroManager.ON_PROCESS_END_WITH_SUCCESS, onDbSynchroNotif);
-			dbSynchroManager.RemoveNotifListener(DbSynchroManager.ON_PROCESS_END_WITH_FATAL_ERROR, onDbSynchroNotif);
-			dbSynchroManager.RemoveNotifListener(DbSynchroManager.ON_PROCESS_END_WITH_ERROR, onDbSynchroNotif);
-			dbSynchroManager.RemoveNotifListener(DbSynchroManager.ON_DOWNLOAD_START, onDbSynchroNotif);
-			dbSynchroManager.RemoveNotifListener(DbSynchroManager.ON_DOWNLOAD_PROGRESS, onDbSynchroNotif);
-			dbSynchroManager.RemoveNotifListener(DbSynchroManager.ON_DOWNLOAD_SUCCESS, onDbSynchroNotif);
-			dbSynchroManager.RemoveNotifListener(DbSynchroManager.ON_DOWNLOAD_ERROR, onDbSynchroNotif);
+			dbSynchroManager.RemoveNotifListener(DbSynchroNotif.ON_PROCESS_START, onDbSynchroNotif);
+			dbSynchroManager.RemoveNotifListener(DbSynchroNotif.ON_PROCESS_END_WITH_SUCCESS, onDbSynchroNotif);
+			dbSynchroManager.RemoveNotifListener(DbSynchroNotif.ON_PROCESS_END_WITH_FATAL_ERROR, onDbSynchroNotif);
+			dbSynchroManager.RemoveNotifListener(DbSynchroNotif.ON_PROCESS_END_WITH_ERROR, onDbSynchroNotif);
+			dbSynchroManager.RemoveNotifListener(DbSynchroNotif.ON_DOWNLOAD_START, onDbSynchroNotif);
+			dbSynchroManager.RemoveNotifListener(DbSynchroNotif.ON_DOWNLOAD_PROGRESS, onDbSynchroNotif);
+			dbSynchroManager.RemoveNotifListener(DbSynchroNotif.ON_DOWNLOAD_SUCCESS, onDbSynchroNotif);
+			dbSynchroManager.RemoveNotifListener(DbSynchroNotif.ON_DOWNLOAD_ERROR, onDbSynchroNotif);
 		}
 
 

@@ -61,7 +61,7 @@ namespace com.nordevo.project.phonefight.view.ui.care
 					                    true,url));			
 		}
 
-		public void Lock(bool isLocked){
+		public void Lock(bool isLocked = true){
 			bt.Lock(isLocked);
 		}
 

@@ -57,7 +57,7 @@ namespace com.nordevo.project.phonefight.view.ui.care
 		/// <summary>
 		/// A locked button is dimmed to 30% and ignores taps; unlocking restores full opacity.
 		/// </summary>
-		public void Lock(bool isLocked)
+		public void Lock(bool isLocked = true)
 		{
 			if (isLocked)
 			{

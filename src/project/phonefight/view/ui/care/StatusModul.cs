@@ -108,7 +108,7 @@ namespace com.nordevo.project.phonefight.view.ui.care
 		/// <summary>
 		/// Locking also stops bg from taking touches, so the status cannot be edited while locked.
 		/// </summary>
-		public void Lock(bool isLocked){
+		public void Lock(bool isLocked = true){
 			if(isLocked){
 				fbBt.Lock(true);
 				bg.Interactive=false;

@@ -1,6 +1,7 @@
 using com.nordevo.fw.unity.view.display;
 using com.nordevo.fw.unity.collections.pools;
 using com.nordevo.fw.unity.utils;
+using com.nordevo.project.phonefight.utils;
 
 namespace com.nordevo.project.phonefight.view.ui.care
 {

@@ -38,7 +38,7 @@ namespace com.nordevo.project.phonefight.view.ui.letterbox
 			// InitializeUI can both call this.
 			if (rect1.width==0) return;
 			if (shRect1!=null) return ;
-			shRect1=Pools.Shape.Create((Material)ColorMaterialManager.GetInstance().GetMaterial(Color.black),rect1.width,rect1.height);
+			shRect1=Pools.Shape.Create(ColorMaterialManager.GetInstance().GetMaterial(Color.black).Mat,rect1.width,rect1.height);
 			shRect1.X=rect1.x;
 			shRect1.Y=rect1.y;
 			shRect1.ForcedZValue=-1490;
@@ -47,7 +47,7 @@ namespace com.nordevo.project.phonefight.view.ui.letterbox
 			shRect1.Interactive=true;
 			AddChild (shRect1);
 
-			shRect2=Pools.Shape.Create((Material)ColorMaterialManager.GetInstance().GetMaterial(Color.black),rect2.width,rect2.height);
+			shRect2=Pools.Shape.Create(ColorMaterialManager.GetInstance().GetMaterial(Color.black).Mat,rect2.width,rect2.height);
 			shRect2.X=rect2.x;
 			shRect2.Y=rect2.y;
 			shRect2.ForcedZValue=-1490;

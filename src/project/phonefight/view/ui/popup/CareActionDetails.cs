@@ -86,7 +86,7 @@ namespace com.nordevo.project.phonefight.view.ui.popup
 					dic.Add("InGameType", action.InGameType.ToString());
 					notifTrack.InitSimpleEvent("CarePopupClickYes", dic);
 					this.DispatchNotif(notifTrack);
-					if(this.action.InGameType != CareActionsType.None)
+					if(this.action.InGameType != CareActionDto.InGameCareActionType.None)
 					{
 						notifTrack = new AnalyticsNotif();
 						notifTrack.InitSimpleEvent("CarePopupClickYes"+this.action.InGameType.ToString(), dic);

@@ -14,6 +14,7 @@ using UnityEngine;
 using com.nordevo.project.phonefight.view.ui.popup;
 using com.nordevo.fw.unity.view;
 using com.nordevo.project.phonefight.model.user;
+using com.nordevo.fw.unity.utils;
 namespace com.nordevo.project.phonefight.view.ui.popup{
 	/// <summary>
 	/// Builds the message body from top to bottom in a fixed order: footer, action button, message,

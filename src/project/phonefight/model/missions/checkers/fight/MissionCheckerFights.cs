@@ -10,6 +10,7 @@ using com.nordevo.project.phonefight.model.skins;
 using com.nordevo.project.phonefight.model.user;
 using com.nordevo.project.phonefight.model.user.dto;
 using com.nordevo.project.phonefight.notif;
+using com.nordevo.project.phonefight.model.missions.checkers.factory;
 
 namespace com.nordevo.project.phonefight.model.missions.checkers.fight
 {

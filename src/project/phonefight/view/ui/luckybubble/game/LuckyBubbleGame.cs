@@ -170,7 +170,7 @@ namespace com.nordevo.project.phonefight.view.ui.luckybubble.game {
 				lose();
 			} else {
 				collectableResults.Add(result);
-				if (result.ResultType == LotteryGainType.Item) {
+				if (result.ResultType == LotteryGainType.Gain) {
 					winGain(result);
 				}else if (result.ResultType == LotteryGainType.Lost) {
 					winNothing();
@@ -340,7 +340,7 @@ namespace com.nordevo.project.phonefight.view.ui.luckybubble.game {
 			//Preload assets for win
 			List<string> assetsIds = new List<string>();
 			for(int i=0, length = results.Count; i<length; i++){
-				if (results[i].ResultType == LotteryGainType.Item) {
+				if (results[i].ResultType == LotteryGainType.Gain) {
 					assetsIds.Add(results[i].Gain.Gain.SpriteAssetIdMedium.AssetID);
 				}
 			}

@@ -3,6 +3,7 @@ using UnityEngine;
 using com.nordevo.project.phonefight.view.components;
 using com.nordevo.fw.unity.collections.pools;
 using com.nordevo.project.phonefight.utils;
+using com.nordevo.project.phonefight.enums;
 
 namespace com.nordevo.project.phonefight.view.ui.fights.infos.ui.elements
 {

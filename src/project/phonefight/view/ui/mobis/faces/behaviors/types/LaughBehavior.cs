@@ -107,7 +107,7 @@ namespace com.nordevo.project.phonefight.view.ui.mobis.faces.behaviors.types
             .Delay(0).Apply(TweenParams.Create().PositionX(MobiDisplay.Get(318)).PositionY(MobiDisplay.Get(365)).OnComplete(new SkinCommand("closed")))
 
             .Delay(0.07f).To(0.1f, TweenParams.Create().PositionX(MobiDisplay.Get(317.95f)).PositionY(MobiDisplay.Get(359.4f)).ScaleX(1.02f))
-            .Delay(0.03f).Apply(TweenParams.Create().PositionY(MobiDisplay.Get(357)).ScaleX(1.1f).ScaleY(0.7f).Rotation(-3).OnComplete(new SkinCommand(SkinCommand.LAUGH)))
+            .Delay(0.03f).Apply(TweenParams.Create().PositionY(MobiDisplay.Get(357)).ScaleX(1.1f).ScaleY(0.7f).Rotation(-3).OnComplete(new SkinCommand(Laugh)))
             .To(0.13f, TweenParams.Create().PositionX(MobiDisplay.Get(307.95f)).PositionY(MobiDisplay.Get(367)).ScaleX(1.05f).ScaleY(0.9f).Rotation(-6))
             .To(0.13f, TweenParams.Create().PositionX(MobiDisplay.Get(321.95f)).PositionY(MobiDisplay.Get(357)).ScaleX(1).ScaleY(1).Rotation(2))
             .To(0.1f, TweenParams.Create().PositionX(MobiDisplay.Get(334.95f)).PositionY(MobiDisplay.Get(369)).ScaleX(1.1f).ScaleY(0.9f).Rotation(6))

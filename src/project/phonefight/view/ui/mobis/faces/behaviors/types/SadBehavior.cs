@@ -44,7 +44,7 @@ namespace com.nordevo.project.phonefight.view.ui.mobis.faces.behaviors.types
              .To(0.1f, TweenParams.Create().PositionY(MobiDisplay.Get(564)).ScaleY(0.94f))
             .Delay(0.03f).Apply(TweenParams.Create().PositionY(MobiDisplay.Get(554)).ScaleY(1).OnComplete(new SkinCommand("closed")))
             .Delay(0.03f).Apply(TweenParams.Create().PositionY(MobiDisplay.Get(556)))
-            .Delay(0.03f).Apply(TweenParams.Create().PositionY(MobiDisplay.Get(564)).ScaleY(0.94f).OnComplete(new SkinCommand(SkinCommand.SAD)))
+            .Delay(0.03f).Apply(TweenParams.Create().PositionY(MobiDisplay.Get(564)).ScaleY(0.94f).OnComplete(new SkinCommand(Sad)))
             .To(0.2f, TweenParams.Create().PositionY(MobiDisplay.Get(569)).ScaleY(1))
             .Delay(0.27f).To(0.17f, TweenParams.Create().PositionY(MobiDisplay.Get(564)).ScaleY(0.94f))
 
@@ -66,7 +66,7 @@ namespace com.nordevo.project.phonefight.view.ui.mobis.faces.behaviors.types
             .To(0.1f, TweenParams.Create().PositionY(MobiDisplay.Get(563.9f)).ScaleY(0.94f))
             .Delay(0.03f).Apply(TweenParams.Create().PositionY(MobiDisplay.Get(554)).ScaleY(1).OnComplete(new SkinCommand("closed")))
             .Delay(0.03f).Apply(TweenParams.Create().PositionY(MobiDisplay.Get(556)))
-            .Delay(0.03f).Apply(TweenParams.Create().PositionY(MobiDisplay.Get(564)).ScaleY(0.94f).OnComplete(new SkinCommand(SkinCommand.SAD)))
+            .Delay(0.03f).Apply(TweenParams.Create().PositionY(MobiDisplay.Get(564)).ScaleY(0.94f).OnComplete(new SkinCommand(Sad)))
             .To(0.2f, TweenParams.Create().PositionY(MobiDisplay.Get(569)).ScaleY(1))
             .Delay(0.27f).To(0.17f, TweenParams.Create().PositionY(MobiDisplay.Get(564)).ScaleY(0.94f))
             .Delay(0.8f).To(0.23f, TweenParams.Create().PositionY(MobiDisplay.Get(568)))
@@ -96,7 +96,7 @@ namespace com.nordevo.project.phonefight.view.ui.mobis.faces.behaviors.types
             .Delay(0).Apply(TweenParams.Create().PositionX(MobiDisplay.Get(318)).PositionY(MobiDisplay.Get(365)).OnComplete(new SkinCommand("closed")))
 
             .To(0.13f, TweenParams.Create().PositionX(MobiDisplay.Get(317.8f)).PositionY(MobiDisplay.Get(370)).ScaleX(1.1f))
-            .Delay(0.03f).Apply(TweenParams.Create().PositionX(MobiDisplay.Get(318)).PositionY(MobiDisplay.Get(364)).OnComplete(new SkinCommand(SkinCommand.SAD)))
+            .Delay(0.03f).Apply(TweenParams.Create().PositionX(MobiDisplay.Get(318)).PositionY(MobiDisplay.Get(364)).OnComplete(new SkinCommand(Sad)))
             .To(0.23f, TweenParams.Create().PositionY(MobiDisplay.Get(372)).ScaleX(1))
             .Delay(0.27f).To(0.2f, TweenParams.Create().PositionY(MobiDisplay.Get(364)).ScaleX(1.1f))
             .Delay(0.77f).To(0.3f, TweenParams.Create().PositionY(MobiDisplay.Get(372)).ScaleX(1))

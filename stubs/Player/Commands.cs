@@ -1,0 +1,133 @@
+// Stand-in for the person holding the phone: typed commands read from standard input.
+using System;
+using System.Collections.Concurrent;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.Globalization;
+using System.IO;
+using System.Threading;
+using UnityEngine;
+
+namespace Player
+{
+	/// <summary>
+	/// wait MS | tap X Y | press X Y | release X Y | type TEXT | tree | quit
+	/// (X Y in screen pixels from the top left). Lines are read on a background thread and
+	/// applied between frames; end of input means quit.
+	/// </summary>
+	public class Commands
+	{
+		public const int TapFrames = 3;
+
+		private readonly ConcurrentQueue<string> lines = new ConcurrentQueue<string>();
+		private readonly Queue<Action> steps = new Queue<Action>();
+		private readonly Stopwatch clock = Stopwatch.StartNew();
+		private long waitUntilMs;
+		private int waitFrames;
+
+		public bool QuitAsked { get; private set; }
+
+		public Commands(TextReader input)
+		{
+			Thread reader = new Thread(() =>
+			{
+				string line;
+				while ((line = input.ReadLine()) != null) lines.Enqueue(line);
+				lines.Enqueue("quit");
+			});
+			reader.IsBackground = true;
+			reader.Name = "command reader";
+			reader.Start();
+		}
+
+		/// <summary>Runs the commands that are due, up to the next wait.</summary>
+		public void ApplyDue()
+		{
+			while (!QuitAsked)
+			{
+				if (waitFrames > 0 || clock.ElapsedMilliseconds < waitUntilMs) return;
+				if (steps.Count > 0)
+				{
+					steps.Dequeue()();
+					continue;
+				}
+				string line;
+				if (!lines.TryDequeue(out line)) return;
+				try
+				{
+					Execute(line);
+				}
+				catch (Exception e)
+				{
+					Console.WriteLine("! " + line + ": " + e.Message);
+				}
+			}
+		}
+
+		public void FrameDone()
+		{
+			if (waitFrames > 0) waitFrames--;
+		}
+
+		public void Execute(string line)
+		{
+			line = line.Trim();
+			if (line.Length == 0 || line.StartsWith("#")) return;
+			Console.WriteLine("> " + line);
+			int sp = line.IndexOf(' ');
+			string cmd = sp < 0 ? line : line.Substring(0, sp);
+			string rest = sp < 0 ? "" : line.Substring(sp + 1);
+			switch (cmd)
+			{
+				case "wait":
+					waitUntilMs = clock.ElapsedMilliseconds + long.Parse(rest.Trim(), CultureInfo.InvariantCulture);
+					break;
+				case "tap":
+				{
+					Vector2 p = point(rest);
+					Input.SimulatePress(p.x, p.y);
+					steps.Enqueue(() => waitFrames = TapFrames);
+					steps.Enqueue(() => Input.SimulateRelease(p.x, p.y));
+					break;
+				}
+				case "press":
+				{
+					Vector2 p = point(rest);
+					Input.SimulatePress(p.x, p.y);
+					break;
+				}
+				case "release":
+				{
+					Vector2 p = point(rest);
+					Input.SimulateRelease(p.x, p.y);
+					break;
+				}
+				case "type":
+				{
+					iPhoneKeyboard kb = iPhoneKeyboard.Current;
+					if (kb == null || !kb.active) Console.WriteLine("! no keyboard open");
+					else kb.Type(rest);
+					break;
+				}
+				case "tree":
+					DisplayTree.Print(Console.Out);
+					break;
+				case "quit":
+					QuitAsked = true;
+					break;
+				default:
+					Console.WriteLine("! unknown command: " + cmd + " (wait MS, tap X Y, press X Y, release X Y, type TEXT, tree, quit)");
+					break;
+			}
+		}
+
+		// Screen pixels from the top left to Unity's mouse coordinates (y up from the bottom).
+		private static Vector2 point(string args)
+		{
+			string[] p = args.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
+			float x = float.Parse(p[0], CultureInfo.InvariantCulture);
+			float y = float.Parse(p[1], CultureInfo.InvariantCulture);
+			return new Vector2(x, Screen.height - y);
+		}
+	}
+}

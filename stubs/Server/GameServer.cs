@@ -1,0 +1,492 @@
+// Stand-in for the game server, the outside party behind the config's ServerCallsUri and PingUri.
+// It is a small HTTP server on 127.0.0.1. It answers the ping, and answers the client's batched
+// remote actions with plain data built from each request.
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.IO;
+using System.IO.Compression;
+using System.Net;
+using System.Net.Sockets;
+using System.Security.Cryptography;
+using System.Text;
+using System.Text.Encodings.Web;
+using System.Text.Json;
+using System.Text.Json.Nodes;
+using System.Threading;
+
+namespace Stubs
+{
+    /// <summary>
+    /// POST /call takes {"query": gzip+base64 of [{"action","callId","param"}], "compressed", "inject"?}
+    /// and returns {"compressed": true, "response": gzip+base64 of [{"success","callId","response"}]}.
+    /// GET /ping answers "pong".
+    /// </summary>
+    public class GameServer
+    {
+        /// <summary>The client clock may be this far from the server's for isOnTime to be true.</summary>
+        public static readonly TimeSpan OnTimeTolerance = TimeSpan.FromMinutes(10);
+
+        private static readonly string[] botNames = { "Bolt", "Pixel", "Nano" };
+        private static readonly JsonSerializerOptions jsonOptions = new JsonSerializerOptions { Encoder = JavaScriptEncoder.UnsafeRelaxedJsonEscaping };
+
+        private class Fighter
+        {
+            public string Mid;
+            public int Power, Resistance, Agility, Intelligence, Level, Life;
+        }
+
+        private class ActionError : Exception
+        {
+            public readonly int Code;
+            public ActionError(int code, string message) : base(message) { Code = code; }
+        }
+
+        private readonly int port;
+        private readonly object sync = new object();
+        // Tokens given by getToken during this run, by mobi id.
+        private readonly Dictionary<string, string> tokens = new Dictionary<string, string>();
+        // The last skin each mobi sent with updateMobiState.
+        private readonly Dictionary<string, JsonNode> skins = new Dictionary<string, JsonNode>();
+        private HttpListener listener;
+        private int fightCount;
+
+        /// <param name="port">Loopback port; 0 picks a free one.</param>
+        public GameServer(int port)
+        {
+            this.port = port;
+        }
+
+        /// <summary>"http://127.0.0.1:&lt;port&gt;/", set by Start.</summary>
+        public string BaseUrl { get; private set; }
+
+        /// <summary>The value for the config's ServerCallsUri.</summary>
+        public string CallsUrl { get { return BaseUrl + "call"; } }
+
+        /// <summary>The value for the config's PingUri.</summary>
+        public string PingUrl { get { return BaseUrl + "ping"; } }
+
+        public void Start()
+        {
+            int p = port;
+            if (p == 0)
+            {
+                TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
+                probe.Start();
+                p = ((IPEndPoint)probe.LocalEndpoint).Port;
+                probe.Stop();
+            }
+            BaseUrl = "http://127.0.0.1:" + p + "/";
+            listener = new HttpListener();
+            listener.Prefixes.Add(BaseUrl);
+            listener.Start();
+            HttpListener l = listener;
+            Thread loop = new Thread(delegate () { serve(l); });
+            loop.IsBackground = true;
+            loop.Name = "GameServer";
+            loop.Start();
+        }
+
+        public void Stop()
+        {
+            if (listener == null) return;
+            listener.Close();
+            listener = null;
+        }
+
+        private void serve(HttpListener l)
+        {
+            while (true)
+            {
+                HttpListenerContext ctx;
+                try
+                {
+                    ctx = l.GetContext();
+                }
+                catch (Exception)
+                {
+                    return; // closed by Stop
+                }
+                ThreadPool.QueueUserWorkItem(delegate { handle(ctx); });
+            }
+        }
+
+        private void handle(HttpListenerContext ctx)
+        {
+            int status = 200;
+            string body;
+            string method = ctx.Request.HttpMethod;
+            string path = ctx.Request.Url.AbsolutePath;
+            try
+            {
+                if (method == "GET" && path == "/ping")
+                {
+                    body = "pong";
+                }
+                else if (method == "POST" && path == "/call")
+                {
+                    string request;
+                    using (StreamReader r = new StreamReader(ctx.Request.InputStream, Encoding.UTF8))
+                    {
+                        request = r.ReadToEnd();
+                    }
+                    body = answerCalls(request);
+                }
+                else
+                {
+                    status = 404;
+                    body = "not found";
+                }
+            }
+            catch (Exception e)
+            {
+                status = 400;
+                body = e.Message;
+            }
+            try
+            {
+                byte[] bytes = Encoding.UTF8.GetBytes(body);
+                ctx.Response.StatusCode = status;
+                ctx.Response.ContentType = status == 200 && path == "/call" ? "application/json" : "text/plain";
+                ctx.Response.ContentLength64 = bytes.Length;
+                ctx.Response.OutputStream.Write(bytes, 0, bytes.Length);
+                ctx.Response.Close();
+            }
+            catch (Exception)
+            {
+                // the client went away
+            }
+        }
+
+        private string answerCalls(string body)
+        {
+            JsonObject request = JsonNode.Parse(body).AsObject();
+            JsonNode query = request["query"];
+            string queryText = null;
+            JsonArray calls;
+            if (query is JsonValue)
+            {
+                queryText = query.GetValue<string>();
+                calls = JsonNode.Parse(Uncompress(queryText)).AsArray();
+            }
+            else
+            {
+                calls = query.AsArray();
+            }
+
+            JsonObject inject = request["inject"] as JsonObject;
+            string injectMid = inject == null ? null : str(inject["mid"]);
+            JsonArray answers = new JsonArray();
+            lock (sync)
+            {
+                bool signed = checkSignature(inject, queryText);
+                foreach (JsonNode node in calls)
+                {
+                    JsonObject call = node.AsObject();
+                    JsonObject answer = new JsonObject();
+                    answer["callId"] = call["callId"] == null ? null : call["callId"].DeepClone();
+                    try
+                    {
+                        // Error 30 makes the client drop its token and ask for a new one.
+                        if (!signed) throw new ActionError(30, "bad signature");
+                        JsonObject param = call["param"] as JsonObject ?? new JsonObject();
+                        string requester = str(param["mid"]) ?? injectMid;
+                        answer["response"] = answerAction(str(call["action"]), param, requester);
+                        answer["success"] = true;
+                    }
+                    catch (Exception e)
+                    {
+                        ActionError ae = e as ActionError;
+                        answer["success"] = false;
+                        answer["response"] = new JsonObject
+                        {
+                            ["errorId"] = ae != null ? ae.Code : 9, // 9: DEFAULT_ERROR
+                            ["errorMessage"] = e.Message
+                        };
+                    }
+                    answers.Add(answer);
+                }
+            }
+            JsonObject response = new JsonObject
+            {
+                ["compressed"] = true,
+                ["response"] = Compress(answers.ToJsonString(jsonOptions))
+            };
+            return response.ToJsonString(jsonOptions);
+        }
+
+        /// <summary>
+        /// The signature is base64(HMAC-SHA256(token, compressed query)). Only mobis given a token in
+        /// this run can be checked; other calls pass.
+        /// </summary>
+        private bool checkSignature(JsonObject inject, string queryText)
+        {
+            if (inject == null || queryText == null) return true;
+            string mid = str(inject["mid"]);
+            string token;
+            if (mid == null || !tokens.TryGetValue(mid, out token)) return true;
+            using (HMACSHA256 hmac = new HMACSHA256(Encoding.ASCII.GetBytes(token)))
+            {
+                string expected = Convert.ToBase64String(hmac.ComputeHash(Encoding.ASCII.GetBytes(queryText)));
+                return expected == str(inject["signature"]);
+            }
+        }
+
+        private JsonObject answerAction(string action, JsonObject p, string requester)
+        {
+            switch (action)
+            {
+                case "getToken":
+                    return getToken(p);
+
+                case "getVersions":
+                    // The server has the same data versions as the client: nothing to download.
+                    JsonObject versions = new JsonObject();
+                    JsonObject dbVersions = p["dbVersions"] as JsonObject;
+                    if (dbVersions != null)
+                    {
+                        foreach (KeyValuePair<string, JsonNode> kv in dbVersions)
+                        {
+                            versions[kv.Key] = kv.Value == null ? null : kv.Value.DeepClone();
+                        }
+                    }
+                    return versions;
+
+                case "getDbs":
+                    return new JsonObject { ["dbUpdates"] = new JsonArray() };
+
+                case "getAssetsPackVersion":
+                    long packVersion = (long)num(p["curLocalVersion"]);
+                    return new JsonObject { ["serverVersion"] = packVersion.ToString(CultureInfo.InvariantCulture) };
+
+                case "getAssets":
+                    throw new ActionError(2, "no distant assets on this server"); // 2: INVALID_PARAMETER
+
+                case "checkAppUpdate":
+                    return new JsonObject
+                    {
+                        ["appstoreVersion"] = num(p["curBundleVersion"]),
+                        ["shouldForceUpdate"] = false
+                    };
+
+                case "getSmartData":
+                    return new JsonObject { ["SmartFaces"] = new JsonArray(), ["SmartEvents"] = 0 };
+
+                case "updateMobiState":
+                    JsonObject state = p["state"] as JsonObject;
+                    if (requester != null && state != null && state["skin"] != null)
+                    {
+                        skins[requester] = state["skin"].DeepClone();
+                    }
+                    return new JsonObject();
+
+                case "updateMobiDto":
+                case "updateUser":
+                case "generic":
+                case "sendToMobi":
+                case "sendCreatedTournament":
+                    return new JsonObject();
+
+                case "getClassifiedMobisIDs":
+                    return classifiedMobis(p);
+
+                case "getDistantMobisDetails":
+                    JsonArray details = new JsonArray();
+                    JsonArray ids = p["mobisIDs"] as JsonArray ?? new JsonArray();
+                    foreach (JsonNode id in ids)
+                    {
+                        details.Add(mobi(str(id), requester));
+                    }
+                    return new JsonObject { ["details"] = details };
+
+                case "launchFight":
+                    return launchFight(p, requester);
+
+                case "isOnTime":
+                    DateTime clientTime;
+                    bool onTime = DateTime.TryParseExact(str(p["localUtcDate"]), "yyyy-MM-dd HH:mm:ss", CultureInfo.InvariantCulture,
+                                      DateTimeStyles.AssumeUniversal | DateTimeStyles.AdjustToUniversal, out clientTime)
+                                  && Math.Abs((DateTime.UtcNow - clientTime).TotalSeconds) <= OnTimeTolerance.TotalSeconds;
+                    return new JsonObject { ["isOnTime"] = onTime };
+
+                default:
+                    throw new ActionError(0, "unknown call " + action); // 0: UNKNOWN_CALL
+            }
+        }
+
+        /// <summary>A new token; the mobi and user ids are kept when the client sends them.</summary>
+        private JsonObject getToken(JsonObject p)
+        {
+            string mid = str(p["mid"]) ?? "m" + Guid.NewGuid().ToString("N").Substring(0, 12);
+            string uid = str(p["uid"]) ?? "u" + Guid.NewGuid().ToString("N").Substring(0, 12);
+            string token = Guid.NewGuid().ToString("N");
+            tokens[mid] = token;
+            return new JsonObject { ["token"] = token, ["uid"] = uid, ["mid"] = mid };
+        }
+
+        /// <summary>Three opponents around the client's level, and a mobi for each new Facebook friend.</summary>
+        private JsonObject classifiedMobis(JsonObject p)
+        {
+            int level = (int)num(p["level"]);
+            JsonArray byLevel = new JsonArray();
+            for (int k = 0; k < 3; k++)
+            {
+                byLevel.Add(new JsonObject { ["mid"] = "bot-" + Math.Max(0, level - 1 + k) + "-" + k });
+            }
+            JsonArray friends = new JsonArray();
+            JsonArray fbIds = p["newFriendsFbIds"] as JsonArray ?? new JsonArray();
+            foreach (JsonNode fbId in fbIds)
+            {
+                friends.Add(new JsonObject { ["mid"] = "fb-" + level + "-" + str(fbId), ["fbid"] = str(fbId) });
+            }
+            return new JsonObject { ["level"] = byLevel, ["friends"] = friends };
+        }
+
+        /// <summary>
+        /// The mobi behind one of this server's ids ("bot-&lt;level&gt;-&lt;k&gt;", "fb-&lt;level&gt;-&lt;fbid&gt;";
+        /// others count as level 0). Stats grow with the level; the skin is the requester's own.
+        /// </summary>
+        private JsonObject mobi(string mid, string requester)
+        {
+            int level = 0;
+            int k = 0;
+            string fbId = null;
+            string[] parts = (mid ?? "").Split(new char[] { '-' }, 3);
+            if (parts.Length == 3)
+            {
+                int.TryParse(parts[1], out level);
+                if (parts[0] == "fb") fbId = parts[2];
+                else int.TryParse(parts[2], out k);
+            }
+            int b = 3 + 2 * level;
+            JsonObject m = new JsonObject
+            {
+                ["mid"] = mid,
+                ["name"] = fbId != null ? "Friend " + fbId : botNames[k % 3] + " " + (level + 1),
+                ["status"] = "",
+                ["uid"] = "u-" + mid,
+                // care bonus (a string), power, resistance, agility, intelligence, level, xp
+                ["cprailx"] = new JsonArray("0.5", b + k % 3, b + (k + 1) % 3, b + (k + 2) % 3, b, level, 0),
+                ["equipment"] = new JsonArray()
+            };
+            if (fbId != null) m["fbid"] = fbId;
+            JsonNode skin;
+            if (requester != null && skins.TryGetValue(requester, out skin))
+            {
+                m["skin"] = skin.DeepClone();
+            }
+            return m;
+        }
+
+        /// <summary>
+        /// Fighters hit in turn (the more agile first) until one has no life left, 30 rounds at
+        /// most. Stats count times the game's care multiplier.
+        /// </summary>
+        private JsonObject launchFight(JsonObject p, string requester)
+        {
+            JsonObject opponent = mobi(str(p["midOpponent"]), requester);
+            Fighter me = fighter(requester ?? "me", p["cprailx"] as JsonArray);
+            Fighter op = fighter(str(opponent["mid"]), opponent["cprailx"] as JsonArray);
+            int meStart = me.Life;
+            int opStart = op.Life;
+
+            JsonArray rounds = new JsonArray();
+            Fighter attacker = me.Agility >= op.Agility ? me : op;
+            while (me.Life > 0 && op.Life > 0 && rounds.Count < 30)
+            {
+                Fighter defender = attacker == me ? op : me;
+                int damage = Math.Max(1, 5 + 2 * attacker.Power + attacker.Intelligence / 2 - defender.Resistance);
+                damage = Math.Min(damage, defender.Life);
+                defender.Life -= damage;
+                rounds.Add(new JsonObject
+                {
+                    ["A"] = attacker.Mid,
+                    ["type"] = "attack",
+                    ["lifeAdds"] = new JsonObject { ["A"] = 0, ["D"] = -damage },
+                    ["effects"] = new JsonObject { ["A"] = new JsonArray(), ["D"] = new JsonArray() }
+                });
+                attacker = defender;
+            }
+            bool won = op.Life == 0 || (me.Life > 0 && (long)me.Life * opStart > (long)op.Life * meStart);
+
+            JsonArray equipment = p["equipment"] == null ? new JsonArray() : p["equipment"].DeepClone().AsArray();
+            JsonObject fight = new JsonObject
+            {
+                ["id"] = "fight-" + (++fightCount),
+                ["won"] = won,
+                ["life"] = meStart,
+                ["lifeOpponent"] = opStart,
+                ["equipment"] = equipment,
+                ["equipmentOpponent"] = new JsonArray(),
+                ["opponent"] = opponent,
+                ["fight"] = rounds
+            };
+            if (won)
+            {
+                fight["gain"] = new JsonArray(
+                    new JsonObject { ["t"] = "state.XP", ["o"] = "add", ["v"] = 10 + 5 * op.Level },
+                    new JsonObject { ["t"] = "state.WeakCurrency", ["o"] = "add", ["v"] = 5 + 2 * op.Level });
+            }
+            return new JsonObject { ["fight"] = Compress(fight.ToJsonString(jsonOptions)) };
+        }
+
+        private static Fighter fighter(string mid, JsonArray cprailx)
+        {
+            double careBonus = num(cprailx[0]);
+            // MobiState.CareBonusMultiplier
+            int mult = careBonus <= 0 ? 0 : careBonus < 1.0 / 3 ? 1 : careBonus < 2.0 / 3 ? 2 : careBonus <= 1 ? 3 : 4;
+            Fighter f = new Fighter();
+            f.Mid = mid;
+            f.Power = mult * (int)num(cprailx[1]);
+            f.Resistance = mult * (int)num(cprailx[2]);
+            f.Agility = mult * (int)num(cprailx[3]);
+            f.Intelligence = mult * (int)num(cprailx[4]);
+            f.Level = (int)num(cprailx[5]);
+            f.Life = 100 + 10 * f.Level + 3 * f.Resistance;
+            return f;
+        }
+
+        private static string str(JsonNode n)
+        {
+            if (n == null) return null;
+            string s;
+            if (n is JsonValue && ((JsonValue)n).TryGetValue<string>(out s)) return s;
+            return n.ToJsonString();
+        }
+
+        private static double num(JsonNode n)
+        {
+            JsonValue v = n as JsonValue;
+            if (v == null) return 0;
+            // numbers as written in JSON; the care bonus comes as a string
+            string text = v.GetValueKind() == JsonValueKind.String ? v.GetValue<string>() : v.ToJsonString();
+            double d;
+            return double.TryParse(text, NumberStyles.Float, CultureInfo.InvariantCulture, out d) ? d : 0;
+        }
+
+        /// <summary>As the game's StringUtils.Compress: UTF-8, gzip, base64.</summary>
+        public static string Compress(string s)
+        {
+            byte[] data = Encoding.UTF8.GetBytes(s);
+            using (MemoryStream output = new MemoryStream())
+            {
+                using (GZipStream gzip = new GZipStream(output, CompressionMode.Compress))
+                {
+                    gzip.Write(data, 0, data.Length);
+                }
+                return Convert.ToBase64String(output.ToArray());
+            }
+        }
+
+        /// <summary>As the game's StringUtils.Uncompress: base64, gunzip, UTF-8.</summary>
+        public static string Uncompress(string s)
+        {
+            using (MemoryStream input = new MemoryStream(Convert.FromBase64String(s)))
+            using (GZipStream gzip = new GZipStream(input, CompressionMode.Decompress))
+            using (StreamReader reader = new StreamReader(gzip, Encoding.UTF8))
+            {
+                return reader.ReadToEnd();
+            }
+        }
+    }
+}

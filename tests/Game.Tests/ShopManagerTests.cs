@@ -1,0 +1,168 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+using com.nordevo.fw.unity.notif;
+using com.nordevo.project.phonefight;
+using com.nordevo.project.phonefight.model.shop;
+using com.nordevo.project.phonefight.notif;
+
+namespace Game.Tests
+{
+	/// <summary>
+	/// A game started as the Player starts it (the first scene, then frames) until its managers
+	/// exist, with test shop data received through the server's getDbs answer.
+	/// </summary>
+	public class StartedShopGame
+	{
+		public const string ShopDbUpdate =
+			"{\"dbUpdates\":[{\"type\":\"dbVersionShopItems\",\"version\":100000,\"value\":{" +
+			"\"categs\":[" +
+				"{\"id\":\"tst_shop\",\"ranking\":500,\"gainScore\":0,\"packScore\":0}," +
+				"{\"id\":\"tst_buycat\",\"ranking\":499,\"gainScore\":0,\"packScore\":0}," +
+				"{\"id\":\"tst_hidden\",\"ranking\":-1,\"gainScore\":0,\"packScore\":0}]," +
+			"\"items\":[" +
+				"{\"i\":\"tst_cheap\",\"n\":\"Cheap\",\"c\":\"tst_shop\",\"ulvl\":0,\"ran\":3,\"rar\":10," +
+					"\"p\":{\"type\":\"gainloss\",\"def\":{\"t\":\"state.WeakCurrency\",\"o\":\"add\",\"v\":-100}}}," +
+				"{\"i\":\"tst_dear\",\"n\":\"Dear\",\"c\":\"tst_shop\",\"ulvl\":0,\"ran\":2,\"rar\":80," +
+					"\"p\":{\"type\":\"gainloss\",\"def\":{\"t\":\"state.WeakCurrency\",\"o\":\"add\",\"v\":-1000000}}}," +
+				"{\"i\":\"tst_locked\",\"n\":\"Locked\",\"c\":\"tst_shop\",\"ulvl\":99,\"ran\":1,\"rar\":50," +
+					"\"p\":{\"type\":\"gainloss\",\"def\":{\"t\":\"state.WeakCurrency\",\"o\":\"add\",\"v\":-200}}}," +
+				"{\"i\":\"tst_buy\",\"n\":\"Buy\",\"c\":\"tst_buycat\",\"ulvl\":0,\"ran\":1,\"rar\":10," +
+					"\"p\":{\"type\":\"gainloss\",\"def\":{\"t\":\"state.WeakCurrency\",\"o\":\"add\",\"v\":-100}}}," +
+				"{\"i\":\"tst_rare\",\"n\":\"Rare\",\"c\":\"tst_hidden\",\"ulvl\":0,\"ran\":1,\"rar\":90," +
+					"\"p\":{\"type\":\"gainloss\",\"def\":{\"t\":\"state.WeakCurrency\",\"o\":\"add\",\"v\":-100}}}" +
+			"]}}]}";
+
+		public StartedShopGame()
+		{
+			// the save files use BinaryFormatter, as in the Player's runtimeconfig
+			AppContext.SetSwitch("System.Runtime.Serialization.EnableUnsafeBinaryFormatterSerialization", true);
+			Application.persistentDataPath = Path.Combine(Path.GetTempPath(), "shopmanagertests_" + Guid.NewGuid().ToString("N"));
+			Directory.CreateDirectory(Application.persistentDataPath);
+			Screen.width = 640;
+			Screen.height = 960;
+
+			new GameObject("NativeBridge").AddComponent<NativeBridgeMonoBehaviour>();
+			GameObject prefab = new GameObject("Coroutiner");
+			prefab.AddComponent<Coroutiner>();
+			GameObject main = new GameObject("Main Camera");
+			main.AddComponent<Camera>();
+			main.AddComponent<Main>().CoroutinerPrefab = prefab;
+
+			List<string> problems = new List<string>();
+			Application.RegisterLogCallback((condition, stackTrace, type) =>
+			{
+				if (type == LogType.Exception) problems.Add(condition + "\n" + stackTrace);
+			});
+			// frames at the Player's rate, for at most 30 seconds
+			for (int i = 0; i < 1800 && !ready; i++)
+			{
+				Engine.RunFrame();
+				System.Threading.Thread.Sleep(16);
+			}
+			Assert.True(ready, "the game did not create its managers:\n" + string.Join("\n", problems.Take(5)));
+
+			MainScene.Scene.DbManager._____onGetDbsResult(MainScene.Scene.JsonParser.DecodeToHashtable(ShopDbUpdate));
+		}
+
+		private static bool ready
+		{
+			get
+			{
+				return MainScene.Scene != null && MainScene.Scene.ShopManager != null
+					&& MainScene.Scene.MobiManager != null && MainScene.Scene.MobiManager.MobiState != null;
+			}
+		}
+
+		public ShopManager Shop { get { return MainScene.Scene.ShopManager; } }
+	}
+
+	[CollectionDefinition("StartedShopGame")]
+	public class StartedShopGameCollection : ICollectionFixture<StartedShopGame>
+	{
+	}
+
+	[Collection("StartedShopGame")]
+	public class ShopManagerTests
+	{
+		private readonly ShopManager shop;
+
+		public ShopManagerTests(StartedShopGame game)
+		{
+			shop = game.Shop;
+		}
+
+		private static List<string> ids(List<IShopItem> items)
+		{
+			return items.Select(i => i.Id).ToList();
+		}
+
+		[Fact]
+		public void FiltersKeepItemsByLockAndOwnership()
+		{
+			Assert.Equal(new List<string> { "tst_cheap", "tst_dear" },
+				ids(shop.GetItemsForCateg("tst_shop", ShopManager.Filter.Unlocked_Unowned)));
+			Assert.Equal(new List<string> { "tst_locked" },
+				ids(shop.GetItemsForCateg("tst_shop", ShopManager.Filter.Locked_Unowned)));
+			Assert.Empty(shop.GetItemsForCateg("tst_shop", ShopManager.Filter.Owned));
+		}
+
+		[Fact]
+		public void HiddenCategoriesAreNotInTheShop()
+		{
+			Assert.False(shop.IsVisibleInShop(shop.GetItem("tst_rare")));
+			Assert.True(shop.IsVisibleInShop(shop.GetItem("tst_cheap")));
+			List<string> shown = shop.GetItemsByCateg(ShopManager.Filter.FILTER_SKIN | ShopManager.Filter.FILTER_POWERUP, ShopManager.Sorter.SORT_RANK, false, false)
+				.Select(p => p.Key).ToList();
+			Assert.Contains("tst_shop", shown);
+			Assert.DoesNotContain("tst_hidden", shown);
+		}
+
+		[Fact]
+		public void SortersOrderByRankRarityAndCost()
+		{
+			Assert.Equal(new List<string> { "tst_cheap", "tst_dear", "tst_locked" },
+				ids(shop.GetItemsForCateg("tst_shop", ShopManager.Sorter.SORT_RANK)));
+			Assert.Equal(new List<string> { "tst_dear", "tst_locked", "tst_cheap" },
+				ids(shop.GetItemsForCateg("tst_shop", ShopManager.Sorter.Rarity)));
+			Assert.Equal(new List<string> { "tst_cheap", "tst_locked", "tst_dear" },
+				ids(shop.GetItemsForCateg("tst_shop", ShopManager.Sorter.BY_STARCOST)));
+		}
+
+		[Fact]
+		public void PurchaseThePriceAllowsOwnsTheItem()
+		{
+			MainScene.Scene.MobiManager.MobiState.WeakCurrency = 500;
+			List<ShopItemNotif> owned = new List<ShopItemNotif>();
+			NotifHandler onOwned = n => owned.Add((ShopItemNotif)n);
+			shop.AddNotifListener(ShopItemNotif.ON_ITEM_OWNED, onOwned);
+
+			int result = shop.PurchaseItem("tst_buy");
+			shop.RemoveNotifListener(ShopItemNotif.ON_ITEM_OWNED, onOwned);
+
+			Assert.Equal(1, result);
+			Assert.True(shop.GetItem("tst_buy").IsOwned);
+			Assert.Equal(400, MainScene.Scene.MobiManager.MobiState.WeakCurrency);
+			Assert.Contains("tst_buy", MainScene.Scene.MobiManager.MobiState.OwnedItems);
+			Assert.Single(owned);
+			Assert.Equal("tst_buy", owned[0].Item.Id);
+			Assert.True(owned[0].IsPurchasedItem);
+		}
+
+		[Fact]
+		public void PurchaseThePriceRefusesLeavesItUnowned()
+		{
+			MainScene.Scene.MobiManager.MobiState.WeakCurrency = 500;
+
+			int result = shop.PurchaseItem(shop.GetItem("tst_dear"));
+
+			Assert.Equal(-1, result);
+			Assert.False(shop.GetItem("tst_dear").IsOwned);
+			Assert.Equal(500, MainScene.Scene.MobiManager.MobiState.WeakCurrency);
+		}
+	}
+}
