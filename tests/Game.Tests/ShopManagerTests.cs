@@ -12,12 +12,11 @@ using com.nordevo.project.phonefight.notif;
 
 namespace Game.Tests
 {
-	/// <summary>
-	/// A game started as the Player starts it (the first scene, then frames) until its managers
-	/// exist, with test shop data received through the server's getDbs answer.
-	/// </summary>
-	public class StartedShopGame
+	[Collection("Game")]
+	public class ShopManagerTests
 	{
+		private readonly ShopManager shop;
+
 		public const string ShopDbUpdate =
 			"{\"dbUpdates\":[{\"type\":\"dbVersionShopItems\",\"version\":100000,\"value\":{" +
 			"\"categs\":[" +
@@ -37,63 +36,11 @@ namespace Game.Tests
 					"\"p\":{\"type\":\"gainloss\",\"def\":{\"t\":\"state.WeakCurrency\",\"o\":\"add\",\"v\":-100}}}" +
 			"]}}]}";
 
-		public StartedShopGame()
+		public ShopManagerTests(StartedGame game)
 		{
-			// the save files use BinaryFormatter, as in the Player's runtimeconfig
-			AppContext.SetSwitch("System.Runtime.Serialization.EnableUnsafeBinaryFormatterSerialization", true);
-			Application.persistentDataPath = Path.Combine(Path.GetTempPath(), "shopmanagertests_" + Guid.NewGuid().ToString("N"));
-			Directory.CreateDirectory(Application.persistentDataPath);
-			Screen.width = 640;
-			Screen.height = 960;
-
-			new GameObject("NativeBridge").AddComponent<NativeBridgeMonoBehaviour>();
-			GameObject prefab = new GameObject("Coroutiner");
-			prefab.AddComponent<Coroutiner>();
-			GameObject main = new GameObject("Main Camera");
-			main.AddComponent<Camera>();
-			main.AddComponent<Main>().CoroutinerPrefab = prefab;
-
-			List<string> problems = new List<string>();
-			Application.RegisterLogCallback((condition, stackTrace, type) =>
-			{
-				if (type == LogType.Exception) problems.Add(condition + "\n" + stackTrace);
-			});
-			// frames at the Player's rate, for at most 30 seconds
-			for (int i = 0; i < 1800 && !ready; i++)
-			{
-				Engine.RunFrame();
-				System.Threading.Thread.Sleep(16);
-			}
-			Assert.True(ready, "the game did not create its managers:\n" + string.Join("\n", problems.Take(5)));
-
-			MainScene.Scene.DbManager._____onGetDbsResult(MainScene.Scene.JsonParser.DecodeToHashtable(ShopDbUpdate));
-		}
-
-		private static bool ready
-		{
-			get
-			{
-				return MainScene.Scene != null && MainScene.Scene.ShopManager != null
-					&& MainScene.Scene.MobiManager != null && MainScene.Scene.MobiManager.MobiState != null;
-			}
-		}
-
-		public ShopManager Shop { get { return MainScene.Scene.ShopManager; } }
-	}
-
-	[CollectionDefinition("StartedShopGame")]
-	public class StartedShopGameCollection : ICollectionFixture<StartedShopGame>
-	{
-	}
-
-	[Collection("StartedShopGame")]
-	public class ShopManagerTests
-	{
-		private readonly ShopManager shop;
-
-		public ShopManagerTests(StartedShopGame game)
-		{
-			shop = game.Shop;
+			shop = game.Scene.ShopManager;
+			if (shop.GetItem("tst_cheap") == null)
+				game.Scene.DbManager._____onGetDbsResult(game.Scene.JsonParser.DecodeToHashtable(ShopDbUpdate));
 		}
 
 		private static List<string> ids(List<IShopItem> items)

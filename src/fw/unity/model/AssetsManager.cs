@@ -397,8 +397,8 @@ namespace com.nordevo.fw.unity.model
 				s = node == null ? null : node.InnerText;
 			}
 			if ( s == null ) {
-				DebugFW.ERROR( "AssetsManager :: no string '" + path + "' in '" + assetId + "'" );
-				return null;
+				DebugFW.WARN( "AssetsManager :: no string '" + path + "' in '" + assetId + "'" );
+				return "";
 			}
 			return processString( s, evaluate, vars );
 		}
