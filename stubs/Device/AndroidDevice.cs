@@ -156,7 +156,10 @@ namespace Stubs
                         ["name"] = FbFirstName + " " + FbLastName,
                         ["first_name"] = FbFirstName,
                         ["last_name"] = FbLastName,
-                        ["friends"] = new JsonArray()
+                        // one friend who plays the game, one who does not (ids are numbers)
+                        ["friends"] = new JsonArray(
+                            new JsonObject { ["uid"] = 100000000000002, ["name"] = "Jean Valjean", ["is_app_user"] = true },
+                            new JsonObject { ["uid"] = 100000000000003, ["name"] = "John Example" })
                     }));
                     break;
 

@@ -28,6 +28,9 @@ namespace Stubs
         public static readonly TimeSpan OnTimeTolerance = TimeSpan.FromMinutes(10);
 
         private static readonly string[] botNames = { "Bolt", "Pixel", "Nano" };
+        // The game's starting skin (MobiStateSaver), whose items every client has.
+        private const string StartSkin = "{\"bg\":\"skin_bg_565656\",\"h\":{\"s\":\"skin_hair_57\",\"a\":\"\"},\"e\":{\"s\":\"\",\"a\":\"\"},"
+            + "\"el\":{\"s\":\"skin_eye_20\",\"a\":\"\"},\"er\":{\"s\":\"skin_eye_20\",\"a\":\"\"},\"n\":{\"s\":\"skin_nose_52\",\"a\":\"\"},\"m\":{\"s\":\"skin_mouth_2\",\"a\":\"\"}}";
         private static readonly JsonSerializerOptions jsonOptions = new JsonSerializerOptions { Encoder = JavaScriptEncoder.UnsafeRelaxedJsonEscaping };
 
         private class Fighter
@@ -324,14 +327,16 @@ namespace Stubs
             return new JsonObject { ["token"] = token, ["uid"] = uid, ["mid"] = mid };
         }
 
-        /// <summary>Three opponents around the client's level, and a mobi for each new Facebook friend.</summary>
+        /// <summary>Three opponents nearby and three around the client's level, and a mobi for each new Facebook friend.</summary>
         private JsonObject classifiedMobis(JsonObject p)
         {
             int level = (int)num(p["level"]);
             JsonArray byLevel = new JsonArray();
+            JsonArray nearby = new JsonArray();
             for (int k = 0; k < 3; k++)
             {
-                byLevel.Add(new JsonObject { ["mid"] = "bot-" + Math.Max(0, level - 1 + k) + "-" + k });
+                byLevel.Add(new JsonObject { ["mid"] = "bot-" + Math.Max(1, level - 1 + k) + "-" + k });
+                nearby.Add(new JsonObject { ["mid"] = "geo-" + Math.Max(1, level - 1 + k) + "-" + k });
             }
             JsonArray friends = new JsonArray();
             JsonArray fbIds = p["newFriendsFbIds"] as JsonArray ?? new JsonArray();
@@ -339,16 +344,16 @@ namespace Stubs
             {
                 friends.Add(new JsonObject { ["mid"] = "fb-" + level + "-" + str(fbId), ["fbid"] = str(fbId) });
             }
-            return new JsonObject { ["level"] = byLevel, ["friends"] = friends };
+            return new JsonObject { ["loc"] = nearby, ["level"] = byLevel, ["friends"] = friends };
         }
 
         /// <summary>
-        /// The mobi behind one of this server's ids ("bot-&lt;level&gt;-&lt;k&gt;", "fb-&lt;level&gt;-&lt;fbid&gt;";
-        /// others count as level 0). Stats grow with the level; the skin is the requester's own.
+        /// The mobi behind one of this server's ids ("bot-&lt;level&gt;-&lt;k&gt;", "geo-&lt;level&gt;-&lt;k&gt;" (nearby),
+        /// "fb-&lt;level&gt;-&lt;fbid&gt;"; others count as level 1, the first). Stats grow with the level; the skin is the requester's own.
         /// </summary>
         private JsonObject mobi(string mid, string requester)
         {
-            int level = 0;
+            int level = 1;
             int k = 0;
             string fbId = null;
             string[] parts = (mid ?? "").Split(new char[] { '-' }, 3);
@@ -358,7 +363,7 @@ namespace Stubs
                 if (parts[0] == "fb") fbId = parts[2];
                 else int.TryParse(parts[2], out k);
             }
-            int b = 3 + 2 * level;
+            int b = level + k / 2; // a new mobi's stats are 1 at level 1
             JsonObject m = new JsonObject
             {
                 ["mid"] = mid,
@@ -366,15 +371,14 @@ namespace Stubs
                 ["status"] = "",
                 ["uid"] = "u-" + mid,
                 // care bonus (a string), power, resistance, agility, intelligence, level, xp
-                ["cprailx"] = new JsonArray("0.5", b + k % 3, b + (k + 1) % 3, b + (k + 2) % 3, b, level, 0),
+                ["cprailx"] = new JsonArray("0.5", b, b, b, b, level, 0),
                 ["equipment"] = new JsonArray()
             };
             if (fbId != null) m["fbid"] = fbId;
+            if (parts[0] == "geo") m["distance"] = (500 + 1500 * k).ToString(CultureInfo.InvariantCulture); // metres, a string
             JsonNode skin;
-            if (requester != null && skins.TryGetValue(requester, out skin))
-            {
-                m["skin"] = skin.DeepClone();
-            }
+            // the requester's own skin once it sent one, else the skin every new mobi starts with
+            m["skin"] = requester != null && skins.TryGetValue(requester, out skin) ? skin.DeepClone() : JsonNode.Parse(StartSkin);
             return m;
         }
 
@@ -395,7 +399,7 @@ namespace Stubs
             while (me.Life > 0 && op.Life > 0 && rounds.Count < 30)
             {
                 Fighter defender = attacker == me ? op : me;
-                int damage = Math.Max(1, 5 + 2 * attacker.Power + attacker.Intelligence / 2 - defender.Resistance);
+                int damage = Math.Max(1, 20 + 2 * attacker.Power + attacker.Intelligence / 2 - defender.Resistance);
                 damage = Math.Min(damage, defender.Life);
                 defender.Life -= damage;
                 rounds.Add(new JsonObject

@@ -611,6 +611,8 @@ namespace com.nordevo.project.phonefight
 			frontController.AddCommandClass("NTF_CMD_SCHEDULE_PUSH_NOTIF_SKIN_LAB_NOSE", "pushnotif.CmdSchedulePushNotifSkinLab");
 			frontController.AddCommandClass("NTF_CMD_SCHEDULE_PUSH_NOTIF_BACK_IN_GAME", "pushnotif.CmdSchedulePushNotifBackInGame");
 			frontController.AddCommandClass("NTF_CMD_SCHEDULE_PUSH_NOTIF_BACK_IN_GAME_TUTO", "pushnotif.CmdSchedulePushNotifBackInGameTuto");
+			frontController.AddCommandClass("NTF_CMD_SCHEDULE_PUSH_NOTIF_AWAKENING", "pushnotif.CmdSchedulePushNotifAwakening");
+			frontController.AddCommandClass("NTF_CMD_SCHEDULE_PUSH_NOTIF_DAILY_REWARD", "pushnotif.CmdSchedulePushNotifDailyReward");
 			
 			frontController.AddCommandClass("ppnCareBonus", "pushnotif.process.CmdProcessPushNotifCareBonus");
 			frontController.AddCommandClass("ppnNrjRecovery", "pushnotif.process.CmdProcessPushNotifNrjRecovery");
@@ -622,6 +624,8 @@ namespace com.nordevo.project.phonefight
 			frontController.AddCommandClass("ppnBackInGame", "pushnotif.process.CmdProcessPushNotifBackInGame");
 			frontController.AddCommandClass("ppnBackInGameRwd", "pushnotif.process.CmdProcessPushNotifBackInGameReward");
 			frontController.AddCommandClass("ppnBackInGameTuto", "pushnotif.process.CmdProcessPushNotifBackInGameTuto");
+			frontController.AddCommandClass("ppnAwakening", "pushnotif.process.CmdProcessPushNotifAwakening");
+			frontController.AddCommandClass("ppnDailyReward", "pushnotif.process.CmdProcessPushNotifDailyReward");
 			
 			frontController.AddCommandClass("NTF_CMD_PURCHASE_SUCCESS", "purchase.CmdPurchaseSuccess");
 			frontController.AddCommandClass("NTF_CMD_GET_PURCHASABLE_WITH_STRING_DESC", "purchase.CmdGetPurchasableWithStringDesc");

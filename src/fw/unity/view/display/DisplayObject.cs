@@ -518,13 +518,16 @@ namespace com.nordevo.fw.unity.view.display
 		//
 
 		/// <summary>
-		/// Detaches the object from its parent, drops its listeners, gives its GameObject back
-		/// and, for a pooled object, returns it to its pool.
+		/// Stops its tweens, detaches the object from its parent, drops its listeners, gives its
+		/// GameObject back and, for a pooled object, returns it to its pool.
 		/// </summary>
 		public override void Destroy()
 		{
 			if (destroyed) {
 				return;
+			}
+			if (Scene.DefaultScene != null) {
+				com.nordevo.fw.unity.tween.Tween.KillTweensOf(this);
 			}
 			if (parent != null) {
 				parent.RemoveChild(this);

@@ -67,10 +67,15 @@ namespace com.nordevo.fw.unity.view.display
 			DispatchNotif(new StateNotif(StateNotif.END_UI_OPEN, null, null, null, Name, null));
 		}
 
+		/// <summary>
+		/// A closed UI is done with: once the close is told, it is destroyed, so its Destroy
+		/// releases the listeners it put on long-lived managers (a state reopens a new instance).
+		/// </summary>
 		protected virtual void setClosed(Notif ntf = null)
 		{
 			isOpened = false;
 			DispatchNotif(new StateNotif(StateNotif.END_UI_CLOSE, null, null, null, Name, null));
+			Destroy();
 		}
 	}
 }
