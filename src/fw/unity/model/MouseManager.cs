@@ -94,7 +94,6 @@ namespace com.nordevo.fw.unity.model
 
 			List<DisplayObject> hits = InteractiveManager.Instance.GetObjectsUnder(x, y);
 			DisplayObject target = hits.Count > 0 ? hits[0] : scene;
-			System.Console.WriteLine("HJDBG " + type + " " + x + "," + y + " -> " + string.Join(" | ", hits.ConvertAll(h => h.GetType().Name + "/" + (h.Parent == null ? "" : h.Parent.GetType().Name) + "/" + h.Z)));
 
 			target.DispatchNotif(buildNotif(type, true, target, x, y));
 

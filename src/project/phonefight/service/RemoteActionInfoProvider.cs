@@ -189,8 +189,12 @@ namespace com.nordevo.project.phonefight.service
 			case RemoteActionsList.RAIsOnTime:
 					return sClassNamesPrefix+"purchase.RaIsOnTime";
 					
-			// RASendToMobi and RASendCreatedTournamentToMobisFriends have no case here and use the
-			// base lookup.
+			case RemoteActionsList.RASendToMobi:
+					return sClassNamesPrefix+"social.RaSendToMobi";
+
+			case RemoteActionsList.RASendCreatedTournamentToMobisFriends:
+					return sClassNamesPrefix+"social.RaSendCreatedTournamentToMobiFriends";
+
 			case RemoteActionsList.RAGeneric:
                     return sClassNamesPrefix + "RaGeneric";
                 

@@ -1,0 +1,246 @@
+using System;
+using System.Collections.Generic;
+using System.Reflection;
+using UnityEngine;
+using Xunit;
+using com.nordevo.fw.unity.view.display;
+using com.nordevo.project.phonefight;
+using com.nordevo.project.phonefight.model.care;
+using com.nordevo.project.phonefight.model.gainandloss;
+using com.nordevo.project.phonefight.model.item.dto;
+using com.nordevo.project.phonefight.model.user;
+using com.nordevo.project.phonefight.notif;
+using com.nordevo.project.phonefight.view.components;
+using com.nordevo.project.phonefight.view.shared;
+using com.nordevo.project.phonefight.view.ui.actioncarelist;
+using CareUIParam = com.nordevo.project.phonefight.view.ui.care.CareUIParam;
+using com.nordevo.project.phonefight.view.ui.friendslist;
+using com.nordevo.project.phonefight.view.ui.mainface;
+using com.nordevo.project.phonefight.view.ui.mainface.profits;
+using com.nordevo.project.phonefight.view.ui.popup;
+using com.nordevo.project.phonefight.view.ui.smartface;
+
+namespace Game.Tests
+{
+	[Collection("Game")]
+	public class CareAndItemsTests
+	{
+		private readonly StartedGame game;
+
+		public CareAndItemsTests(StartedGame game)
+		{
+			this.game = game;
+			game.ClearLog();
+		}
+
+		private MobiState state { get { return game.Scene.MobiManager.MobiState; } }
+
+		private static IEnumerable<DisplayObject> all(DisplayObject d)
+		{
+			yield return d;
+			Container c = d as Container;
+			if (c == null) yield break;
+			for (int i = 0; i < c.NumChildren; i++)
+				foreach (DisplayObject x in all(c.GetChildAt(i))) yield return x;
+		}
+
+		/// <summary>Taps the middle of a display object, as a finger on the screen would.</summary>
+		private void tapOn(DisplayObject d)
+		{
+			float x = d.GetRealScaledX(game.Scene) + d.Width / 2;
+			float y = d.GetRealScaledY(game.Scene) + d.Height / 2;
+			game.Tap(x, UnityEngine.Screen.height - y);
+		}
+
+		/// <summary>Opens a state with the notif the UIs dispatch and waits for the expected one.</summary>
+		private void open(string st, object param, string expect)
+		{
+			game.RunUntil(() => !game.Scene.StatesManager.IsRunning, 10);
+			game.Scene.DispatchNotif(new SetStateNotif("NTF_CMD_SET_STATE", st, param));
+			Assert.True(game.RunUntil(() => !game.Scene.StatesManager.IsRunning && game.Scene.StatesManager.CurrentState == expect, 15), "state " + expect + " did not open");
+			game.RunFor(1.5);
+		}
+
+		/// <summary>Taps the OK of the tutorial speech bubbles still on screen, as the player would.</summary>
+		private void dismissTuto()
+		{
+			for (int i = 0; i < 8; i++)
+			{
+				MobiBt ok = null;
+				foreach (DisplayObject d in all(game.Scene.StatesManager.GetUI("uiTuto")))
+					if (d is FloatingSmartFace)
+					{
+						ok = find<MobiBt>(d);
+						break;
+					}
+				if (ok == null) return;
+				tapOn(ok);
+				game.RunFor(1);
+			}
+		}
+
+		private T find<T>(DisplayObject root, Func<T, bool> cond = null) where T : DisplayObject
+		{
+			foreach (DisplayObject d in all(root))
+			{
+				T t = d as T;
+				if (t != null && d.IsOnScene && visible(d) && (cond == null || cond(t))) return t;
+			}
+			return null;
+		}
+
+		private static bool visible(DisplayObject d)
+		{
+			for (; d != null; d = d.Parent) if (!d.Visible) return false;
+			return true;
+		}
+
+		[Fact]
+		public void J5_CarePriceTapPaysGivesXpAndStartsCountdown()
+		{
+			game.SetState("main"); // the care button is on main; the care list opens from there
+			if (state.Level.IsByXpProgressForbidden) state.LevelProgress = 1f; // the tutorial's way out of level 1
+			state.XP = 0;
+			state.WeakCurrency = Math.Max(state.WeakCurrency, 1000);
+			// a coin-priced action that is not counting down (FEEDING first), whatever ran before
+			CareActionsManager care = game.Scene.CareActionsManager;
+			CareActionDto a = null;
+			foreach (CareNeed.Type need in new[] { CareNeed.Type.FEEDING, CareNeed.Type.AFFECTION, CareNeed.Type.FUN })
+				foreach (CareActionDto c in care.GetAllListableCareActionsDto(need))
+					if (a == null && !c.IsLocked && care.IsCareActionAvailable(c.ID) && c.Price is GainLoss && ((GainLoss)c.Price).TargetPropId == "state.WeakCurrency")
+						a = c;
+			Assert.NotNull(a);
+			open("care", new CareUIParam(), "actioncarelist");
+			dismissTuto();
+			if (a.NeedType != CareNeed.Type.FEEDING)
+			{
+				tapOn(find<ActionCareNeedBt>(game.Scene, b => b.need == a.NeedType).bt);
+				game.RunFor(1);
+			}
+			ActionCareItem item = find<ActionCareItem>(game.Scene, i => i.action == a);
+			int coins = state.WeakCurrency;
+			int expected = coins + ((GainLoss)a.Price).GainValueToInt;
+			foreach (GainLoss g in a.GainsLaunch) expected += g.GainValueToInt;
+
+			tapOn(item.bgBuy);
+			game.RunFor(1);
+
+			Assert.True(state.WeakCurrency < coins);
+			Assert.Equal(expected, state.WeakCurrency);
+			Assert.Equal(a.WonXP, state.XP);
+			Assert.False(care.IsCareActionAvailable(a.ID));
+			Assert.Matches(@"^\d\d : \d\d : \d\d$", item.timer.Text);
+			Assert.Equal("", game.Exceptions);
+		}
+
+		[Fact]
+		public void J6_TappingAProfitRowCollectsIt()
+		{
+			open("main", null, "main");
+			MainFaceUI face = (MainFaceUI)game.Scene.StatesManager.GetUI("uiMainFace");
+			if (find<MainProfitDisplayer>(face) == null)
+			{
+				// During the tutorial the panel comes with the main tour (pm_init); build it the same way.
+				invoke(face, "initProfitDisplayer");
+				invoke(face, "openProfitDisplayer");
+			}
+			dismissTuto();
+			CollectableGain cg = new CollectableGain();
+			cg.Gain = new GainLoss("state.WeakCurrency", GainLossOperation.ADDITION, false, 25);
+			cg.SourceLabel = "Snack";
+			cg.CumulId = "CareActionGainsEnd_test";
+			game.Scene.GainsFieldManager.StackGain(cg);
+			game.RunFor(2.5);
+			Profit row = find<Profit>(face, p => p.Gain == cg && !p.Validated);
+			Assert.NotNull(row);
+			int coins = state.WeakCurrency;
+
+			tapOn(row.bg);
+			game.RunFor(1.5);
+
+			Assert.Equal(coins + cg.Gain.GainValueToInt, state.WeakCurrency);
+			Assert.DoesNotContain(cg, game.Scene.GainsFieldManager.GetAllGains());
+			Assert.Null(find<Profit>(face, p => p.Gain == cg && !p.Validated));
+			Assert.Equal("", game.Exceptions);
+		}
+
+		private static void invoke(object o, string method)
+		{
+			o.GetType().GetMethod(method, BindingFlags.NonPublic | BindingFlags.Instance).Invoke(o, null);
+		}
+
+		[Fact]
+		public void J7_NameBarRenamesThePet()
+		{
+			open("care", new CareUIParam(), "actioncarelist");
+			dismissTuto();
+			ActionCareListNameModul bar = find<ActionCareListNameModul>(game.Scene);
+			string name = "Rex" + DateTime.UtcNow.Ticks % 1000;
+
+			tapOn(bar.txt);
+			game.RunFor(0.3);
+			Assert.True(iPhoneKeyboard.visible, "no keyboard opened");
+			iPhoneKeyboard.Current.Type(name);
+			game.RunFor(0.5);
+
+			Assert.Equal(name, game.Scene.MobiManager.Dto.Name);
+			Assert.Equal(name, bar.txt.Text);
+			Assert.Equal("", game.Exceptions);
+		}
+
+		[Fact]
+		public void J10_PlusOnPowerSpendsASkillPoint()
+		{
+			if (state.SkillPoints < 1) state.SkillPoints = 1;
+			PopupParam pp = new PopupParam();
+			pp.AfterCloseStateId = "searchfight";
+			open("popupskillpoints", pp, "popupskillpoints");
+			dismissTuto();
+			SkillPointsBt power = find<SkillPointsBt>(game.Scene, b => b.skillID == "state.RealPower");
+			int pow = state.RealPower, points = state.SkillPoints;
+
+			tapOn(power.bt);
+			game.RunFor(0.5);
+
+			Assert.Equal(pow + 1, state.RealPower);
+			Assert.Equal(points - 1, state.SkillPoints);
+			Assert.Equal((pow + 1).ToString(), power.count.Text);
+			Assert.Equal("", game.Exceptions);
+		}
+
+		[Fact]
+		public void J11_TappingAnOwnedItemEquipsIt()
+		{
+			foreach (List<ItemDto> family in game.Scene.ItemsManager.GetSortedFamilies())
+				foreach (ItemDto it in family)
+					if (state.OwnedItems.Count < 5 && !it.IsGold && !it.IsOwned)
+						new GainLoss("item." + it.Id + ".IsOwned", GainLossOperation.ASSIGNMENT, false, true).Execute(null);
+			foreach (string id in state.EquipedItemIds) state.UnEquipItem(id);
+			open("listobjects", null, "listobjects");
+			dismissTuto();
+			game.RunFor(0.5);
+			ItemDisplayer owned = find<ItemDisplayer>(game.Scene, d => d.IsOk && d.btOk.IsOnScene);
+			Assert.NotNull(owned);
+			string id0 = owned.ItemID;
+
+			tapOn(owned.btOk);
+			game.RunFor(0.5);
+
+			Assert.True(state.IsEquipedWith(id0));
+			Assert.Equal("", game.Exceptions);
+		}
+
+		[Fact]
+		public void J22_NearbyListShowsDistances()
+		{
+			MobisListUIParam mp = new MobisListUIParam();
+			mp.Type = MobisListUIParam.MobisListType.NEAR;
+			open("mobislist", mp, "mobislist");
+			MessagePopup ask = find<MessagePopup>(game.Scene);
+			if (ask != null) tapOn(ask.actionBt); // the pre-prompt before the device's location prompt
+			Assert.True(game.RunUntil(() => find<MobisListEntryMobiInfoDisplayer>(game.Scene) != null, 10), "no distance shown");
+			Assert.Equal("500 m", find<MobisListEntryMobiInfoDisplayer>(game.Scene).tf.Text);
+			Assert.Equal("", game.Exceptions);
+		}
+	}
+}
