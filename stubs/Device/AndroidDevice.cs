@@ -81,12 +81,14 @@ namespace Stubs
                 if (call == null) continue;
                 handle(str(call["type"]), call["param"] as JsonObject);
             }
-            // On its first contact the phone tells the game its country and device id.
+            // On its first contact the phone tells the game its country and device id, and that
+            // the app is in the foreground (the activity's onResume at launch).
             if (!introduced)
             {
                 introduced = true;
                 send("setCountryCode", new JsonObject { ["result"] = CountryCode });
                 send("setUniqueDeviceId", new JsonObject { ["result"] = SystemInfo.deviceUniqueIdentifier });
+                send("onAppDidBecomeActive", new JsonObject());
             }
         }
 
@@ -221,6 +223,11 @@ namespace Stubs
                     if (p != null && p["productId"] != null) purchase["productId"] = str(p["productId"]);
                     if (p != null && p["pl"] != null) purchase["receipt"] = str(p["pl"]);
                     send("onRevenueActionResult", purchase);
+                    // A refused payment: the phone asks the game to say the store is unavailable.
+                    if (!PayPurchases)
+                    {
+                        send("NTF_CMD_PROCESS_ERROR_FROM_NATIVE", new JsonObject { ["errId"] = "INT_ERR_ID__NOT_ENOUGH_CASH_INAPPPURCHASE" });
+                    }
                     break;
 
                 case "SetGlk":

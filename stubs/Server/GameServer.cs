@@ -60,6 +60,12 @@ namespace Stubs
             this.port = port;
         }
 
+        /// <summary>While false the server drops every request unanswered, as when it is down. Only a test sets it.</summary>
+        public volatile bool Answering = true;
+
+        /// <summary>When a test sets it, checkAppUpdate tells of a newer store version that must be installed.</summary>
+        public volatile bool ForceAppUpdate;
+
         /// <summary>"http://127.0.0.1:&lt;port&gt;/", set by Start.</summary>
         public string BaseUrl { get; private set; }
 
@@ -116,6 +122,11 @@ namespace Stubs
 
         private void handle(HttpListenerContext ctx)
         {
+            if (!Answering)
+            {
+                ctx.Response.Abort();
+                return;
+            }
             int status = 200;
             string body;
             string method = ctx.Request.HttpMethod;
@@ -266,10 +277,11 @@ namespace Stubs
                     throw new ActionError(2, "no distant assets on this server"); // 2: INVALID_PARAMETER
 
                 case "checkAppUpdate":
+                    double current = num(p["curBundleVersion"]);
                     return new JsonObject
                     {
-                        ["appstoreVersion"] = num(p["curBundleVersion"]),
-                        ["shouldForceUpdate"] = false
+                        ["appstoreVersion"] = ForceAppUpdate ? Math.Round(current + 0.1, 2) : current,
+                        ["shouldForceUpdate"] = ForceAppUpdate
                     };
 
                 case "getSmartData":
