@@ -339,13 +339,13 @@ namespace Stubs
             return new JsonObject { ["token"] = token, ["uid"] = uid, ["mid"] = mid };
         }
 
-        /// <summary>Three opponents nearby and three around the client's level, and a mobi for each new Facebook friend.</summary>
+        /// <summary>Four opponents nearby and four around the client's level, and a mobi for each new Facebook friend.</summary>
         private JsonObject classifiedMobis(JsonObject p)
         {
             int level = (int)num(p["level"]);
             JsonArray byLevel = new JsonArray();
             JsonArray nearby = new JsonArray();
-            for (int k = 0; k < 3; k++)
+            for (int k = 0; k < 4; k++) // a row shows four; the tutorial's second fight points at four nearby
             {
                 byLevel.Add(new JsonObject { ["mid"] = "bot-" + Math.Max(1, level - 1 + k) + "-" + k });
                 nearby.Add(new JsonObject { ["mid"] = "geo-" + Math.Max(1, level - 1 + k) + "-" + k });
