@@ -39,8 +39,10 @@ namespace Game.Tests
 		public ShopManagerTests(StartedGame game)
 		{
 			shop = game.Scene.ShopManager;
-			if (shop.GetItem("tst_cheap") == null)
-				game.Scene.DbManager._____onGetDbsResult(game.Scene.JsonParser.DecodeToHashtable(ShopDbUpdate));
+			if (shop.GetItem("tst_cheap") != null) return;
+			game.Scene.DbManager._____onGetDbsResult(game.Scene.JsonParser.DecodeToHashtable(ShopDbUpdate));
+			// the synchro manager is told of the version, as after a real getDbs, so no later launch asks for a sync
+			game.Scene.DbSynchroManager.CurrentVersions["dbVersionShopItems"] = 100000;
 		}
 
 		private static List<string> ids(List<IShopItem> items)
