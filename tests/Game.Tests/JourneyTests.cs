@@ -400,8 +400,12 @@ namespace Game.Tests
 			private readonly StringBuilder errors = new StringBuilder();
 			private int marks;
 
+			private readonly string dataDir;
+
+			/// <summary>The data folder is deleted when the Player is done.</summary>
 			public PlayerProcess(string dataDir)
 			{
+				this.dataDir = dataDir;
 				ProcessStartInfo psi = new ProcessStartInfo("dotnet");
 				psi.ArgumentList.Add(typeof(Player.Program).Assembly.Location);
 				psi.ArgumentList.Add("--data");
@@ -507,6 +511,7 @@ namespace Game.Tests
 					if (!process.HasExited) process.Kill();
 				}
 				process.Dispose();
+				if (Directory.Exists(dataDir)) Directory.Delete(dataDir, true);
 			}
 		}
 	}
