@@ -39,21 +39,9 @@ namespace Game.Tests
 
 		private MobiState state { get { return game.Scene.MobiManager.MobiState; } }
 
-		private static IEnumerable<DisplayObject> all(DisplayObject root)
-		{
-			yield return root;
-			Container c = root as Container;
-			if (c == null) yield break;
-			for (int i = 0; i < c.NumChildren; i++)
-				foreach (DisplayObject d in all(c.GetChildAt(i))) yield return d;
-		}
+		private static IEnumerable<DisplayObject> all(DisplayObject root) { return StartedGame.All(root); }
 
-		private void tapOn(DisplayObject d)
-		{
-			float x = d.GetRealScaledX(game.Scene) + d.Width / 2;
-			float y = d.GetRealScaledY(game.Scene) + d.Height / 2;
-			game.Tap(x, UnityEngine.Screen.height - y);
-		}
+		private void tapOn(DisplayObject d) { game.TapOn(d); }
 
 		/// <summary>Taps the OK of the tutorial bubbles on screen, as the player would.</summary>
 		private void dismissTuto()

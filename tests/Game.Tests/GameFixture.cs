@@ -13,7 +13,7 @@ namespace Game.Tests
 	/// One game per test process (the engine is process-wide), started as the Player starts it:
 	/// the game-server and device stand-ins, the first scene with the real Main, then frames.
 	/// </summary>
-	public class StartedGame
+	public partial class StartedGame
 	{
 		public readonly string DataPath;
 		public readonly Stubs.GameServer Server;
@@ -80,6 +80,27 @@ namespace Game.Tests
 			RunFor(0.05);
 			Input.SimulateRelease(x, Screen.height - y);
 			RunFor(0.1);
+		}
+	}
+
+	public partial class StartedGame
+	{
+		/// <summary>A display object and all below it, depth first.</summary>
+		public static IEnumerable<com.nordevo.fw.unity.view.display.DisplayObject> All(com.nordevo.fw.unity.view.display.DisplayObject root)
+		{
+			yield return root;
+			com.nordevo.fw.unity.view.display.Container c = root as com.nordevo.fw.unity.view.display.Container;
+			if (c == null) yield break;
+			for (int i = 0; i < c.NumChildren; i++)
+				foreach (com.nordevo.fw.unity.view.display.DisplayObject d in All(c.GetChildAt(i))) yield return d;
+		}
+
+		/// <summary>Taps the middle of a display object.</summary>
+		public void TapOn(com.nordevo.fw.unity.view.display.DisplayObject d)
+		{
+			float x = d.GetRealScaledX(Scene) + d.Width / 2;
+			float y = d.GetRealScaledY(Scene) + d.Height / 2;
+			Tap(x, Screen.height - y);
 		}
 	}
 

@@ -27,21 +27,9 @@ namespace Game.Tests
 
 		private MobiState state { get { return game.Scene.MobiManager.MobiState; } }
 
-		private static IEnumerable<DisplayObject> all(DisplayObject root)
-		{
-			yield return root;
-			Container c = root as Container;
-			if (c == null) yield break;
-			for (int i = 0; i < c.NumChildren; i++)
-				foreach (DisplayObject d in all(c.GetChildAt(i))) yield return d;
-		}
+		private static IEnumerable<DisplayObject> all(DisplayObject root) { return StartedGame.All(root); }
 
-		private void tapOn(DisplayObject d)
-		{
-			float x = d.GetRealScaledX(game.Scene) + d.Width / 2;
-			float y = d.GetRealScaledY(game.Scene) + d.Height / 2;
-			game.Tap(x, UnityEngine.Screen.height - y);
-		}
+		private void tapOn(DisplayObject d) { game.TapOn(d); }
 
 		/// <summary>Opens the shop on the sims (what the top bar's sims counter does) and taps the price of the pack.</summary>
 		private void buySimPack(string itemId)
