@@ -21,17 +21,20 @@ using com.nordevo.project.phonefight.model.missions.checkers.stdproperty;
 using com.nordevo.project.phonefight.model.shop;
 using com.nordevo.project.phonefight.model.user;
 using com.nordevo.project.phonefight.notif;
+using com.nordevo.project.phonefight.utils;
 using com.nordevo.project.phonefight.view.components;
 using com.nordevo.project.phonefight.view.shared;
 using com.nordevo.project.phonefight.view.ui.mainface.missions;
 using com.nordevo.project.phonefight.view.ui.popup;
+using com.nordevo.project.phonefight.view.ui.searchfight;
+using com.nordevo.project.phonefight.view.ui.skins.menu;
 using com.nordevo.project.phonefight.view.ui.smartface;
 using com.nordevo.project.phonefight.view.ui.topbar;
 
 namespace Game.Tests
 {
 	/// <summary>
-	/// The player's journeys J1-J4, J19, J26, J28, J31: taps on the real buttons, the notifs the
+	/// The player's journeys J1-J4, J19, J26, J28, J31-J33: taps on the real buttons, the notifs the
 	/// UIs and the device send, and for a fresh install or a relaunch the built Player run in its
 	/// own process.
 	/// </summary>
@@ -371,6 +374,58 @@ namespace Game.Tests
 			Directory.CreateDirectory(to);
 			foreach (string f in Directory.GetFiles(from)) File.Copy(f, Path.Combine(to, Path.GetFileName(f)));
 			foreach (string d in Directory.GetDirectories(from)) copyDir(d, Path.Combine(to, Path.GetFileName(d)));
+		}
+
+		[Fact]
+		public void J32_AndroidBackGoesWhereTheScreensOwnBackButtonGoes()
+		{
+			mainAfterTutorial();
+			Assert.True(game.SetState("skinmenu"));
+			game.RunFor(1);
+			tapOn(ui("uiSkinMenu").OfType<SkinMenuBt>().First(b => b.iconID == "skin_bt_hair"));
+			Assert.True(settledIn("skinlist", 10), "the hair button opened " + current);
+			native("onAndroidBackBtnPressed", "{}");
+			Assert.True(settledIn("skinmenu", 15), "Android back from the skin list went to " + current);
+
+			// past the fight search's and the equipment's own tutorials, which lock their buttons
+			foreach (string id in new[] { "SearchFight_V14_P1", "SearchFight_V14_P2", "Equipment_V14_P1", "Equipment_V14_P2", "Equipment_V14_P3" })
+				state.AddAchievedParallelMission("Mission_P_" + id);
+			foreach (MissionStepByStep m in scene.MissionsManager.RunningParallelMissionsSbs.ToList()) m.Destroy();
+			Assert.True(game.SetState("searchfight"));
+			game.RunFor(1);
+			string equipment = MobiString.GetString("txt_shared_wording", "SEARCH_FIGHT_EQUIPMENT_BUTTON");
+			tapOn(ui("uiSearchFight").OfType<SearchFightLinkBtn>().First(b => b.tf.Text == equipment).bt);
+			Assert.True(settledIn("listobjects", 10), "the equipment button opened " + current);
+			native("onAndroidBackBtnPressed", "{}");
+			Assert.True(settledIn("searchfight", 15), "Android back from the equipment went to " + current);
+		}
+
+		[Fact]
+		public void J33_ANewerStoreVersionIsSuggestedOnMainAndTheAnswerIsKept()
+		{
+			mainAfterTutorial();
+			var bundle = scene.BundleVersionManager;
+			Assert.True(state.LevelIndex >= scene.DbManager.GameSettings.GetInt("DownloadNewAppLevelAtWhichWeAsk"));
+			// what RaCheckAppUpdate hands on for a newer store version that is not forced
+			bundle._____setCheckVersionResult(bundle.CurrentBundleVersion + 1, false);
+			try
+			{
+				// a smart face pass adds the card; the smart data refresh (every RaGetSmartDataFreq
+				// seconds) drops the ids removed while no newer version was known
+				scene.DbManager.GetNextAvailableSmartFace();
+				scene.DbManager.ForceCallServerToGetSmartData();
+				List<string> message = MobiString.GetStringList("txt_smartfaces_wording", "SMARTFACE_sfDownloadNewAppVersion_MESSAGE");
+				Assert.True(game.RunUntil(() => current == "smartface" && smartFaceOk() != null, 30), "no suggestion while idle on main, on " + current);
+				Assert.Contains(message[0], ui("uiSmartFace").OfType<TextField>().Select(t => t.Text));
+
+				tapOn(smartFaceOk());
+				Assert.True(game.RunUntil(() => !bundle.ShouldShowDownloadNewAppVersionToUser(), 10), "the answer was not kept");
+				Assert.True(settledIn("main", 10), "the answer left the game on " + current);
+			}
+			finally
+			{
+				bundle._____setCheckVersionResult(bundle.CurrentBundleVersion, false);
+			}
 		}
 
 		/// <summary>

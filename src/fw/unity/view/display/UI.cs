@@ -13,6 +13,7 @@ namespace com.nordevo.fw.unity.view.display
 		protected bool isInit;
 		protected bool isOpened;
 		protected float loadingProgress;
+		private bool closing;
 
 		private Dictionary<string, string> confData;
 
@@ -68,14 +69,31 @@ namespace com.nordevo.fw.unity.view.display
 		}
 
 		/// <summary>
-		/// A closed UI is done with: once the close is told, it is destroyed, so its Destroy
-		/// releases the listeners it put on long-lived managers (a state reopens a new instance).
+		/// A closed UI is done with: it is destroyed, so its Destroy releases the listeners and
+		/// values it put on long-lived managers (a state reopens a new instance). The states manager
+		/// takes it off the screen when the close is told, before it builds the next state's UIs:
+		/// the UI is destroyed there, so its Destroy cannot undo what the new UIs set.
 		/// </summary>
 		protected virtual void setClosed(Notif ntf = null)
 		{
 			isOpened = false;
+			closing = true;
 			DispatchNotif(new StateNotif(StateNotif.END_UI_CLOSE, null, null, null, Name, null));
-			Destroy();
+			if (!destroyed) {
+				closing = false;
+				Destroy();
+			}
+		}
+
+		public override Container Parent {
+			get { return base.Parent; }
+			internal set {
+				base.Parent = value;
+				if (value == null && closing) {
+					closing = false;
+					Destroy();
+				}
+			}
 		}
 	}
 }

@@ -99,9 +99,9 @@ namespace com.nordevo.project.phonefight.controller.command.smartdata
 					param__DownloadNewAppVersion.OkTouchJson = "{\"type\":\"setDownloadNewAppUserInGameAnswer\", \"param\":{\"answer\":true}}";
 					param__DownloadNewAppVersion.SmartFaceID = SMARTFACE_ID_sfDownloadNewAppVersion;
 					param__DownloadNewAppVersion.PriorityScore = 5;
-					// Expiration is set to the current time, so the card carries no lifetime
-					// beyond this pass.
-					param__DownloadNewAppVersion.ExpirationDate = DateTime.UtcNow;
+					// No expiration (MinValue): the card stays until this command removes it, when no
+					// newer version is to be shown.
+					param__DownloadNewAppVersion.ExpirationDate = DateTime.MinValue;
 					param__DownloadNewAppVersion.Messages = MobiString.GetStringList("txt_smartfaces_wording", "SMARTFACE_sfDownloadNewAppVersion_MESSAGE");
 					param__DownloadNewAppVersion.OkTouchText = MobiString.GetString("txt_smartfaces_wording", "SMARTFACE_sfDownloadNewAppVersion_BUTTON");
 					paramList.Add(param__DownloadNewAppVersion);
