@@ -1,4 +1,4 @@
-// Stand-in for the person holding the phone: typed commands read from standard input.
+// Stand-in for the person holding the phone, and for the phone's own events: typed commands read from standard input.
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
@@ -11,7 +11,7 @@ using UnityEngine;
 namespace Player
 {
 	/// <summary>
-	/// wait MS | tap X Y | press X Y | release X Y | type TEXT | tree | quit
+	/// wait MS | tap X Y | press X Y | release X Y | type TEXT | native TYPE [JSONPARAM] | tree | quit
 	/// (X Y in screen pixels from the top left). Lines are read on a background thread and
 	/// applied between frames; end of input means quit.
 	/// </summary>
@@ -109,6 +109,17 @@ namespace Player
 					else kb.Type(rest);
 					break;
 				}
+				case "native":
+				{
+					// what the phone sends: {"type", "param"} to NativeCall on the NativeBridge GameObject
+					int psp = rest.IndexOf(' ');
+					string param = psp < 0 ? "null" : rest.Substring(psp + 1).Trim();
+					System.Text.Json.Nodes.JsonNode.Parse(param); // a readable error for a malformed param
+					string json = "{\"type\":" + System.Text.Json.JsonSerializer.Serialize(psp < 0 ? rest : rest.Substring(0, psp))
+						+ ",\"param\":" + param + "}";
+					GameObject.Find("NativeBridge").SendMessage("NativeCall", json);
+					break;
+				}
 				case "tree":
 					DisplayTree.Print(Console.Out);
 					break;
@@ -116,7 +127,7 @@ namespace Player
 					QuitAsked = true;
 					break;
 				default:
-					Console.WriteLine("! unknown command: " + cmd + " (wait MS, tap X Y, press X Y, release X Y, type TEXT, tree, quit)");
+					Console.WriteLine("! unknown command: " + cmd + " (wait MS, tap X Y, press X Y, release X Y, type TEXT, native TYPE [JSONPARAM], tree, quit)");
 					break;
 			}
 		}

@@ -1,6 +1,7 @@
 // Stand-in for the game server, the outside party behind the config's ServerCallsUri and PingUri.
 // It is a small HTTP server on 127.0.0.1. It answers the ping, and answers the client's batched
-// remote actions with plain data built from each request.
+// remote actions with plain data built from each request, and with the data files of a folder when
+// one is named (DbUpdatesDir).
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -51,6 +52,8 @@ namespace Stubs
         private readonly Dictionary<string, string> tokens = new Dictionary<string, string>();
         // The last skin each mobi sent with updateMobiState.
         private readonly Dictionary<string, JsonNode> skins = new Dictionary<string, JsonNode>();
+        // The Facebook friend ids each mobi sent with getClassifiedMobisIDs (the game sends each one once).
+        private readonly Dictionary<string, List<string>> fbFriends = new Dictionary<string, List<string>>();
         private HttpListener listener;
         private int fightCount;
 
@@ -63,8 +66,17 @@ namespace Stubs
         /// <summary>While false the server drops every request unanswered, as when it is down. Only a test sets it.</summary>
         public volatile bool Answering = true;
 
-        /// <summary>When a test sets it, checkAppUpdate tells of a newer store version that must be installed.</summary>
+        /// <summary>When set (by a test or the Player's --force-update), checkAppUpdate tells of a newer store version that must be installed.</summary>
         public volatile bool ForceAppUpdate;
+
+        /// <summary>When set, the store version checkAppUpdate reports (else the client's own, 0.1 more when ForceAppUpdate is set).</summary>
+        public double? StoreVersion;
+
+        /// <summary>
+        /// When set, a folder of data files in the bundled db*.json format: getVersions announces each
+        /// with a higher version than the client's (the seconds from 2020 to the file's last change), getDbs serves it.
+        /// </summary>
+        public string DbUpdatesDir;
 
         /// <summary>"http://127.0.0.1:&lt;port&gt;/", set by Start.</summary>
         public string BaseUrl { get; private set; }
@@ -254,7 +266,7 @@ namespace Stubs
                     return getToken(p);
 
                 case "getVersions":
-                    // The server has the same data versions as the client: nothing to download.
+                    // The server has the same data versions as the client, or newer ones for the files of DbUpdatesDir.
                     JsonObject versions = new JsonObject();
                     JsonObject dbVersions = p["dbVersions"] as JsonObject;
                     if (dbVersions != null)
@@ -264,10 +276,19 @@ namespace Stubs
                             versions[kv.Key] = kv.Value == null ? null : kv.Value.DeepClone();
                         }
                     }
+                    foreach (var db in newerDbs(dbVersions))
+                    {
+                        versions[db.Item1] = db.Item2;
+                    }
                     return versions;
 
                 case "getDbs":
-                    return new JsonObject { ["dbUpdates"] = new JsonArray() };
+                    JsonArray dbUpdates = new JsonArray();
+                    foreach (var db in newerDbs(p["dbVersions"] as JsonObject))
+                    {
+                        dbUpdates.Add(new JsonObject { ["type"] = db.Item1, ["version"] = db.Item2, ["value"] = JsonNode.Parse(File.ReadAllText(db.Item3)) });
+                    }
+                    return new JsonObject { ["dbUpdates"] = dbUpdates };
 
                 case "getAssetsPackVersion":
                     long packVersion = (long)num(p["curLocalVersion"]);
@@ -280,7 +301,7 @@ namespace Stubs
                     double current = num(p["curBundleVersion"]);
                     return new JsonObject
                     {
-                        ["appstoreVersion"] = ForceAppUpdate ? Math.Round(current + 0.1, 2) : current,
+                        ["appstoreVersion"] = StoreVersion ?? (ForceAppUpdate ? Math.Round(current + 0.1, 2) : current),
                         ["shouldForceUpdate"] = ForceAppUpdate
                     };
 
@@ -303,7 +324,7 @@ namespace Stubs
                     return new JsonObject();
 
                 case "getClassifiedMobisIDs":
-                    return classifiedMobis(p);
+                    return classifiedMobis(p, requester);
 
                 case "getDistantMobisDetails":
                     JsonArray details = new JsonArray();
@@ -339,8 +360,27 @@ namespace Stubs
             return new JsonObject { ["token"] = token, ["uid"] = uid, ["mid"] = mid };
         }
 
-        /// <summary>Four opponents nearby and four around the client's level, and a mobi for each new Facebook friend.</summary>
-        private JsonObject classifiedMobis(JsonObject p)
+        /// <summary>
+        /// The data files of DbUpdatesDir newer than the client's versions: type ("dbLottery.json" is
+        /// dbVersionLotteryGames, "dbX.json" dbVersionX), version, path.
+        /// </summary>
+        private List<Tuple<string, int, string>> newerDbs(JsonObject clientVersions)
+        {
+            List<Tuple<string, int, string>> dbs = new List<Tuple<string, int, string>>();
+            if (string.IsNullOrEmpty(DbUpdatesDir)) return dbs;
+            foreach (string path in Directory.GetFiles(DbUpdatesDir, "db*.json"))
+            {
+                string name = Path.GetFileNameWithoutExtension(path).Substring(2);
+                string type = "dbVersion" + (name == "Lottery" ? "LotteryGames" : name);
+                int version = (int)(File.GetLastWriteTimeUtc(path) - new DateTime(2020, 1, 1, 0, 0, 0, DateTimeKind.Utc)).TotalSeconds;
+                // only the types the client has
+                if (clientVersions != null && clientVersions[type] != null && num(clientVersions[type]) < version) dbs.Add(Tuple.Create(type, version, path));
+            }
+            return dbs;
+        }
+
+        /// <summary>Four opponents nearby and four around the client's level, and a mobi for each Facebook friend the requester ever sent.</summary>
+        private JsonObject classifiedMobis(JsonObject p, string requester)
         {
             int level = (int)num(p["level"]);
             JsonArray byLevel = new JsonArray();
@@ -350,11 +390,16 @@ namespace Stubs
                 byLevel.Add(new JsonObject { ["mid"] = "bot-" + Math.Max(1, level - 1 + k) + "-" + k });
                 nearby.Add(new JsonObject { ["mid"] = "geo-" + Math.Max(1, level - 1 + k) + "-" + k });
             }
-            JsonArray friends = new JsonArray();
-            JsonArray fbIds = p["newFriendsFbIds"] as JsonArray ?? new JsonArray();
-            foreach (JsonNode fbId in fbIds)
+            List<string> known;
+            if (!fbFriends.TryGetValue(requester ?? "", out known)) fbFriends[requester ?? ""] = known = new List<string>();
+            foreach (JsonNode fbId in p["newFriendsFbIds"] as JsonArray ?? new JsonArray())
             {
-                friends.Add(new JsonObject { ["mid"] = "fb-" + level + "-" + str(fbId), ["fbid"] = str(fbId) });
+                if (!known.Contains(str(fbId))) known.Add(str(fbId));
+            }
+            JsonArray friends = new JsonArray();
+            foreach (string fbId in known)
+            {
+                friends.Add(new JsonObject { ["mid"] = "fb-" + level + "-" + fbId, ["fbid"] = fbId });
             }
             return new JsonObject { ["loc"] = nearby, ["level"] = byLevel, ["friends"] = friends };
         }
