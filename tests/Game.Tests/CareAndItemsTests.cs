@@ -107,7 +107,7 @@ namespace Game.Tests
 			CareActionDto a = null;
 			foreach (CareNeed.Type need in new[] { CareNeed.Type.FEEDING, CareNeed.Type.AFFECTION, CareNeed.Type.FUN })
 				foreach (CareActionDto c in care.GetAllListableCareActionsDto(need))
-					if (a == null && !c.IsLocked && care.IsCareActionAvailable(c.ID) && c.Price is GainLoss && ((GainLoss)c.Price).TargetPropId == "state.WeakCurrency")
+					if (a == null && !c.IsLocked && care.IsCareActionAvailable(c.ID) && c.Price is GainLoss && ((GainLoss)c.Price).TargetPropId == "state.WeakCurrency" && ((GainLoss)c.Price).GainValueToInt < 0)
 						a = c;
 			Assert.NotNull(a);
 			open("care", new CareUIParam(), "actioncarelist");
