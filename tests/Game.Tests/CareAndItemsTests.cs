@@ -102,22 +102,26 @@ namespace Game.Tests
 			if (state.Level.IsByXpProgressForbidden) state.LevelProgress = 1f; // the tutorial's way out of level 1
 			state.XP = 0;
 			state.WeakCurrency = Math.Max(state.WeakCurrency, 1000);
-			// a coin-priced action that is not counting down (FEEDING first), whatever ran before
 			CareActionsManager care = game.Scene.CareActionsManager;
-			CareActionDto a = null;
-			foreach (CareNeed.Type need in new[] { CareNeed.Type.FEEDING, CareNeed.Type.AFFECTION, CareNeed.Type.FUN })
-				foreach (CareActionDto c in care.GetAllListableCareActionsDto(need))
-					if (a == null && !c.IsLocked && care.IsCareActionAvailable(c.ID) && c.Price is GainLoss && ((GainLoss)c.Price).TargetPropId == "state.WeakCurrency" && ((GainLoss)c.Price).GainValueToInt < 0)
-						a = c;
-			Assert.NotNull(a);
 			open("care", new CareUIParam(), "actioncarelist");
 			dismissTuto();
-			if (a.NeedType != CareNeed.Type.FEEDING)
+			// a coin-priced action that is not counting down, its buy button on the screen (FEEDING
+			// first), whatever ran before
+			ActionCareItem item = null;
+			foreach (CareNeed.Type need in new[] { CareNeed.Type.FEEDING, CareNeed.Type.AFFECTION, CareNeed.Type.FUN })
 			{
-				tapOn(find<ActionCareNeedBt>(game.Scene, b => b.need == a.NeedType).bt);
-				game.RunFor(1);
+				if (need != CareNeed.Type.FEEDING)
+				{
+					tapOn(find<ActionCareNeedBt>(game.Scene, b => b.need == need).bt);
+					game.RunFor(1);
+				}
+				item = find<ActionCareItem>(game.Scene, i => !i.action.IsLocked && care.IsCareActionAvailable(i.action.ID) && i.action.Price is GainLoss
+					&& ((GainLoss)i.action.Price).TargetPropId == "state.WeakCurrency" && ((GainLoss)i.action.Price).GainValueToInt < 0
+					&& i.bgBuy.GetRealScaledY(game.Scene) >= 0 && i.bgBuy.GetRealScaledY(game.Scene) + i.bgBuy.Height <= Screen.height);
+				if (item != null) break;
 			}
-			ActionCareItem item = find<ActionCareItem>(game.Scene, i => i.action == a);
+			Assert.NotNull(item);
+			CareActionDto a = item.action;
 			int coins = state.WeakCurrency;
 			int expected = coins + ((GainLoss)a.Price).GainValueToInt;
 			foreach (GainLoss g in a.GainsLaunch) expected += g.GainValueToInt;
@@ -155,6 +159,7 @@ namespace Game.Tests
 			Assert.NotNull(row);
 			int coins = state.WeakCurrency;
 
+			Assert.InRange(row.bg.GetRealScaledX(game.Scene) + row.bg.Width / 2, 0, Screen.width); // a place the player can touch
 			tapOn(row.bg);
 			game.RunFor(1.5);
 
