@@ -47,17 +47,6 @@ namespace Game.Tests
 			return StartedGame.All(scene).OfType<T>().FirstOrDefault(d => d.IsOnScene && (cond == null || cond(d)));
 		}
 
-		/// <summary>Runs the action and returns the native calls the game sent to the phone meanwhile.</summary>
-		private List<string> callsToPhone(System.Action action)
-		{
-			List<string> calls = new List<string>();
-			System.Action<string> phone = JNI.Receiver;
-			JNI.Receiver = c => { calls.Add(c); phone(c); };
-			try { action(); }
-			finally { JNI.Receiver = phone; }
-			return calls;
-		}
-
 		/// <summary>Taps the OK of the tutorial bubbles, the collect of a gains popup and the buttons of the messages on screen.</summary>
 		private void dismiss()
 		{
@@ -71,17 +60,6 @@ namespace Game.Tests
 				if (ok == null) return;
 				game.TapOn(ok);
 				game.RunFor(0.7);
-			}
-		}
-
-		/// <summary>Ends the tutorial the way other jobs' tests do.</summary>
-		private void pastTheTutorial()
-		{
-			for (int i = 0; i < 10 && scene.MissionsManager.IsRunningSbsMission; i++)
-			{
-				var m = scene.MissionsManager.RunningSbsMission;
-				mobi.AddAchievedSbsMission(m.Id);
-				m.Destroy();
 			}
 		}
 
@@ -137,7 +115,7 @@ namespace Game.Tests
 			Assert.Contains(care.GetAllCareActionsDto(), a => a.GainsEnd.Count > 0);
 
 			// past the tutorial and level 1 (where Android unlocks the app download) the list shows both
-			pastTheTutorial();
+			game.EndTutorialMissions();
 			if (mobi.Level.IsByXpProgressForbidden) mobi.LevelProgress = 1f;
 			// the level-up popup first, as the player collects it
 			for (int i = 0; i < 4 && (scene.StatesManager.CurrentState != "actioncarelist" || find<GainsDisplayer>() != null); i++)
@@ -153,7 +131,7 @@ namespace Game.Tests
 
 			game.TapOn(find<ActionCareNeedBt>(b => b.need == app.NeedType).bt);
 			Assert.True(game.RunUntil(() => find<ActionCareItem>(i => i.action == app) != null, 5));
-			List<string> calls = callsToPhone(() => { game.TapOn(find<ActionCareItem>(i => i.action == app).bgBuy); game.RunFor(1.5); });
+			List<string> calls = StartedGame.CallsToPhone(() => { game.TapOn(find<ActionCareItem>(i => i.action == app).bgBuy); game.RunFor(1.5); });
 			// the phone shows its offer, the game says so
 			Assert.Contains(calls, c => c.Contains("\"DownloadApp\""));
 			Assert.True(game.RunUntil(() => find<PopupMessageUI>() != null && !find<PopupMessageUI>().IsEmpty, 5));
@@ -162,7 +140,7 @@ namespace Game.Tests
 			CareActionDto rate = care.GetInGameActionDto(CareActionDto.InGameCareActionType.RateApp);
 			game.TapOn(find<ActionCareNeedBt>(b => b.need == rate.NeedType).bt);
 			Assert.True(game.RunUntil(() => find<ActionCareItem>(i => i.action == rate) != null, 5));
-			calls = callsToPhone(() => { game.TapOn(find<ActionCareItem>(i => i.action == rate).bgBuy); game.RunFor(1); });
+			calls = StartedGame.CallsToPhone(() => { game.TapOn(find<ActionCareItem>(i => i.action == rate).bgBuy); game.RunFor(1); });
 			Assert.Contains(calls, c => c.Contains("\"RateApp\""));
 			Assert.True(scene.UserModel.HasAlreadyRatedThisAppVersion);
 			Assert.False(rate.IsListable);
@@ -206,12 +184,12 @@ namespace Game.Tests
 			game.RunFor(1);
 			// the Google button comes before the social one
 			PopupFacebookConnectDisplayContent content = find<PopupFacebookConnectDisplayContent>();
-			List<string> calls = callsToPhone(() => { game.TapOn(Enumerable.Range(0, content.NumChildren).Select(content.GetChildAt).OfType<MobiBt>().First()); game.RunFor(1); });
+			List<string> calls = StartedGame.CallsToPhone(() => { game.TapOn(Enumerable.Range(0, content.NumChildren).Select(content.GetChildAt).OfType<MobiBt>().First()); game.RunFor(1); });
 			Assert.Contains(calls, c => c.Contains("\"InitGooglePlusAction\"") && c.Contains("\"login\""));
 			Assert.True(game.RunUntil(() => user.GoogleSessionState == GoogleSessionState.GoogleSessionStateConnected, 5));
 
 			// the leaderboard and achievements buttons of the sign-in bar on main
-			calls = callsToPhone(() =>
+			calls = StartedGame.CallsToPhone(() =>
 			{
 				scene.DispatchNotif(new Notif("NTF_CMD_GOOGLE_OPEN_LEADERBOARD", true));
 				scene.DispatchNotif(new Notif("NTF_CMD_GOOGLE_OPEN_ACHIEVEMENTS", true));
@@ -232,7 +210,7 @@ namespace Game.Tests
 				Input.SimulateRelease(320, Screen.height - 300);
 				game.RunFor(0.5);
 			}
-			calls = callsToPhone(() => { game.TapOn(signOut.bt); game.RunFor(0.5); });
+			calls = StartedGame.CallsToPhone(() => { game.TapOn(signOut.bt); game.RunFor(0.5); });
 			Assert.Contains(calls, c => c.Contains("\"InitGooglePlusAction\"") && c.Contains("\"logout\""));
 			Assert.Equal(GoogleSessionState.GoogleSessionStateDisconnected, user.GoogleSessionState);
 		}
@@ -241,8 +219,8 @@ namespace Game.Tests
 		public void TheBackInGameRewardRemindersHaveText()
 		{
 			// the reminders are for players past the tutorial
-			pastTheTutorial();
-			List<string> calls = callsToPhone(() => { scene.DispatchNotif(new PushNtfNotif("NTF_CMD_SCHEDULE_PUSH_NOTIF_BACK_IN_GAME")); game.RunFor(0.5); });
+			game.EndTutorialMissions();
+			List<string> calls = StartedGame.CallsToPhone(() => { scene.DispatchNotif(new PushNtfNotif("NTF_CMD_SCHEDULE_PUSH_NOTIF_BACK_IN_GAME")); game.RunFor(0.5); });
 
 			MatchCollection rewards = Regex.Matches(string.Join("\n", calls), "\"alertBody\":\"([^\"]*)\",\"alertAction\":\"([^\"]*)\",\"userInfo\":\\{\"id\":\"PushNtfIdBackInGameReward###");
 			Assert.NotEmpty(rewards);

@@ -46,35 +46,13 @@ namespace Game.Tests
 		/// <summary>The tutorial over (links and notifications wait for it), awake, on the settings screen.</summary>
 		private void afterTutorial()
 		{
-			MissionsManager missions = scene.MissionsManager;
-			for (int i = 0; i < 10 && missions.IsRunningSbsMission; i++)
-			{
-				MissionStepByStep m = missions.RunningSbsMission;
-				mobi.AddAchievedSbsMission(m.Id);
-				m.Destroy();
-			}
+			game.EndTutorialMissions();
 			if (scene.TimeManager.IsSleeping) scene.TimeManager.Sleep(false);
 			// the end of the tutorial re-arms the launch flow: let it run now, as after a resume
 			native("onAppDidBecomeActive", "{}");
 			Assert.True(game.RunUntil(() => !scene.LaunchManager.IsProcessing && !scene.StatesManager.IsRunning, 15));
 			scene.DispatchNotif(new TutoNotif(TutoNotif.NTF_CMD_TUTO_CLEAR));
 			Assert.True(game.SetState("settings"));
-		}
-
-		private List<string> callsToPhone(System.Action action)
-		{
-			List<string> calls = new List<string>();
-			Action<string> phone = JNI.Receiver;
-			JNI.Receiver = c => { calls.Add(c); phone(c); };
-			try
-			{
-				action();
-			}
-			finally
-			{
-				JNI.Receiver = phone;
-			}
-			return calls;
 		}
 
 		/// <summary>A data synchronisation as the launch flow starts it; true when it ended well.</summary>
@@ -118,7 +96,7 @@ namespace Game.Tests
 			afterTutorial();
 			string url = "http://www.example.com/news";
 
-			List<string> calls = callsToPhone(() =>
+			List<string> calls = StartedGame.CallsToPhone(() =>
 			{
 				native("handleUrl", "{\"success\":true,\"result\":{\"url\":\"" + url + "\"}}");
 				game.RunFor(1);

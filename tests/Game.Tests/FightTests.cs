@@ -26,13 +26,7 @@ namespace Game.Tests
 		{
 			this.game = game;
 			// After the tutorial a server fight ends on the gains popup (during it, on the main screen).
-			var missions = game.Scene.MissionsManager;
-			for (int i = 0; i < 10 && missions.IsRunningSbsMission; i++)
-			{
-				var m = missions.RunningSbsMission;
-				state.AddAchievedSbsMission(m.Id);
-				m.Destroy();
-			}
+			game.EndTutorialMissions();
 			state.ActionNRJ = state.ActionNRJMax; // a fight costs one energy
 			game.ClearLog();
 		}

@@ -95,6 +95,35 @@ namespace Game.Tests
 				foreach (com.nordevo.fw.unity.view.display.DisplayObject d in All(c.GetChildAt(i))) yield return d;
 		}
 
+		/// <summary>The tutorial's step-by-step missions ended as achieved, as other jobs' tests start.</summary>
+		public void EndTutorialMissions()
+		{
+			var missions = Scene.MissionsManager;
+			for (int i = 0; i < 10 && missions.IsRunningSbsMission; i++)
+			{
+				var m = missions.RunningSbsMission;
+				Scene.MobiManager.MobiState.AddAchievedSbsMission(m.Id);
+				m.Destroy();
+			}
+		}
+
+		/// <summary>Runs the action and returns the native calls the game sent to the phone meanwhile.</summary>
+		public static List<string> CallsToPhone(Action action)
+		{
+			List<string> calls = new List<string>();
+			Action<string> phone = JNI.Receiver;
+			JNI.Receiver = c => { calls.Add(c); phone(c); };
+			try
+			{
+				action();
+			}
+			finally
+			{
+				JNI.Receiver = phone;
+			}
+			return calls;
+		}
+
 		/// <summary>Taps the middle of a display object.</summary>
 		public void TapOn(com.nordevo.fw.unity.view.display.DisplayObject d)
 		{

@@ -98,13 +98,7 @@ namespace Game.Tests
 		/// <summary>Ends the tutorial the way other jobs' tests do, awake, on a freshly opened main screen.</summary>
 		private void mainAfterTutorial()
 		{
-			MissionsManager missions = scene.MissionsManager;
-			for (int i = 0; i < 10 && missions.IsRunningSbsMission; i++)
-			{
-				MissionStepByStep m = missions.RunningSbsMission;
-				state.AddAchievedSbsMission(m.Id);
-				m.Destroy();
-			}
+			game.EndTutorialMissions();
 			if (scene.TimeManager.IsSleeping) scene.TimeManager.Sleep(false);
 			// the end of the tutorial re-arms the launch flow (it would hold the next state change
 			// back): let it run now, as after a resume

@@ -137,23 +137,6 @@ namespace Game.Tests
 			game.RunFor(0.5);
 		}
 
-		/// <summary>Runs the action and returns the native calls the game sent to the phone meanwhile.</summary>
-		private List<string> callsToPhone(System.Action action)
-		{
-			List<string> calls = new List<string>();
-			Action<string> phone = JNI.Receiver;
-			JNI.Receiver = c => { calls.Add(c); phone(c); };
-			try
-			{
-				action();
-			}
-			finally
-			{
-				JNI.Receiver = phone;
-			}
-			return calls;
-		}
-
 		private static int coinsPrice(IShopItem item)
 		{
 			GainLoss price = item.Price as GainLoss;
@@ -371,7 +354,7 @@ namespace Game.Tests
 			string url = game.Scene.DbManager.GetSmartURL("WebViewUrl_leaderboard");
 
 			// what the after-fight leaderboard button sends
-			List<string> calls = callsToPhone(() =>
+			List<string> calls = StartedGame.CallsToPhone(() =>
 			{
 				game.Scene.DispatchNotif(new StringNotif("navToUrl", true, url));
 				game.RunFor(1);
@@ -392,8 +375,8 @@ namespace Game.Tests
 			closeMessages();
 			Assert.True(game.SetState("main"));
 
-			List<string> leaving = callsToPhone(leave);
-			List<string> back = callsToPhone(comeBack);
+			List<string> leaving = StartedGame.CallsToPhone(leave);
+			List<string> back = StartedGame.CallsToPhone(comeBack);
 
 			Assert.Contains(leaving, c => c.Contains("\"ScheduleNotif\"") && c.Contains(game.Scene.MissionsManager.IsTutoPhaseComplete ? "ppnBackInGame" : "ppnBackInGameTuto"));
 			Assert.Contains(back, c => c.Contains("\"CancelNotif\"") && c.Contains("PushNtfIdBackInGame"));
@@ -410,7 +393,7 @@ namespace Game.Tests
 			Assert.True(game.SetState("main"));
 
 			leave();
-			List<string> back = callsToPhone(comeBack);
+			List<string> back = StartedGame.CallsToPhone(comeBack);
 
 			Assert.Contains(back, c => c.Contains("\"CancelNotif\"") && c.Contains("PushNtfIdDailyReward"));
 			Assert.Contains(back, c => c.Contains("\"CancelNotif\"") && c.Contains("PushNtfIdAwakening"));
