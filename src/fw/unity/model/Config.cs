@@ -273,8 +273,8 @@ namespace com.nordevo.fw.unity.model
 				if ( overlay && fullStatesUis.Contains( uiId ) ) continue;
 				toClose.Add( uiId );
 			}
-			// In depth order, back UIs first: the next state opens as the last one closes, before
-			// that one is destroyed, so it must not be a back UI such as the main face.
+			// In depth order, back UIs first: the next state opens as the last one closes, so that
+			// one is a front UI, not a back UI such as the main face.
 			toClose.Sort( ( a, b ) => int.Parse( attr( getUi( b ), "level", "0" ) ).CompareTo( int.Parse( attr( getUi( a ), "level", "0" ) ) ) );
 			return toClose;
 		}
