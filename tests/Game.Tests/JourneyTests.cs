@@ -7,13 +7,16 @@ using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Text;
+using System.Text.Json.Nodes;
 using System.Text.RegularExpressions;
 using System.Threading;
 using UnityEngine;
 using Xunit;
 using com.nordevo.fw.unity.notif;
+using com.nordevo.fw.unity.utils;
 using com.nordevo.fw.unity.view.display;
 using com.nordevo.project.phonefight;
+using com.nordevo.project.phonefight.model.db;
 using com.nordevo.project.phonefight.model.gainandloss;
 using com.nordevo.project.phonefight.model.missions;
 using com.nordevo.project.phonefight.model.missions.checkers.care;
@@ -34,7 +37,7 @@ using com.nordevo.project.phonefight.view.ui.topbar;
 namespace Game.Tests
 {
 	/// <summary>
-	/// The player's journeys J1-J4, J19, J26, J28, J31-J33: taps on the real buttons, the notifs the
+	/// The player's journeys J1-J4, J19, J26, J28, J31-J35: taps on the real buttons, the notifs the
 	/// UIs and the device send, and for a fresh install or a relaunch the built Player run in its
 	/// own process.
 	/// </summary>
@@ -419,6 +422,75 @@ namespace Game.Tests
 			finally
 			{
 				bundle._____setCheckVersionResult(bundle.CurrentBundleVersion, false);
+			}
+		}
+
+		[Fact]
+		public void J34_TheForcedUpdateMessageStaysOpenWhenTheLaunchFlowOpensItAgain()
+		{
+			mainAfterTutorial();
+			Hashtable force = new Hashtable { { "AwakeningUI", new Hashtable { { "AwakengingAction", "awakening_force_app_update" } } } };
+			Assert.True(game.SetState("awakening", force));
+			// the launch flow again, as on coming back from the store: the open awakening gets the same param
+			Assert.True(game.SetState("awakening", force));
+			Assert.True(game.RunUntil(() => smartFaceOk() != null, 10), "no forced-update message");
+
+			for (int i = 0; i < 2; i++)
+			{
+				List<string> calls = StartedGame.CallsToPhone(() => { tapOn(smartFaceOk()); game.RunFor(1); });
+				Assert.Contains(calls, c => c.Contains("GoToDownloadFromAppStore"));
+				Assert.True(smartFaceOk() != null, "the forced-update message closed");
+			}
+			Assert.True(game.SetState("main"));
+		}
+
+		[Fact]
+		public void J35_AnInstallOfTheEarlierBundledDataTakesTheChangedFilesAtItsNextStart()
+		{
+			game.RunUntil(() => !scene.StatesManager.IsRunning, 10);
+			DbManager db = scene.DbManager;
+			// type, bundled data, install file, the version of an install made before the data change
+			// (the footers take the same way, once the footer shows from level 4)
+			var dbs = new[]
+			{
+				Tuple.Create(DbManager.DB_TYPE_SKIN, "dbSkins", "skins.mob", 20),
+				Tuple.Create(DbManager.DB_TYPE_CARE, "dbCareActions", "careactions.mob", 45),
+			};
+			Func<string, int, JsonNode, bool> getDbs = (type, version, value) => db._____onGetDbsResult(scene.JsonParser.DecodeToHashtable(
+				"{\"dbUpdates\":[{\"type\":\"" + type + "\",\"version\":" + version + ",\"value\":" + value.ToJsonString() + "}]}"));
+			int[] versions = dbs.Select(d => db.GameSettings.GetInt(d.Item1)).ToArray();
+			string copy = Path.Combine(Path.GetTempPath(), "journey35_" + Guid.NewGuid().ToString("N"));
+			try
+			{
+				// the install as the build before the change left it: the versions of then, fewer entries
+				foreach (var d in dbs)
+				{
+					JsonArray old = JsonNode.Parse(scene.AssetsManager.GetString(d.Item2, "/")).AsArray();
+					while (old.Count > 2) old.RemoveAt(2);
+					Assert.True(getDbs(d.Item1, d.Item4, old));
+				}
+				db.GameSettingsDbSave();
+				copyDir(game.DataPath, copy);
+			}
+			finally
+			{
+				for (int i = 0; i < dbs.Length; i++)
+					getDbs(dbs[i].Item1, versions[i], JsonNode.Parse(scene.AssetsManager.GetString(dbs[i].Item2, "/")));
+				db.GameSettingsDbSave();
+			}
+
+			using (PlayerProcess relaunch = new PlayerProcess(copy))
+			{
+				foreach (var d in dbs)
+				{
+					int bundled = JsonNode.Parse(scene.AssetsManager.GetString(d.Item2, "/")).AsArray().Count;
+					Func<int> installed = () =>
+					{
+						string json = FileUtils.DeserializeFile(Path.Combine(copy, "AppResources", d.Item3));
+						return json == null ? 0 : JsonNode.Parse(json).AsArray().Count;
+					};
+					relaunch.WaitFor(t => installed() == bundled, 60);
+				}
 			}
 		}
 

@@ -135,17 +135,16 @@ namespace com.nordevo.project.phonefight.view.ui.smartface
 		
 		override public void SetParams ( object param ) 
 		{
-			// Before init, the old params are only overwritten. After init, the current face is
-			// first dropped and then rebuilt below.
+			// Before init, the old params are only overwritten. After init, a new face param first
+			// drops the current face, which is then rebuilt below.
 			if(isInit)
 			{
-				// si les params ne sont pas null, on vient de réutiliser ce smartface : on détruit proprement l'ancien
-				if (HasSmartFace) 
+				// si les params sont ceux d'un nouveau smartface, on vient de réutiliser ce smartface : on détruit proprement l'ancien
+				if (HasSmartFace && (param is SmartFaceParam || param is string)) 
 					killSmartFace ( ) ;
 			}
 
-			// Any other param type leaves smartfaceParam as it was, and that may be null after
-			// killSmartFace.
+			// Any other param type (another UI's param forwarded by the state) leaves the current face as it was.
 			if ( param is SmartFaceParam ) 
 			{
 			 	smartfaceParam = (SmartFaceParam)param;
