@@ -80,16 +80,21 @@ namespace Game.Tests
 			int owned = skins.GetSkinItemsForCateg(categ, SkinManager.Filter.Owned).Count;
 			Assert.True(skins.LaunchSkinGeneration(categ));
 
-			// not enough sims: the generation goes on
+			// the hurry-up of the skin list, without enough sims: the message, and the generation goes on
 			mobi.StrongCurrency = 0;
-			Assert.False(skins.HurryUp());
+			Assert.True(game.SetState("skinlist", new SkinListUIParam(categ)));
+			game.RunFor(1);
+			SkinChronoPriceBt hurry = find<SkinChronoPriceBt>();
+			Assert.NotNull(hurry);
+			game.TapOn(hurry.bt);
+			game.RunFor(1);
+			Assert.True(game.RunUntil(() => scene.StatesManager.CurrentState == "popupnec", 5), "no not-enough-sims message, on " + scene.StatesManager.CurrentState);
 			Assert.True(skins.IsGeneratingSkin());
 
 			mobi.StrongCurrency = 50;
 			Assert.True(game.SetState("skinlist", new SkinListUIParam(categ)));
 			game.RunFor(1);
-			SkinChronoPriceBt hurry = find<SkinChronoPriceBt>();
-			Assert.NotNull(hurry);
+			hurry = find<SkinChronoPriceBt>();
 			game.TapOn(hurry.bt);
 			game.RunFor(1);
 

@@ -1,11 +1,15 @@
+using System;
 using System.Collections.Generic;
 using System.Linq;
 using Xunit;
 using com.nordevo.fw.unity.view.display;
 using com.nordevo.project.phonefight.model.user;
+using com.nordevo.project.phonefight.notif;
 using com.nordevo.project.phonefight.view.components;
 using com.nordevo.project.phonefight.view.shared;
 using com.nordevo.project.phonefight.view.ui.luckybubble.panels;
+using com.nordevo.project.phonefight.view.ui.mainface;
+using com.nordevo.project.phonefight.view.ui.popup;
 using com.nordevo.project.phonefight.view.ui.searchfight;
 using com.nordevo.project.phonefight.view.ui.smartface;
 using com.nordevo.project.phonefight.view.ui.topbar;
@@ -63,6 +67,62 @@ namespace Game.Tests
 			Assert.True(game.RunUntil(() => !game.Scene.StatesManager.IsRunning && game.Scene.StatesManager.CurrentState == "main", 10),
 				"still on " + game.Scene.StatesManager.CurrentState);
 			state.LotteryTickets = tickets;
+		}
+
+		[Fact]
+		public void ATapOnTheFightSearchFacebookPanelOffersTheConnect()
+		{
+			UserModel user = game.Scene.UserModel;
+			if (user.SessionState == FbSessionState.FbSessionStateConnected)
+			{
+				user.FbLogout();
+				Assert.True(game.RunUntil(() => user.SessionState != FbSessionState.FbSessionStateConnected, 5));
+			}
+			Assert.True(game.SetState("searchfight"));
+			FacebookEntry panel = null;
+			// shown, and unlocked once the search is done
+			Assert.True(game.RunUntil(() => (panel = StartedGame.All(game.Scene.StatesManager.GetUI("uiSearchFight")).OfType<FacebookEntry>().FirstOrDefault()) != null
+				&& !StartedGame.All(panel).OfType<SimpleLockCover>().Any(), 15), "no Facebook panel");
+			// the search tutorial's bubble first, as the player does
+			FloatingSmartFace face;
+			for (int i = 0; i < 5 && (face = StartedGame.All(game.Scene.StatesManager.GetUI("uiTuto")).OfType<FloatingSmartFace>().FirstOrDefault()) != null; i++, game.RunFor(0.5))
+				game.TapOn(StartedGame.All(face).OfType<MobiBt>().First());
+			game.TapOn(panel.bg);
+			Assert.True(game.RunUntil(() => StartedGame.All(game.Scene).OfType<PopupMessageFacebookConnectFooterContent>().Any(), 5), "the panel's tap offered nothing");
+			Assert.True(game.SetState("main"));
+		}
+
+		[Fact]
+		public void TheMainTourRingsLieOnTheButtonsTheyName()
+		{
+			Assert.True(game.SetState("main"));
+			MainFaceUI main = (MainFaceUI)game.Scene.StatesManager.GetUI("uiMainFace");
+			MainBar bar = StartedGame.All(main).OfType<MainBar>().Single();
+			main.SetMissionStep(new MissionStepNotif("tour", null, "Mission_P_Main"));
+			Func<string, DisplayObject> inTuto = type => StartedGame.All(game.Scene.StatesManager.GetUI("uiTuto")).FirstOrDefault(d => d.GetType().Name == type && d.Visible);
+			try
+			{
+				// the tour's first word, then a ring on each button in turn, the next one at each OK
+				Assert.True(game.RunUntil(() => StartedGame.All(game.Scene.StatesManager.GetUI("uiSmartFace")).OfType<SmartFace>().Any(f => f.Visible && f.Scale == 1), 10));
+				game.TapOn(StartedGame.All(game.Scene.StatesManager.GetUI("uiSmartFace")).OfType<MobiBt>().Last());
+				foreach (MainBarBt named in new[] { bar.btCare, bar.btFight, bar.btLuck, bar.btShop })
+				{
+					DisplayObject ring = null;
+					Assert.True(game.RunUntil(() => (ring = inTuto("TutoFocusComponent")) != null && inTuto("FloatingSmartFace") != null, 10), "no ring");
+					float x = ring.GetRealScaledX(game.Scene), y = ring.GetRealScaledY(game.Scene);
+					float left = named.bt.GetRealScaledX(game.Scene), bottom = named.bt.GetRealScaledY(game.Scene);
+					Assert.True(x > left && x < left + named.bt.Width && y > bottom && y < bottom + named.bt.Height,
+						"ring at " + x + ", " + y + " off the button at " + left + ", " + bottom);
+					game.TapOn(StartedGame.All(inTuto("FloatingSmartFace")).OfType<MobiBt>().First());
+					game.RunFor(0.5);
+				}
+			}
+			finally
+			{
+				game.Scene.DispatchNotif(new TutoNotif(TutoNotif.NTF_CMD_TUTO_CLEAR));
+				game.Scene.DispatchNotif(new TutoNotif(TutoNotif.NTF_CMD_TUTO_UNLOCK_TOPBAR));
+				game.Scene.DispatchNotif(new TutoNotif(TutoNotif.NTF_CMD_TUTO_UNLOCK_FOOTER));
+			}
 		}
 	}
 }

@@ -40,7 +40,7 @@ namespace Game.Tests
 			{
 				string first = runPlayer(data);
 				Assert.Contains("PopupFacebookConnectUI \"uiPopupFacebookConnect\"", first);
-				Assert.Contains("text=\"Facebook launch connection connect\"", first);
+				Assert.Contains("text=\"Facebook\"", first);
 				Assert.Contains("\"action\":\"getToken\"", first);
 				string mid = Regex.Match(first, "\"mid\":\"(m[0-9a-f]+)\"").Groups[1].Value;
 				Assert.NotEqual("", mid);

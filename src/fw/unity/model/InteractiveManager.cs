@@ -7,7 +7,8 @@ namespace com.nordevo.fw.unity.model
 	/// The interactive objects of the scene, top-most first, used for hit testing. The list is
 	/// rebuilt from the display tree when Dirty (children, visibility, interactivity or Z
 	/// changed): only objects whose ancestors are all visible are kept, ordered by the Z that
-	/// Scene.sortZ gave them (a container counts with its nearest descendant).
+	/// Scene.sortZ gave them (a container counts with its nearest descendant, after the
+	/// interactive objects it holds).
 	/// </summary>
 	public class InteractiveManager
 	{
@@ -92,6 +93,35 @@ namespace com.nordevo.fw.unity.model
 			for (int i = 0; i < entries.Count; i++) {
 				objects.Add(entries[i].Obj);
 			}
+			// a container counts with its nearest descendant, yet what it holds comes before it:
+			// it goes right after the last of its interactive descendants
+			for (int i = 0; i < objects.Count; ) {
+				int last = -1;
+				if (objects[i] is Container) {
+					for (int j = i + 1; j < objects.Count; j++) {
+						if (holds(objects[i], objects[j])) {
+							last = j;
+						}
+					}
+				}
+				if (last < 0) {
+					i++;
+					continue;
+				}
+				DisplayObject container = objects[i];
+				objects.RemoveAt(i);
+				objects.Insert(last, container);
+			}
+		}
+
+		private static bool holds(DisplayObject container, DisplayObject obj)
+		{
+			for (DisplayObject p = obj.Parent; p != null; p = p.Parent) {
+				if (p == container) {
+					return true;
+				}
+			}
+			return false;
 		}
 
 		/// <summary>

@@ -38,7 +38,7 @@ namespace com.nordevo.fw.unity.view.display
 		/// <summary>
 		/// Inserts the child at index (clamped); a child that already has a parent is moved.
 		/// </summary>
-		public void AddChild(DisplayObject child, int index)
+		public virtual void AddChild(DisplayObject child, int index)
 		{
 			if (child == null) {
 				return;

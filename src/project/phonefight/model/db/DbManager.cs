@@ -220,7 +220,7 @@ namespace com.nordevo.project.phonefight.model.db
         {
             const int BUNDLE_DB_SETTINGS_VERSION = 50;
             const int BUNDLE_DB_CARE_VERSION = 46;
-            const int BUNDLE_DB_SHOP_VERSION = 90;
+            const int BUNDLE_DB_SHOP_VERSION = 91;
             const int BUNDLE_DB_SKIN_VERSION = 21;
             const int BUNDLE_DB_LEVELS_VERSION = 26;
             const int BUNDLE_DB_MISSIONS_VERSION = 41;
