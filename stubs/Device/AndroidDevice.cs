@@ -5,6 +5,7 @@
 using System;
 using System.Collections.Generic;
 using System.Globalization;
+using System.IO;
 using System.Text.Encodings.Web;
 using System.Text.Json;
 using System.Text.Json.Nodes;
@@ -42,6 +43,17 @@ namespace Stubs
         void Awake()
         {
             JNI.Receiver = Receive;
+            // The SDKs keep their sign-ins across launches: here in the data folder, beside device_id.txt.
+            string kept = File.Exists(signInsFile) ? File.ReadAllText(signInsFile) : "";
+            fbSignedIn = kept.Contains("facebook");
+            googleSignedIn = kept.Contains("google");
+        }
+
+        private static string signInsFile { get { return Path.Combine(Application.persistentDataPath, "signins.txt"); } }
+
+        private void keepSignIns()
+        {
+            File.WriteAllText(signInsFile, (fbSignedIn ? "facebook\n" : "") + (googleSignedIn ? "google\n" : ""));
         }
 
         // Answers queued during the previous frame go out now.
@@ -138,16 +150,19 @@ namespace Stubs
 
                 case "FbTryLogin":
                     fbSignedIn = true;
+                    keepSignIns();
                     send("onFbSessionChecked", ok(new JsonObject { ["sessionIsValid"] = true }));
                     break;
 
                 case "FbTryLoginPublish":
                     fbSignedIn = true;
+                    keepSignIns();
                     send("onFbSessionChecked", ok(new JsonObject { ["sessionIsValid"] = true, ["publishEnabled"] = true }));
                     break;
 
                 case "FbLogout":
                     fbSignedIn = false;
+                    keepSignIns();
                     send("onFbSessionChecked", ok(new JsonObject { ["sessionIsValid"] = false }));
                     break;
 
@@ -190,8 +205,11 @@ namespace Stubs
 
                 case "InitGooglePlusAction":
                     string action = p == null ? null : str(p["action"]);
-                    if (action == "login") googleSignedIn = true;
-                    else if (action == "logout") googleSignedIn = false;
+                    if (action == "login" || action == "logout")
+                    {
+                        googleSignedIn = action == "login";
+                        keepSignIns();
+                    }
                     if (action == "checkSession" || action == "login")
                     {
                         JsonObject g = ok(new JsonObject { ["sessionState"] = googleSignedIn ? "ConnectedSimplePermissions" : "Disconnected" });
