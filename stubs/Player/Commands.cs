@@ -11,8 +11,8 @@ using UnityEngine;
 namespace Player
 {
 	/// <summary>
-	/// wait MS | tap X Y | press X Y | release X Y | type TEXT | native TYPE [JSONPARAM] | tree | quit
-	/// (X Y in screen pixels from the top left). Lines are read on a background thread and
+	/// wait MS | tap X Y | press X Y | release X Y | type TEXT | native TYPE [JSONPARAM] | background | foreground
+	/// | tree | quit (X Y in screen pixels from the top left). Lines are read on a background thread and
 	/// applied between frames; end of input means quit.
 	/// </summary>
 	public class Commands
@@ -26,6 +26,9 @@ namespace Player
 		private int waitFrames;
 
 		public bool QuitAsked { get; private set; }
+
+		/// <summary>Between background and foreground: Unity runs no frames.</summary>
+		public bool InBackground { get; private set; }
 
 		public Commands(TextReader input)
 		{
@@ -120,6 +123,17 @@ namespace Player
 					GameObject.Find("NativeBridge").SendMessage("NativeCall", json);
 					break;
 				}
+				case "background":
+					// Unity pauses the app (BasicMain tells the game it resigns and enters the background)
+					Engine.Broadcast("OnApplicationPause", true);
+					InBackground = true;
+					break;
+				case "foreground":
+					// Unity resumes the app, then the phone says it is active
+					InBackground = false;
+					Engine.Broadcast("OnApplicationPause", false);
+					GameObject.Find("NativeBridge").SendMessage("NativeCall", "{\"type\":\"onAppDidBecomeActive\",\"param\":{}}");
+					break;
 				case "tree":
 					DisplayTree.Print(Console.Out);
 					break;
@@ -127,7 +141,7 @@ namespace Player
 					QuitAsked = true;
 					break;
 				default:
-					Console.WriteLine("! unknown command: " + cmd + " (wait MS, tap X Y, press X Y, release X Y, type TEXT, native TYPE [JSONPARAM], tree, quit)");
+					Console.WriteLine("! unknown command: " + cmd + " (wait MS, tap X Y, press X Y, release X Y, type TEXT, native TYPE [JSONPARAM], background, foreground, tree, quit)");
 					break;
 			}
 		}

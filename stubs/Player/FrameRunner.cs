@@ -24,11 +24,15 @@ namespace Player
 			double next = 0;
 			while (true)
 			{
-				commands.ApplyDue();
+				// typed commands once the start component has started (its Start runs in the first frame)
+				if (Engine.FrameCount > 0) commands.ApplyDue();
 				if (commands.QuitAsked || Engine.QuitRequested) break;
 
-				Engine.RunFrame();
-				commands.FrameDone();
+				if (!commands.InBackground)
+				{
+					Engine.RunFrame();
+					commands.FrameDone();
+				}
 
 				next += frameSeconds;
 				double now = clock.Elapsed.TotalSeconds;

@@ -4,6 +4,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Text.Json.Nodes;
+using System.Threading;
 using UnityEngine;
 using Xunit;
 using com.nordevo.fw.unity.notif;
@@ -11,6 +12,7 @@ using com.nordevo.project.phonefight;
 using com.nordevo.project.phonefight.model.care;
 using com.nordevo.project.phonefight.model.gainandloss;
 using com.nordevo.project.phonefight.model.missions;
+using com.nordevo.project.phonefight.model.settings;
 using com.nordevo.project.phonefight.model.user;
 using com.nordevo.project.phonefight.notif;
 using com.nordevo.project.phonefight.view.components;
@@ -125,6 +127,29 @@ namespace Game.Tests
 			Assert.True(game.RunUntil(() => mobi.WeakCurrency == expected && scene.StatesManager.GetUI("uiMainFace") != null, 15),
 				"coins " + mobi.WeakCurrency + " (expected " + expected + "), on " + scene.StatesManager.CurrentState + "\n" + game.Exceptions);
 			collectOnMain();
+		}
+
+		[Fact]
+		public void ComingBackAfterALongerBackgroundThanTheSettingRunsTheLaunchFlow()
+		{
+			game.RunUntil(() => !scene.LaunchManager.IsProcessing && !scene.StatesManager.IsRunning, 15);
+			GameSettings settings = scene.DbManager.GameSettings;
+			double longest = settings.GetDouble("BgDurationToConsiderLaunchFlow");
+			settings.Update("BgDurationToConsiderLaunchFlow", 1.0);
+			try
+			{
+				// Android pauses the app, no frame runs while it is away, then the phone says it is back
+				Engine.Broadcast("OnApplicationPause", true);
+				Thread.Sleep(1500);
+				Engine.Broadcast("OnApplicationPause", false);
+				native("onAppDidBecomeActive", "{}");
+				Assert.True(scene.LaunchManager.IsProcessing, "no launch flow after 1.5 s away");
+			}
+			finally
+			{
+				settings.Update("BgDurationToConsiderLaunchFlow", longest);
+			}
+			Assert.True(game.RunUntil(() => !scene.LaunchManager.IsProcessing && !scene.StatesManager.IsRunning, 15), game.Exceptions);
 		}
 
 		[Fact]
