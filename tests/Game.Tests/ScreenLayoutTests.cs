@@ -89,6 +89,9 @@ namespace Game.Tests
 				game.TapOn(StartedGame.All(face).OfType<MobiBt>().First());
 			game.TapOn(panel.bg);
 			Assert.True(game.RunUntil(() => StartedGame.All(game.Scene).OfType<PopupMessageFacebookConnectFooterContent>().Any(), 5), "the panel's tap offered nothing");
+			// its close
+			game.TapOn(StartedGame.All(game.Scene.StatesManager.GetUI("uiPopupMessage")).OfType<MobiBt>().Last());
+			Assert.True(game.RunUntil(() => !StartedGame.All(game.Scene).OfType<PopupMessageFacebookConnectFooterContent>().Any(), 5), "the offer stayed open");
 			Assert.True(game.SetState("main"));
 		}
 
@@ -119,6 +122,7 @@ namespace Game.Tests
 			}
 			finally
 			{
+				((SmartFaceUI)game.Scene.StatesManager.GetUI("uiSmartFace")).CloseSmartFaceWithoutExitActions();
 				game.Scene.DispatchNotif(new TutoNotif(TutoNotif.NTF_CMD_TUTO_CLEAR));
 				game.Scene.DispatchNotif(new TutoNotif(TutoNotif.NTF_CMD_TUTO_UNLOCK_TOPBAR));
 				game.Scene.DispatchNotif(new TutoNotif(TutoNotif.NTF_CMD_TUTO_UNLOCK_FOOTER));
