@@ -1,9 +1,13 @@
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 using UnityEngine;
 using Xunit;
+using com.nordevo.fw.unity.file;
 using com.nordevo.fw.unity.model;
+using com.nordevo.fw.unity.notif;
 using com.nordevo.fw.unity.utils;
+using com.nordevo.fw.unity.utils.parsing;
 using com.nordevo.fw.unity.view.display;
 using com.nordevo.fw.unity.view.display.data.spritesheet;
 
@@ -70,6 +74,40 @@ namespace Game.Tests
 			finally
 			{
 				am.ReleaseAssetsForUis(ids, holder);
+			}
+		}
+
+		[Fact]
+		public void AnAssetPackIsDownloadedIntoTheAssetTableAndNoPackEndsTheRunWithNothing()
+		{
+			game.ClearLog();
+			AssetsManager am = game.Scene.AssetsManager;
+			int ends = 0;
+			NotifHandler onEnd = n => ends++;
+			am.AddNotifListener(AsyncActionNotif.ALL_COMPLETE, onEnd);
+			try
+			{
+				// what RaGetAssetsPackVersion hands on when the answer names no pack
+				am.StartLoadDistantAssets(null);
+				Assert.True(game.RunUntil(() => ends > 0 && !am.IsLoading, 5), "the run did not end");
+
+				// a pack of one text asset, read as RaGetAssetsPackVersion reads it, its file under the pack's uri
+				string dir = Path.Combine(game.DataPath, "pack");
+				Directory.CreateDirectory(dir);
+				File.WriteAllText(Path.Combine(dir, "txt_pack.xml"), "<root><HELLO>Hello from the pack</HELLO></root>");
+				DistantAssetData pack = new DistantAssetData();
+				pack.InitWithJson(StringToObjectFactory.DefaultJsonParser.DecodeToHashtable("{\"type\":\"xml\",\"uri\":\"" + new System.Uri(dir).AbsoluteUri
+					+ "\",\"assets\":[{\"id\":\"txt_pack_test\",\"type\":\"xml\",\"version\":\"2\",\"isHD\":false,\"files\":[{\"type\":\"xml\",\"name\":\"txt_pack.xml\"}]}]}"));
+				ends = 0;
+				am.StartLoadDistantAssets(pack);
+				Assert.True(game.RunUntil(() => ends > 0 && !am.IsLoading, 10), "the pack did not load");
+				Assert.Equal(Path.Combine(game.DataPath, "AppResources", "txt_pack.xml"), game.Scene.Config.GetLocalAssetData("txt_pack_test").Files[0].Name);
+				Assert.Equal("Hello from the pack", am.GetString("txt_pack_test", "HELLO"));
+				Assert.Equal("", game.Exceptions);
+			}
+			finally
+			{
+				am.RemoveNotifListener(AsyncActionNotif.ALL_COMPLETE, onEnd);
 			}
 		}
 	}

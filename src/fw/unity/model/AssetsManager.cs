@@ -480,7 +480,8 @@ namespace com.nordevo.fw.unity.model
 		
 		/// <summary>
 		/// Downloads the files of an asset pack, adds its assets to the table and loads them;
-		/// "all_complete" ends the load run (or "error" when a download fails).
+		/// "all_complete" ends the load run (or "error" when a download fails). No pack (null)
+		/// downloads nothing: the run ends with "all_complete".
 		/// </summary>
 		public void StartLoadDistantAssets( DistantAssetData data ) {
 			download( data, true );
@@ -491,6 +492,7 @@ namespace com.nordevo.fw.unity.model
 		/// SettingsAppResourcesPath + "/" + its name.
 		/// </summary>
 		private void download( DistantAssetData data, bool notify ) {
+			if ( data == null ) { StartLoad(); return; }
 			string localDir = config.GetVar( "SettingsAppResourcesPath" );
 			string baseUri = data.Uri == null ? "" : data.Uri.TrimEnd( '/' );
 			FileDownloadStack fds = new FileDownloadStack( Priority.HIGH, CoroutinerChannel.AssetsManager );
