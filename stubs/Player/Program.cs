@@ -10,6 +10,7 @@ namespace Player
 			string mainClass = "Main";
 			string dataDir = "playerdata";
 			string dbUpdates = null;
+			string assetPack = null;
 			double? storeVersion = null;
 			bool forceUpdate = false;
 			for (int i = 0; i < args.Length; i++)
@@ -18,9 +19,10 @@ namespace Player
 				else if (args[i] == "--store-version" && i + 1 < args.Length) storeVersion = double.Parse(args[++i], System.Globalization.CultureInfo.InvariantCulture);
 				else if (args[i] == "--force-update") forceUpdate = true;
 				else if (args[i] == "--db-updates" && i + 1 < args.Length) dbUpdates = args[++i];
+				else if (args[i] == "--asset-pack" && i + 1 < args.Length) assetPack = args[++i];
 				else if (args[i].StartsWith("--"))
 				{
-					Console.Error.WriteLine("usage: Player [MainClass] [--data DIR] [--store-version V] [--force-update] [--db-updates DIR]");
+					Console.Error.WriteLine("usage: Player [MainClass] [--data DIR] [--store-version V] [--force-update] [--db-updates DIR] [--asset-pack DIR]");
 					return 2;
 				}
 				else mainClass = args[i];
@@ -38,10 +40,12 @@ namespace Player
 				server.StoreVersion = storeVersion;
 				server.ForceAppUpdate = forceUpdate;
 				server.DbUpdatesDir = dbUpdates;
+				server.AssetPackDir = assetPack;
+				server.FriendsFile = System.IO.Path.Combine(dataDir, "server_friends.json");
 				server.Start();
 				Environment.SetEnvironmentVariable("GAME_SERVER_URL", server.BaseUrl);
 			}
-			else if (storeVersion != null || forceUpdate || dbUpdates != null)
+			else if (storeVersion != null || forceUpdate || dbUpdates != null || assetPack != null)
 			{
 				Console.Error.WriteLine("GAME_SERVER_URL is set: no server stand-in, its options are left unused");
 			}

@@ -1,12 +1,13 @@
 // Stand-in for the game server, the outside party behind the config's ServerCallsUri and PingUri.
 // It is a small HTTP server on 127.0.0.1. It answers the ping, and answers the client's batched
-// remote actions with plain data built from each request, and with the data files of a folder when
-// one is named (DbUpdatesDir).
+// remote actions with plain data built from each request, with the data files of a folder when
+// one is named (DbUpdatesDir), and with an asset pack when a folder of assets is named (AssetPackDir).
 using System;
 using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
 using System.IO.Compression;
+using System.Linq;
 using System.Net;
 using System.Net.Sockets;
 using System.Security.Cryptography;
@@ -15,13 +16,14 @@ using System.Text.Encodings.Web;
 using System.Text.Json;
 using System.Text.Json.Nodes;
 using System.Threading;
+using System.Xml;
 
 namespace Stubs
 {
     /// <summary>
     /// POST /call takes {"query": gzip+base64 of [{"action","callId","param"}], "compressed", "inject"?}
     /// and returns {"compressed": true, "response": gzip+base64 of [{"success","callId","response"}]}.
-    /// GET /ping answers "pong".
+    /// GET /ping answers "pong"; GET /assets/NAME gives the file NAME of AssetPackDir.
     /// </summary>
     public class GameServer
     {
@@ -53,7 +55,7 @@ namespace Stubs
         // The last skin each mobi sent with updateMobiState.
         private readonly Dictionary<string, JsonNode> skins = new Dictionary<string, JsonNode>();
         // The Facebook friend ids each mobi sent with getClassifiedMobisIDs (the game sends each one once).
-        private readonly Dictionary<string, List<string>> fbFriends = new Dictionary<string, List<string>>();
+        private Dictionary<string, List<string>> fbFriends = new Dictionary<string, List<string>>();
         private HttpListener listener;
         private int fightCount;
 
@@ -78,6 +80,17 @@ namespace Stubs
         /// </summary>
         public string DbUpdatesDir;
 
+        /// <summary>
+        /// When set, a folder of asset files and their entries in the asset table's form (conf/assets.xml)
+        /// in its assets.xml, file names relative to the folder: getVersions announces it as a newer asset
+        /// pack (the seconds from 2020 to the folder's last change), getAssetsPackVersion describes it,
+        /// getAssets answers for the asset ids it holds, and GET /assets/NAME serves its files.
+        /// </summary>
+        public string AssetPackDir;
+
+        /// <summary>When set, the Facebook friends each mobi sent are kept in this file (read by Start), else in memory only.</summary>
+        public string FriendsFile;
+
         /// <summary>"http://127.0.0.1:&lt;port&gt;/", set by Start.</summary>
         public string BaseUrl { get; private set; }
 
@@ -89,6 +102,10 @@ namespace Stubs
 
         public void Start()
         {
+            if (FriendsFile != null && File.Exists(FriendsFile))
+            {
+                fbFriends = JsonSerializer.Deserialize<Dictionary<string, List<string>>>(File.ReadAllText(FriendsFile));
+            }
             int p = port;
             if (p == 0)
             {
@@ -140,9 +157,11 @@ namespace Stubs
                 return;
             }
             int status = 200;
-            string body;
+            string body = null;
+            byte[] file = null;
             string method = ctx.Request.HttpMethod;
             string path = ctx.Request.Url.AbsolutePath;
+            string asset = AssetPackDir == null ? null : Path.Combine(AssetPackDir, Path.GetFileName(Uri.UnescapeDataString(path)));
             try
             {
                 if (method == "GET" && path == "/ping")
@@ -158,6 +177,10 @@ namespace Stubs
                     }
                     body = answerCalls(request);
                 }
+                else if (method == "GET" && path.StartsWith("/assets/") && asset != null && File.Exists(asset))
+                {
+                    file = File.ReadAllBytes(asset);
+                }
                 else
                 {
                     status = 404;
@@ -171,9 +194,9 @@ namespace Stubs
             }
             try
             {
-                byte[] bytes = Encoding.UTF8.GetBytes(body);
+                byte[] bytes = file ?? Encoding.UTF8.GetBytes(body);
                 ctx.Response.StatusCode = status;
-                ctx.Response.ContentType = status == 200 && path == "/call" ? "application/json" : "text/plain";
+                ctx.Response.ContentType = file != null ? "application/octet-stream" : status == 200 && path == "/call" ? "application/json" : "text/plain";
                 ctx.Response.ContentLength64 = bytes.Length;
                 ctx.Response.OutputStream.Write(bytes, 0, bytes.Length);
                 ctx.Response.Close();
@@ -280,6 +303,11 @@ namespace Stubs
                     {
                         versions[db.Item1] = db.Item2;
                     }
+                    if (AssetPackDir != null && dbVersions != null && dbVersions["dbVersionAssetsPacks"] != null
+                        && num(dbVersions["dbVersionAssetsPacks"]) < assetPackVersion())
+                    {
+                        versions["dbVersionAssetsPacks"] = assetPackVersion();
+                    }
                     return versions;
 
                 case "getDbs":
@@ -291,11 +319,18 @@ namespace Stubs
                     return new JsonObject { ["dbUpdates"] = dbUpdates };
 
                 case "getAssetsPackVersion":
+                    // the folder's pack, else the client's own version and no pack
+                    if (AssetPackDir != null)
+                    {
+                        return new JsonObject { ["serverVersion"] = assetPackVersion().ToString(CultureInfo.InvariantCulture), ["pack"] = assetPack(null) };
+                    }
                     long packVersion = (long)num(p["curLocalVersion"]);
                     return new JsonObject { ["serverVersion"] = packVersion.ToString(CultureInfo.InvariantCulture) };
 
                 case "getAssets":
-                    throw new ActionError(2, "no distant assets on this server"); // 2: INVALID_PARAMETER
+                    JsonObject asked = AssetPackDir == null ? null : assetPack(p["assets"] as JsonArray ?? new JsonArray());
+                    if (asked == null || asked["assets"].AsArray().Count == 0) throw new ActionError(2, "no such distant assets on this server"); // 2: INVALID_PARAMETER
+                    return new JsonObject { ["response"] = Compress(asked.ToJsonString(jsonOptions)) };
 
                 case "checkAppUpdate":
                     double current = num(p["curBundleVersion"]);
@@ -379,6 +414,46 @@ namespace Stubs
             return dbs;
         }
 
+        private int assetPackVersion()
+        {
+            DateTime last = new DateTime(2020, 1, 1, 0, 0, 0, DateTimeKind.Utc);
+            foreach (string path in Directory.GetFiles(AssetPackDir))
+            {
+                if (File.GetLastWriteTimeUtc(path) > last) last = File.GetLastWriteTimeUtc(path);
+            }
+            return (int)(last - new DateTime(2020, 1, 1, 0, 0, 0, DateTimeKind.Utc)).TotalSeconds;
+        }
+
+        /// <summary>
+        /// AssetPackDir's entries (only those of ids, when given) as DistantAssetData and LocalAssetData
+        /// read them: the pack's type, the uri its file names are fetched under, its assets.
+        /// </summary>
+        private JsonObject assetPack(JsonArray ids)
+        {
+            XmlDocument table = new XmlDocument();
+            table.Load(Path.Combine(AssetPackDir, "assets.xml"));
+            JsonArray assets = new JsonArray();
+            foreach (XmlElement a in table.GetElementsByTagName("asset"))
+            {
+                if (ids != null && !ids.Any(id => str(id) == a.GetAttribute("id"))) continue;
+                JsonArray files = new JsonArray();
+                foreach (XmlElement f in a.GetElementsByTagName("file"))
+                {
+                    files.Add(new JsonObject { ["type"] = f.GetAttribute("type"), ["name"] = f.GetAttribute("name") });
+                }
+                assets.Add(new JsonObject
+                {
+                    ["id"] = a.GetAttribute("id"),
+                    ["type"] = a.GetAttribute("type"),
+                    ["version"] = a.GetAttribute("version"),
+                    ["isHD"] = a.GetAttribute("hd") == "true",
+                    ["files"] = files
+                });
+            }
+            // the pack is described by an XML asset table
+            return new JsonObject { ["type"] = "xml", ["uri"] = BaseUrl + "assets", ["assets"] = assets };
+        }
+
         /// <summary>Four opponents nearby and four around the client's level, and a mobi for each Facebook friend the requester ever sent.</summary>
         private JsonObject classifiedMobis(JsonObject p, string requester)
         {
@@ -392,10 +467,12 @@ namespace Stubs
             }
             List<string> known;
             if (!fbFriends.TryGetValue(requester ?? "", out known)) fbFriends[requester ?? ""] = known = new List<string>();
+            int count = known.Count;
             foreach (JsonNode fbId in p["newFriendsFbIds"] as JsonArray ?? new JsonArray())
             {
                 if (!known.Contains(str(fbId))) known.Add(str(fbId));
             }
+            if (FriendsFile != null && known.Count > count) File.WriteAllText(FriendsFile, JsonSerializer.Serialize(fbFriends));
             JsonArray friends = new JsonArray();
             foreach (string fbId in known)
             {
