@@ -300,9 +300,10 @@ namespace Game.Tests
 			PlayerPrefs.Save();
 			string copy = Path.Combine(Path.GetTempPath(), "journey28_" + Guid.NewGuid().ToString("N"));
 			copyDir(game.DataPath, copy);
-			// and back to the foreground for the other tests
+			// and back to the foreground for the other tests, the gains popup collected
 			native("onAppDidBecomeActive", "{}");
 			game.RunUntil(() => !scene.LaunchManager.IsProcessing && !scene.StatesManager.IsRunning, 15);
+			dismissPopups();
 
 			using (PlayerProcess relaunch = new PlayerProcess(copy))
 			{
@@ -431,17 +432,27 @@ namespace Game.Tests
 			mainAfterTutorial();
 			Hashtable force = new Hashtable { { "AwakeningUI", new Hashtable { { "AwakengingAction", "awakening_force_app_update" } } } };
 			Assert.True(game.SetState("awakening", force));
-			// the launch flow again, as on coming back from the store: the open awakening gets the same param
-			Assert.True(game.SetState("awakening", force));
-			Assert.True(game.RunUntil(() => smartFaceOk() != null, 10), "no forced-update message");
-
-			for (int i = 0; i < 2; i++)
+			try
 			{
-				List<string> calls = StartedGame.CallsToPhone(() => { tapOn(smartFaceOk()); game.RunFor(1); });
-				Assert.Contains(calls, c => c.Contains("GoToDownloadFromAppStore"));
-				Assert.True(smartFaceOk() != null, "the forced-update message closed");
+				// the launch flow again, as on coming back from the store: the open awakening gets the same param
+				Assert.True(game.SetState("awakening", force));
+				Assert.True(game.RunUntil(() => smartFaceOk() != null, 10), "no forced-update message");
+
+				for (int i = 0; i < 2; i++)
+				{
+					List<string> calls = StartedGame.CallsToPhone(() => { tapOn(smartFaceOk()); game.RunFor(1); });
+					Assert.Contains(calls, c => c.Contains("GoToDownloadFromAppStore"));
+					Assert.True(smartFaceOk() != null, "the forced-update message closed");
+				}
 			}
-			Assert.True(game.SetState("main"));
+			finally
+			{
+				// the other tests go on without the update
+				((SmartFaceUI)scene.StatesManager.GetUI("uiSmartFace")).CloseSmartFaceWithoutExitActions();
+				game.RunFor(1);
+				Assert.True(game.SetState("main"));
+			}
+			Assert.True(game.RunUntil(() => smartFaceOk() == null, 5), "the forced-update message stayed on main");
 		}
 
 		[Fact]

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Xunit;
+using com.nordevo.fw.unity.notif;
 using com.nordevo.fw.unity.view.display;
 using com.nordevo.project.phonefight.model.user;
 using com.nordevo.project.phonefight.notif;
@@ -73,26 +74,36 @@ namespace Game.Tests
 		public void ATapOnTheFightSearchFacebookPanelOffersTheConnect()
 		{
 			UserModel user = game.Scene.UserModel;
-			if (user.SessionState == FbSessionState.FbSessionStateConnected)
+			bool connected = user.SessionState == FbSessionState.FbSessionStateConnected;
+			if (connected)
 			{
 				user.FbLogout();
 				Assert.True(game.RunUntil(() => user.SessionState != FbSessionState.FbSessionStateConnected, 5));
 			}
-			Assert.True(game.SetState("searchfight"));
-			FacebookEntry panel = null;
-			// shown, and unlocked once the search is done
-			Assert.True(game.RunUntil(() => (panel = StartedGame.All(game.Scene.StatesManager.GetUI("uiSearchFight")).OfType<FacebookEntry>().FirstOrDefault()) != null
-				&& !StartedGame.All(panel).OfType<SimpleLockCover>().Any(), 15), "no Facebook panel");
-			// the search tutorial's bubble first, as the player does
-			FloatingSmartFace face;
-			for (int i = 0; i < 5 && (face = StartedGame.All(game.Scene.StatesManager.GetUI("uiTuto")).OfType<FloatingSmartFace>().FirstOrDefault()) != null; i++, game.RunFor(0.5))
-				game.TapOn(StartedGame.All(face).OfType<MobiBt>().First());
-			game.TapOn(panel.bg);
-			Assert.True(game.RunUntil(() => StartedGame.All(game.Scene).OfType<PopupMessageFacebookConnectFooterContent>().Any(), 5), "the panel's tap offered nothing");
-			// its close
-			game.TapOn(StartedGame.All(game.Scene.StatesManager.GetUI("uiPopupMessage")).OfType<MobiBt>().Last());
-			Assert.True(game.RunUntil(() => !StartedGame.All(game.Scene).OfType<PopupMessageFacebookConnectFooterContent>().Any(), 5), "the offer stayed open");
-			Assert.True(game.SetState("main"));
+			try
+			{
+				Assert.True(game.SetState("searchfight"));
+				FacebookEntry panel = null;
+				// shown, and unlocked once the search is done
+				Assert.True(game.RunUntil(() => (panel = StartedGame.All(game.Scene.StatesManager.GetUI("uiSearchFight")).OfType<FacebookEntry>().FirstOrDefault()) != null
+					&& !StartedGame.All(panel).OfType<SimpleLockCover>().Any(), 15), "no Facebook panel");
+				// the search tutorial's bubble first, as the player does
+				FloatingSmartFace face;
+				for (int i = 0; i < 5 && (face = StartedGame.All(game.Scene.StatesManager.GetUI("uiTuto")).OfType<FloatingSmartFace>().FirstOrDefault()) != null; i++, game.RunFor(0.5))
+					game.TapOn(StartedGame.All(face).OfType<MobiBt>().First());
+				game.TapOn(panel.bg);
+				Assert.True(game.RunUntil(() => StartedGame.All(game.Scene).OfType<PopupMessageFacebookConnectFooterContent>().Any(), 5), "the panel's tap offered nothing");
+				// its close
+				game.TapOn(StartedGame.All(game.Scene.StatesManager.GetUI("uiPopupMessage")).OfType<MobiBt>().Last());
+				Assert.True(game.RunUntil(() => !StartedGame.All(game.Scene).OfType<PopupMessageFacebookConnectFooterContent>().Any(), 5), "the offer stayed open");
+				Assert.True(game.SetState("main"));
+			}
+			finally
+			{
+				// signed in again for the other tests, as before
+				if (connected) game.Scene.DispatchNotif(new Notif("NTF_CMD_FB_TRY_LOGIN", true));
+				game.RunUntil(() => !connected || user.SessionState == FbSessionState.FbSessionStateConnected, 5);
+			}
 		}
 
 		[Fact]
