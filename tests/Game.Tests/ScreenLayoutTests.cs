@@ -40,6 +40,14 @@ namespace Game.Tests
 			return b;
 		}
 
+		/// <summary>The search tutorial's bubbles first, as the player does.</summary>
+		private void dismissSearchTutorial()
+		{
+			FloatingSmartFace face;
+			for (int i = 0; i < 5 && (face = StartedGame.All(game.Scene.StatesManager.GetUI("uiTuto")).OfType<FloatingSmartFace>().FirstOrDefault()) != null; i++, game.RunFor(0.5))
+				game.TapOn(StartedGame.All(face).OfType<MobiBt>().First());
+		}
+
 		[Fact]
 		public void FightSearchOpponentsAndBuyMoreCloseLieOnTheScreen()
 		{
@@ -48,10 +56,7 @@ namespace Game.Tests
 			FightEntryPreview near = null;
 			Assert.True(game.RunUntil(() => (near = StartedGame.All(game.Scene.StatesManager.GetUI("uiSearchFight")).OfType<FightEntryPreview>().FirstOrDefault()) != null
 				&& StartedGame.All(near).OfType<AvatarDetails>().Count(a => a.Data != null) == 4, 15), "no four opponents:\n" + game.Exceptions);
-			// the search tutorial's bubble first, as the player does
-			FloatingSmartFace face;
-			for (int i = 0; i < 5 && (face = StartedGame.All(game.Scene.StatesManager.GetUI("uiTuto")).OfType<FloatingSmartFace>().FirstOrDefault()) != null; i++, game.RunFor(0.5))
-				game.TapOn(StartedGame.All(face).OfType<MobiBt>().First());
+			dismissSearchTutorial();
 			List<float[]> row = StartedGame.All(near).OfType<AvatarDetails>().Select(box).ToList();
 			row.Add(box(StartedGame.All(near).OfType<MobiBt>().Single()));
 			for (int i = 1; i < row.Count; i++) Assert.True(row[i][0] >= row[i - 1][2], "slot " + i + " overlaps the one before");
@@ -87,10 +92,7 @@ namespace Game.Tests
 				// shown, and unlocked once the search is done
 				Assert.True(game.RunUntil(() => (panel = StartedGame.All(game.Scene.StatesManager.GetUI("uiSearchFight")).OfType<FacebookEntry>().FirstOrDefault()) != null
 					&& !StartedGame.All(panel).OfType<SimpleLockCover>().Any(), 15), "no Facebook panel");
-				// the search tutorial's bubble first, as the player does
-				FloatingSmartFace face;
-				for (int i = 0; i < 5 && (face = StartedGame.All(game.Scene.StatesManager.GetUI("uiTuto")).OfType<FloatingSmartFace>().FirstOrDefault()) != null; i++, game.RunFor(0.5))
-					game.TapOn(StartedGame.All(face).OfType<MobiBt>().First());
+				dismissSearchTutorial();
 				game.TapOn(panel.bg);
 				Assert.True(game.RunUntil(() => StartedGame.All(game.Scene).OfType<PopupMessageFacebookConnectFooterContent>().Any(), 5), "the panel's tap offered nothing");
 				// its close
