@@ -8,7 +8,9 @@ using com.nordevo.fw.unity.notif;
 using com.nordevo.fw.unity.view.display;
 using com.nordevo.project.phonefight;
 using com.nordevo.project.phonefight.model.care;
+using com.nordevo.project.phonefight.model.db;
 using com.nordevo.project.phonefight.model.footer;
+using com.nordevo.project.phonefight.model.missions;
 using com.nordevo.project.phonefight.model.purchase;
 using com.nordevo.project.phonefight.model.skins;
 using com.nordevo.project.phonefight.model.user;
@@ -233,6 +235,36 @@ namespace Game.Tests
 			{
 				Assert.NotEqual("", m.Groups[1].Value);
 				Assert.NotEqual("", m.Groups[2].Value);
+			}
+		}
+
+		[Fact]
+		public void ARunningMissionKeepsItsCheckerAndProgressThroughAMissionsUpdate()
+		{
+			game.EndTutorialMissions();
+			MissionsManager missions = scene.MissionsManager;
+			MissionSlot slot = missions.GetRunningSlots().First();
+			IMission before = slot.RunningMission;
+			int coins = mobi.WeakCurrency;
+			try
+			{
+				// "Saver" (earn 500 coins, checked from its production param) running in the slot
+				slot.RunningMission = scene.DbManager.BuildMission("104");
+				slot.RunningMission.Init();
+				// the missions update the server or a raised bundled version brings
+				Assert.True(scene.DbManager._____onGetDbsResult(scene.JsonParser.DecodeToHashtable("{\"dbUpdates\":[{\"type\":\"" + DbManager.DB_TYPE_MISSIONS
+					+ "\",\"version\":" + scene.DbManager.GameSettings.GetInt(DbManager.DB_TYPE_MISSIONS) + ",\"value\":" + scene.AssetsManager.GetString("dbMissions", "/") + "}]}")));
+
+				IMission saver = missions.GetMission("104");
+				mobi.WeakCurrency = coins + 250;
+				Assert.True(saver.CheckProgress(null));
+				Assert.Equal(0.5, saver.Progress, 3);
+				Assert.Equal("", game.Exceptions);
+			}
+			finally
+			{
+				slot.RunningMission = before;
+				mobi.WeakCurrency = coins;
 			}
 		}
 	}

@@ -155,12 +155,14 @@ namespace com.nordevo.project.phonefight.model.missions
 		    }
 		    
 		    // The current checker progress is carried over onto the rebuilt checker, so updating a
-		    // mission's definition keeps the player's progress.
+		    // mission's definition keeps the player's progress. An update with no checker keeps the
+		    // current one, or builds it from the production param as Init does.
 		    double checkerProgress = checker == null ? 0 : checker.Progress;
-		    checker = null;
 		    if (msu.checker != null) {
 		        checker = MissionCheckersFactory.GetChecker(MainScene.Scene.JsonParser.DecodeToHashtable(msu.checker.ToJson()));
 		        checker.Progress = checkerProgress;
+		    } else if (checker == null) {
+		        checker = MissionCheckersFactory.GetChecker(checkerProdParam);
 		    }
 			return true;
 		}
