@@ -52,7 +52,7 @@ namespace Game.Tests
 
 			// the phone's billing refuses: the game says the store is unavailable, and the purchase ends
 			Assert.True(game.RunUntil(() => all(game.Scene.StatesManager.GetUI("uiPopupMessage")).OfType<TextField>()
-				.Any(t => t.Text == "The store is not available right now."), 10), "no store message:\n" + game.Exceptions);
+				.Any(t => t.Text == "Store unavailable."), 10), "no store message:\n" + game.Exceptions);
 			Assert.False(game.Scene.PurchaseManager.IsPurchasing);
 			game.RunFor(1);
 			Assert.Equal(sims, state.StrongCurrency);

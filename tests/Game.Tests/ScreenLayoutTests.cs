@@ -76,7 +76,7 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void ATapOnTheFightSearchFacebookPanelOffersTheConnect()
+		public void ATapOnTheFightSearchFacebookPanelOffersAConnectButtonOnScreenThatSignsIn()
 		{
 			UserModel user = game.Scene.UserModel;
 			bool connected = user.SessionState == FbSessionState.FbSessionStateConnected;
@@ -94,17 +94,28 @@ namespace Game.Tests
 					&& !StartedGame.All(panel).OfType<SimpleLockCover>().Any(), 15), "no Facebook panel");
 				dismissSearchTutorial();
 				game.TapOn(panel.bg);
-				Assert.True(game.RunUntil(() => StartedGame.All(game.Scene).OfType<PopupMessageFacebookConnectFooterContent>().Any(), 5), "the panel's tap offered nothing");
-				// its close
-				game.TapOn(StartedGame.All(game.Scene.StatesManager.GetUI("uiPopupMessage")).OfType<MobiBt>().Last());
+				PopupMessageFacebookConnectFooterContent offer = null;
+				Assert.True(game.RunUntil(() => (offer = StartedGame.All(game.Scene).OfType<PopupMessageFacebookConnectFooterContent>().FirstOrDefault()) != null, 5), "the panel's tap offered nothing");
+				game.RunUntil(() => !game.Scene.StatesManager.IsRunning, 5);
+				game.RunFor(1);
+				// the button, its label and the "+2" bubble on the screen
+				foreach (DisplayObject d in StartedGame.All(offer).Skip(1).Where(d => d.Width > 0))
+				{
+					float x = d.GetRealScaledX(game.Scene);
+					Assert.True(x >= 0 && x + d.Width <= UnityEngine.Screen.width, d.GetType().Name + " at x " + x + ".." + (x + d.Width));
+				}
+				// a tap on the button's middle signs in and closes the offer
+				game.TapOn(StartedGame.All(offer).OfType<MobiBt>().Single());
+				Assert.True(game.RunUntil(() => user.SessionState == FbSessionState.FbSessionStateConnected, 5), "not signed in");
 				Assert.True(game.RunUntil(() => !StartedGame.All(game.Scene).OfType<PopupMessageFacebookConnectFooterContent>().Any(), 5), "the offer stayed open");
 				Assert.True(game.SetState("main"));
 			}
 			finally
 			{
-				// signed in again for the other tests, as before
-				if (connected) game.Scene.DispatchNotif(new Notif("NTF_CMD_FB_TRY_LOGIN", true));
-				game.RunUntil(() => !connected || user.SessionState == FbSessionState.FbSessionStateConnected, 5);
+				// signed in or out again for the other tests, as before
+				if (connected && user.SessionState != FbSessionState.FbSessionStateConnected) game.Scene.DispatchNotif(new Notif("NTF_CMD_FB_TRY_LOGIN", true));
+				if (!connected && user.SessionState == FbSessionState.FbSessionStateConnected) user.FbLogout();
+				game.RunUntil(() => connected == (user.SessionState == FbSessionState.FbSessionStateConnected), 5);
 			}
 		}
 

@@ -219,7 +219,7 @@ namespace com.nordevo.project.phonefight.model.db
         private void initGameSettingsValues()
         {
             const int BUNDLE_DB_SETTINGS_VERSION = 50;
-            const int BUNDLE_DB_CARE_VERSION = 46;
+            const int BUNDLE_DB_CARE_VERSION = 47;
             const int BUNDLE_DB_SHOP_VERSION = 91;
             const int BUNDLE_DB_SKIN_VERSION = 21;
             const int BUNDLE_DB_LEVELS_VERSION = 26;
@@ -229,7 +229,7 @@ namespace com.nordevo.project.phonefight.model.db
             const int BUNDLE_DB_SKILLS_VERSION = 20;
             const int BUNDLE_DB_ASSETS_VERSION = 20;
             const int BUNDLE_DB_VIDEO_COHORTS_VERSION = 15;
-            const int BUNDLE_DB_FOOTERS_VERSION = 16;
+            const int BUNDLE_DB_FOOTERS_VERSION = 17;
             const int BUNDLE_DB_FIGHT_VERSION = 15;
 
             int dbVersionSettings = BUNDLE_DB_SETTINGS_VERSION;
