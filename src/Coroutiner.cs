@@ -73,9 +73,14 @@ public class Coroutiner : MonoBehaviour, ICoroutiner
 		this.StopAllCoroutines();
 		
 		com.nordevo.fw.unity.coroutine.RoutinePrio oldValue = runningCoroutine;
+		string oldId = sRunningCoroutine;
 		sRunningCoroutine = null;
 		runningCoroutine = null;
-		StackCoroutine(oldValue);
+		string newId = StackCoroutine(oldValue);
+		if(stackedCoroutinesWithIds.Remove(newId)) {
+			stackedCoroutinesWithIds.Add(oldId, oldValue);
+			stackedIdsWithCoroutines[oldValue] = oldId;
+		}
 	}
 	
 	public virtual bool UnstackCoroutine(string stackedCoroutineId) {

@@ -170,5 +170,27 @@ namespace Game.Tests
 				Object.Destroy(go);
 			}
 		}
+
+		[Fact]
+		public void RoutinePutBackByAHigherOneCanBeUnstackedByItsId()
+		{
+			GameObject go = new GameObject("testCoroutinerUnstack");
+			Coroutiner c = go.AddComponent<Coroutiner>();
+			c.Id = "testUnstack";
+			List<string> log = new List<string>();
+			try
+			{
+				string lowId = c.StackCoroutine(new RoutinePrio(steps("low", 2, log), Priority.LOW));
+				c.StackCoroutine(new RoutinePrio(steps("high", 1, log), Priority.HIGH));
+				Assert.True(c.UnstackCoroutine(lowId));
+				Assert.True(game.RunUntil(() => log.Contains("high end"), 2));
+				game.RunFor(0.2);
+				Assert.Equal(new List<string> { "low0", "high0", "high end" }, log);
+			}
+			finally
+			{
+				Object.Destroy(go);
+			}
+		}
 	}
 }
