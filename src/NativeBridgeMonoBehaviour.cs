@@ -100,8 +100,8 @@ public class NativeBridgeMonoBehaviour : MonoBehaviour
 			}
 			else
 			{
-				// The first deferred call chooses aScene, and every queued call waits on that
-				// scene's bridge, even calls for other scenes.
+				// The first deferred call chooses aScene, whose frames are used to wait until
+				// every queued scene has a bridge.
 				if(defered == null)
 				{
 					defered = new Dictionary<JsonNotif, Scene>();
@@ -121,12 +121,16 @@ public class NativeBridgeMonoBehaviour : MonoBehaviour
 	
 	void _onEnterFrame(Notif n)
 	{
-		// Keeps polling each frame until the bridge exists.
+		// Keeps polling each frame until the bridges exist.
 		if(aScene.NativeBridge==null) return;
+		foreach (var item in defered)
+		{
+			if(item.Value.NativeBridge==null) return;
+		}
 		
 		aScene.Framer.RemoveEnterFrameListener(_onEnterFrame);
 		
-		// Assumes every queued scene now has a NativeBridge. Only aScene was checked.
+		// Every queued scene now has a NativeBridge.
 		foreach (var item in defered)
 		{
 			item.Value.NativeBridge.DispatchNotif(item.Key);
