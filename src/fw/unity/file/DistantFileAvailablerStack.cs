@@ -26,6 +26,7 @@ namespace com.nordevo.fw.unity.file
 		private Dictionary<string, Material> dMaterials;
 		private Dictionary<string, List<string>> dIdsByFileNames;
 		private Dictionary<string, string> dFileNames;
+		private List<string> runFileNames = new List<string>();
 		private Priority priority;
 		
 		public DistantFileAvailablerStack ( Scene scene, Priority priority )
@@ -94,10 +95,12 @@ namespace com.nordevo.fw.unity.file
 				dIdsByFileNames.Add( fileName, sames = new List<string>() );
 			}
 			
-			// Only the first id for a file name downloads it. A later id is answered straight away
-			// as complete if the bytes are already loaded; otherwise it waits for the shared
-			// download.
-			if ( sames.Count == 0 ) {
+			// The first id for a file name in a run downloads it, unless its bytes are still loaded.
+			// A later id is answered straight away as complete if the bytes are already loaded;
+			// otherwise it waits for the shared download.
+			if ( sames.Count == 0 || ( GetFileBytes( sames[0] ) == null && !runFileNames.Contains( fileName ) ) ) {
+				sames.Clear();
+				runFileNames.Add( fileName );
 				fds.StackFile( id, FileType.GetFileTypeWithExtension(Path.GetExtension( uri )), uri, fileName );
 			} else if ( GetFileBytes( sames[0] ) != null ) {
 				FileLoader loader = new FileLoader( priority, CoroutinerChannel.DistantFilesAvailabler );
@@ -215,6 +218,7 @@ namespace com.nordevo.fw.unity.file
 		
 		private void onFileAllLoadedDefered( Notif n ) {
 			isWorking = false;
+			runFileNames.Clear();
 			DispatchNotif( new AsyncActionNotif( "all_complete" ) );
 		}
 		
