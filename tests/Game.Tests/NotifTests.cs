@@ -140,6 +140,30 @@ namespace Game.Tests
 			Assert.Equal(0, cancelledCalls);
 		}
 
+		[Fact]
+		public void CallDeferredByADeferredCallWaitsForTheNextFrame()
+		{
+			EnterFrameManager framer = game.Scene.Framer;
+			int ticks = 0;
+			NotifHandler count = n => ticks++;
+			int outerTick = -1;
+			int innerTick = -1;
+			NotifHandler inner = n => innerTick = ticks;
+			NotifHandler outer = n => { outerTick = ticks; framer.DeferCallForNextFrame(inner); };
+			framer.AddEnterFrameListener(count);
+			try
+			{
+				framer.DeferCallForNextFrame(outer);
+				framer.DeferCallForNextFrame(n => { });
+				Assert.True(game.RunUntil(() => innerTick >= 0, 2));
+				Assert.True(innerTick > outerTick);
+			}
+			finally
+			{
+				framer.RemoveEnterFrameListener(count);
+			}
+		}
+
 		private static IEnumerator steps(string name, int count, List<string> log)
 		{
 			for (int i = 0; i < count; i++)

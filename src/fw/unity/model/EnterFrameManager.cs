@@ -103,10 +103,6 @@ namespace com.nordevo.fw.unity.model
             {
                 if (deferedHandlers.Contains(handler)) return;
                 deferedHandlers.Add(handler);
-                if (deferedHandlersCount > 0)
-                {
-                    deferedHandlersCount++;
-                }
             }
         }
 
@@ -115,9 +111,10 @@ namespace com.nordevo.fw.unity.model
             if (!(handler is NotifHandler)) return;
             lock (deferedHandlers)
             {
-                if (!deferedHandlers.Contains(handler)) return;
-                deferedHandlers.Remove(handler);
-                if (deferedHandlersCount > 0)
+                Int32 index = deferedHandlers.IndexOf(handler);
+                if (index < 0) return;
+                deferedHandlers.RemoveAt(index);
+                if (index < deferedHandlersCount)
                 {
                     deferedHandlersCount--;
                 }
