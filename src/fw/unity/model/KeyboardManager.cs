@@ -32,7 +32,7 @@ namespace com.nordevo.fw.unity.model
             if (this.keyboard.done)
             {
                 this.DispatchNotif(new Notif(Notif.COMPLETE));
-                Scene.DefaultScene.Framer.RemoveEnterFrameListener(this.render);
+                this.Scene.Framer.RemoveEnterFrameListener(this.render);
             }
         }
 
