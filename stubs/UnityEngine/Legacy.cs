@@ -6,7 +6,7 @@ using System.Threading;
 
 /// <summary>
 /// Android JNI bridge: the only real call is CallVoidMethod, which hands the Java string to Receiver
-/// (set by the device stand-in); the other calls return plain non-zero handles.
+/// (set by the device stand-in); the other calls return plain non-zero handles, and DeleteLocalRef frees a string's.
 /// </summary>
 public static class JNI
 {
@@ -37,11 +37,15 @@ public static class JNI
 		lock (strings)
 		{
 			strings.TryGetValue(arg, out s);
-			strings.Remove(arg);
 		}
 		Action<string> r = Receiver;
 		if (r != null) r(s);
 		else Console.WriteLine("[JNI unityCall] " + s);
+	}
+
+	public static void DeleteLocalRef(IntPtr obj)
+	{
+		lock (strings) strings.Remove(obj);
 	}
 }
 

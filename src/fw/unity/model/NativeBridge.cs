@@ -84,7 +84,9 @@ namespace com.nordevo.fw.unity.model
         private void _callAndroid(String s)
         {
             JavaVM.AttachCurrentThread();
-            JNI.CallVoidMethod(this.JavaClass, this.getActivityCacheDir, JNI.NewStringUTF(s));
+            IntPtr jstr = JNI.NewStringUTF(s);
+            JNI.CallVoidMethod(this.JavaClass, this.getActivityCacheDir, jstr);
+            JNI.DeleteLocalRef(jstr);
         }
 
         public void ProcessIos(Notif n = null)
