@@ -284,6 +284,10 @@ namespace com.nordevo.fw.unity.model
                             seq.Current.IsCalledError = true;
                             seq.Current.RA = null;
                             seqs.Current.RemoveRemoteActionDefinition(seq.Current);
+                            if (excluRaByActionName.ContainsKey(seq.Current.Name))
+                            {
+                                excluRaByActionName.Remove(seq.Current.Name);
+                            }
 
 
                             if (seqs.Current.IsEmpty())
@@ -295,11 +299,10 @@ namespace com.nordevo.fw.unity.model
                     }
                 }
 
-                // This uses remoteAction, which after the error branch is the last action visited,
-                // not necessarily rad.
-                if (excluRaByActionName.ContainsKey(remoteAction.Name))
+                // This uses rad, the definition the server answered for, whichever branch ran.
+                if (excluRaByActionName.ContainsKey(rad.Name))
                 {
-                    excluRaByActionName.Remove(remoteAction.Name);
+                    excluRaByActionName.Remove(rad.Name);
                 }
             }
 
