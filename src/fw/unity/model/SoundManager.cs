@@ -162,9 +162,9 @@ namespace com.nordevo.fw.unity.model
 		
 		public float BgVolume {
 			get { return bgVol; }
-			// The float is cast to double before concatenation; the text form follows the current
-			// culture, so a comma decimal separator would break the JSON.
-			set { bgVol = value; nativeBridge.CallNative("{\"type\":\"AudioSetBgVolume\", \"param\":{\"volume\":"+(double)bgVol+"}}"); }
+			// The float is cast to double before concatenation; the text form uses the invariant
+			// culture, so the decimal separator is always a dot.
+			set { bgVol = value; nativeBridge.CallNative("{\"type\":\"AudioSetBgVolume\", \"param\":{\"volume\":"+((double)bgVol).ToString(System.Globalization.CultureInfo.InvariantCulture)+"}}"); }
 		}
 		
 		public void SwitchBgVolOn() {
