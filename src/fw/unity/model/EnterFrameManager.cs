@@ -43,14 +43,18 @@ namespace com.nordevo.fw.unity.model
             n.Target = n.CurrentTarget = this;
             while (deferedHandlersCount > 0)
             {
-                if (deferedHandlers.Count == 0)
+                NotifHandler h;
+                lock (deferedHandlers)
                 {
-                    deferedHandlersCount = 0;
-                    return;
+                    if (deferedHandlers.Count == 0)
+                    {
+                        deferedHandlersCount = 0;
+                        return;
+                    }
+                    h = deferedHandlers[0];
+                    deferedHandlers.RemoveAt(0);
+                    deferedHandlersCount--;
                 }
-                NotifHandler h = deferedHandlers[0];
-                deferedHandlers.RemoveAt(0);
-                deferedHandlersCount--;
 
                 if (h is NotifHandler)
                 {

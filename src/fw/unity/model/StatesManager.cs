@@ -50,6 +50,7 @@ namespace com.nordevo.fw.unity.model {
 		private object										param;
 		private List<UI>									deferedProcessedUIs;
 		private bool										isRunning;
+		private readonly object								timersLock	= new object();
 		
 		public StatesManager(string sceneID): base(StatesManagerActorID, sceneID) {
 			uis 			= new Dictionary<String, UI>();
@@ -102,13 +103,15 @@ namespace com.nordevo.fw.unity.model {
 	
 			// Timers left from a previous change are detached and disposed so they cannot fire
 			// into the new state's lists.
-			foreach(Timer timer in timers.Keys) {
-				timer.Elapsed	-= timerHandler;
-				timer.Stop();
-				timer.Dispose();
+			lock(timersLock) {
+				foreach(Timer timer in timers.Keys) {
+					timer.Elapsed	-= timerHandler;
+					timer.Stop();
+					timer.Dispose();
+				}
+				timers				= new Dictionary<Timer, UI>();
+				deferedProcessedUIs	= new List<UI>();
 			}
-			timers				= new Dictionary<Timer, UI>();
-			deferedProcessedUIs	= new List<UI>();
 			
 			// Schedules a pass over the fresh deferred list on the next frame; it is empty here,
 			// so this pass does nothing.
@@ -395,7 +398,7 @@ namespace com.nordevo.fw.unity.model {
 						// becomes 500.
 						Timer timer = new Timer(delay*1000);
 						timer.Elapsed += timerHandler;
-						timers.Add(timer, toOpen);
+						lock(timersLock) timers.Add(timer, toOpen);
 						timer.Start();
 					}
 					else {
@@ -446,7 +449,7 @@ namespace com.nordevo.fw.unity.model {
 					if(delay > 0) {
 						Timer timer = new Timer(delay*1000);
 						timer.Elapsed += timerHandler;
-						timers.Add(timer, toClose);
+						lock(timersLock) timers.Add(timer, toClose);
 						timer.Start();
 					}
 					else {
@@ -483,9 +486,11 @@ namespace com.nordevo.fw.unity.model {
 			
 			UI targettedUI = null;
 			
-			if(timers.TryGetValue(timer, out targettedUI) == true) {
-				deferedProcessedUIs.Add(targettedUI);
-				Scene.Framer.DeferCallForNextFrame(onTimerDefered);
+			lock(timersLock) {
+				if(timers.TryGetValue(timer, out targettedUI) == true) {
+					deferedProcessedUIs.Add(targettedUI);
+					Scene.Framer.DeferCallForNextFrame(onTimerDefered);
+				}
 			}
 
 			timer.Elapsed -= timerHandler;
@@ -494,7 +499,12 @@ namespace com.nordevo.fw.unity.model {
 		}
 
 		private void onTimerDefered(Notif n) {
-			foreach(UI ui in deferedProcessedUIs) {
+			List<UI> processed;
+			lock(timersLock) {
+				processed			= deferedProcessedUIs;
+				deferedProcessedUIs	= new List<UI>();
+			}
+			foreach(UI ui in processed) {
 				// Decides open or close from the counters: while the open phase is short of its
 				// target, queued UIs are opened, otherwise closed.
 				if(nbToOpen > nbOpened) {
@@ -504,7 +514,6 @@ namespace com.nordevo.fw.unity.model {
 					closeUI(ui);
 				}
 			}
-			deferedProcessedUIs	= new List<UI>();
 		}
 
 		private void openUI(UI ui) {
