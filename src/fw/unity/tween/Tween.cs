@@ -18,6 +18,7 @@ namespace com.nordevo.fw.unity.tween
 
         private TweenParams tweenParams;
         private view.display.DisplayObject target;
+        private view.display.DisplayObject lastTarget;
         private bool autoStart;
         private float duration;
         private float startTime;
@@ -213,7 +214,7 @@ namespace com.nordevo.fw.unity.tween
         /// </summary>
         private Tween add(float duration, TweenParams tweenParams, bool overwrite)
         {
-            if (isDead) return Tween.Create(target, true).add(duration, tweenParams, overwrite);
+            if (isDead) return Tween.Create(lastTarget, true).add(duration, tweenParams, overwrite);
             if (configured) return Chain().add(duration, tweenParams, overwrite);
             this.duration = duration;
             this.tweenParams = tweenParams;
@@ -308,6 +309,7 @@ namespace com.nordevo.fw.unity.tween
         {
             Tween.TweenCount++;
             target = (view.display.DisplayObject)parameters[0];
+            lastTarget = target;
             autoStart = (bool)parameters[1];
             startTime = UnityEngine.Time.time;
             isDead = false;
