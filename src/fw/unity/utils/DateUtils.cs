@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using UnityEngine;
 using com.nordevo.fw.unity.utils;
 
@@ -22,9 +23,9 @@ namespace com.nordevo.fw.unity.utils
     
 	    public static DateTime DateFromString(string s, string format)
 	    {
-			// A null provider means the current culture is used; a mismatch with the format throws
+			// The invariant culture is used; a mismatch with the format throws
 			// FormatException.
-			return DateTime.ParseExact(s, format, null);
+			return DateTime.ParseExact(s, format, CultureInfo.InvariantCulture);
 	    }
 
 		public static string DateToString(DateTime date, bool withHours)
@@ -39,7 +40,7 @@ namespace com.nordevo.fw.unity.utils
 		
 	    public static string DateToString(DateTime date, string format)
 	    {
-	        return date.ToString(format);
+	        return date.ToString(format, CultureInfo.InvariantCulture);
 	    }
 	
 		public static bool IsToday(DateTime date)

@@ -84,7 +84,7 @@ namespace com.nordevo.project.phonefight.model.pushnotif
 			// Values are concatenated without escaping, so quotes in alertBody or alertAction
 			// break the JSON; jsonUserInfo must already be valid JSON.
 			string jsonParam = "{\"type\":\"ScheduleNotif\",\"param\":{"
-				+"\t\"fireDate\":\""+fireDate.ToString("yyyy-MM-dd HH:mm:ss")+"\","
+				+"\t\"fireDate\":\""+fireDate.ToString("yyyy-MM-dd HH:mm:ss", System.Globalization.CultureInfo.InvariantCulture)+"\","
 				+"\"alertBody\":\""+alertBody+"\","
 				+"\"alertAction\":\""+alertAction+"\","
 				+"\"userInfo\":"+jsonUserInfo+"}}";
