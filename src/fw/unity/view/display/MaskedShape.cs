@@ -103,6 +103,9 @@ namespace com.nordevo.fw.unity.view.display {
 		}
 		
 		private void updateGeometry() {
+			if(vertices == null) {
+				return;
+			}
 			updateRect();
 
 			string assetId = this.assetID;
