@@ -72,6 +72,7 @@ namespace com.nordevo.fw.unity.view.display
 		public void Play(int idx) {
 			// frames[idx] is read without bounds checking; the CurrentFrameIdx setter wraps the
 			// value first.
+			currentFrameIdx = idx;
 			this.AssetId = frames[idx];
 			
 			if(!isPlaying) {
