@@ -60,6 +60,8 @@ namespace com.nordevo.fw.unity.view.display {
 		/// Update.
 		/// </summary>
 		private static bool dirty					= false;
+		private static int dirtyStamp				= 0;
+		private int sortedStamp						= 0;
 		
 		private	bool	    debugResetConfOnLaunch;
 		
@@ -409,6 +411,7 @@ namespace com.nordevo.fw.unity.view.display {
 			set {
 				dirty = value;
 				if (dirty) {
+					dirtyStamp++;
 					InteractiveManager.Instance.Dirty = dirty;
 				}
 			}
@@ -421,8 +424,9 @@ namespace com.nordevo.fw.unity.view.display {
 		public void Update() {
 			// The interactive manager is flagged after the re-sort, so hit testing uses the new Z
 			// order.
-			if(dirty) {
+			if(sortedStamp != dirtyStamp) {
 				sortZ(this, 0f);
+				sortedStamp = dirtyStamp;
 				dirty = false;
 				interactiveManager.Dirty = true;
 			}
