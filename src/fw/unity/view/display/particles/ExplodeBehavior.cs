@@ -27,10 +27,10 @@ namespace com.nordevo.fw.unity.view.display.particles
 		override public void Update()
 		{
 			for(Particule p = head; p != null; p = p.Next) {
-				// Position is set to 80% of the gap to the target, not moved by it, so it
-				// alternates around the target instead of settling on it.
-				p.X = (p.Tx - p.X) * 0.8f;
-				p.Y = (p.Ty - p.Y) * 0.8f;
+				// Position is moved by 80% of the gap to the target, so it
+				// settles on the target.
+				p.X += (p.Tx - p.X) * 0.8f;
+				p.Y += (p.Ty - p.Y) * 0.8f;
 			}
 		}
 	}
