@@ -16,6 +16,7 @@ namespace com.nordevo.project.phonefight.controller.command.conf
         private FileLoadStack fileLoadStack;
         private List<BackgroundWorker> bgWorkers;
         private bool shouldSwitchOnSounds;
+        private volatile bool hasCopyFailed;
         private List<LocalAssetData> aLads;
         private DoWorkEventHandler doWorkEventHandler;
         private RunWorkerCompletedEventHandler runWorkerCompletedEventHandler;
@@ -62,6 +63,7 @@ namespace com.nordevo.project.phonefight.controller.command.conf
                 return false;
 
             bgWorkers = new List<BackgroundWorker>();
+            hasCopyFailed = false;
             shouldSwitchOnSounds = sm.IsOnBg;
             if(shouldSwitchOnSounds)
                 sm.IsOnBg = false;
@@ -115,6 +117,8 @@ namespace com.nordevo.project.phonefight.controller.command.conf
 
         private void bgWorkComplete(object sender, RunWorkerCompletedEventArgs e)
         {
+            if (e.Error != null || e.Cancelled || !(bool)e.Result)
+                hasCopyFailed = true;
             MainScene.Scene.Framer.DeferCallForNextFrame(checkEnd);
         }
 
@@ -191,11 +195,14 @@ namespace com.nordevo.project.phonefight.controller.command.conf
             int ladsCount = aLads.Count;
             LocalAssetData lad;
             LocalAssetData newLad;
-            for (int i = 0; i < ladsCount; i++)
+            if (!hasCopyFailed)
             {
-                lad = aLads[i];
-                newLad = getNewLadFor(lad);
-                conf.UpdateAsset(newLad, i == ladsCount - 1);
+                for (int i = 0; i < ladsCount; i++)
+                {
+                    lad = aLads[i];
+                    newLad = getNewLadFor(lad);
+                    conf.UpdateAsset(newLad, i == ladsCount - 1);
+                }
             }
 
             if(shouldSwitchOnSounds)
