@@ -27,7 +27,7 @@ namespace com.nordevo.project.phonefight.controller.command.gainloss
 			if(ui == null) return false;
 
 			GainLossAnimNotif notif = n as GainLossAnimNotif;
-			if(notif.Gains == null || notif.Gains[0] == null) return false;
+			if(notif == null || notif.Gains == null || notif.Gains[0] == null) return false;
 
 			GainLoss gain = notif.Gains[0];
 			// The particle count follows the gain amount but is capped at 20, so a gain of 500
