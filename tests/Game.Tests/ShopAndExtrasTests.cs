@@ -216,6 +216,39 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void J15_AVideoWhoseProvidersShareAPriorityScoreOffersBoth()
+		{
+			closeMessages();
+			Assert.True(game.SetState("main"));
+			int sims = mobi.StrongCurrency;
+			GameSettings settings = game.Scene.DbManager.GameSettings;
+			object adcolony = settings.Get("VideoRevenueTypes_PriorityScore_adcolony"), flurry = settings.Get("VideoRevenueTypes_PriorityScore_flurry");
+			// the server gives two video providers the same score
+			settings.Update("VideoRevenueTypes_PriorityScore_adcolony", 10.0);
+			settings.Update("VideoRevenueTypes_PriorityScore_flurry", 10.0);
+			try
+			{
+				FooterDataWatchVideoWinSims footer = new FooterDataWatchVideoWinSims();
+				string video = StartedGame.CallsToPhone(() =>
+				{
+					game.Scene.DispatchNotif(footer.ActionNotif);
+					Assert.True(game.RunUntil(() => mobi.StrongCurrency != sims, 5), game.Exceptions);
+				}).First(c => c.Contains("\"WatchVideo\""));
+				string types = video.Substring(video.IndexOf("\"sortedRevenueTypes\""));
+				types = types.Substring(0, types.IndexOf(']'));
+				Assert.Contains("\"adcolony\"", types);
+				Assert.Contains("\"flurry\"", types);
+				game.RunFor(0.5);
+				closeMessages();
+			}
+			finally
+			{
+				settings.Update("VideoRevenueTypes_PriorityScore_adcolony", adcolony);
+				settings.Update("VideoRevenueTypes_PriorityScore_flurry", flurry);
+			}
+		}
+
+		[Fact]
 		public void J16_TheSkinLabGeneratesAndAPickedSkinChangesTheFace()
 		{
 			closeMessages();

@@ -948,8 +948,10 @@ namespace com.nordevo.project.phonefight.model.db
                     loadSleepPeriods();
                 }
             }
-            catch (System.Exception)
+            catch (System.Exception e)
             {
+                debug("loadSleepPeriods : Exception : " + e.Message);
+                sleepPeriods = new List<SleepPeriod>();
             }
         }
         
@@ -2488,7 +2490,7 @@ namespace com.nordevo.project.phonefight.model.db
 				"flurry"
 			};
 			
-			SortedDictionary<float, string> scoredTypes = new SortedDictionary<float, string>();
+			List<KeyValuePair<float, string>> scoredTypes = new List<KeyValuePair<float, string>>();
 			foreach (string type in allTypes)
 			{
 				if
@@ -2499,10 +2501,11 @@ namespace com.nordevo.project.phonefight.model.db
 					float score = GameSettings.GetFloat("VideoRevenueTypes_PriorityScore_" + type);
 					if (score >= 0)
 					{
-						scoredTypes.Add(score, type);
+						scoredTypes.Add(new KeyValuePair<float, string>(score, type));
 					}
 				}
 			}
+			scoredTypes.Sort(delegate(KeyValuePair<float, string> a, KeyValuePair<float, string> b) { return a.Key.CompareTo(b.Key); });
 
             ArrayList ret = new ArrayList();
 			
@@ -2530,7 +2533,7 @@ namespace com.nordevo.project.phonefight.model.db
 				"sponsorpay"
 			};
 
-			SortedDictionary<float, string> scoredTypes = new SortedDictionary<float, string>();
+			List<KeyValuePair<float, string>> scoredTypes = new List<KeyValuePair<float, string>>();
 			foreach (string type in allTypes)
 			{
 				if
@@ -2543,10 +2546,11 @@ namespace com.nordevo.project.phonefight.model.db
 						.GetFloat("DlAppRevenueTypes_PriorityScore_" + type);
 					if (score >= 0)
 					{
-						scoredTypes.Add(score, type);
+						scoredTypes.Add(new KeyValuePair<float, string>(score, type));
 					}
 				}
 			}
+			scoredTypes.Sort(delegate(KeyValuePair<float, string> a, KeyValuePair<float, string> b) { return a.Key.CompareTo(b.Key); });
 
             ArrayList ret = new ArrayList();
 			
