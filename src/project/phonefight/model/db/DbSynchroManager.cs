@@ -167,8 +167,7 @@ namespace com.nordevo.project.phonefight.model.db {
 
 			// A pending sync is already known, so polling stops until a download path restarts the
 			// timer.
-			if (ShouldSynchronise == BoolExt.True && knowsServerVersions) {
-				isDoubleCheck = false;
+			if (ShouldSynchronise == BoolExt.True && knowsServerVersions && !isDoubleCheck) {
 				timer.Stop();
 				return;
 			}
