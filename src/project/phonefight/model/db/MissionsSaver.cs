@@ -304,10 +304,10 @@ namespace com.nordevo.project.phonefight.model.db {
 				if (inPlaceOf!=null && alSbsIds.Contains(inPlaceOf.Id)) {
 					int	n = alSbsIds.IndexOf(inPlaceOf.Id)+1;
 					// Past the last step-by-step mission, it wraps to the first single mission of
-					// slot 1. This throws if slot 1 is empty.
+					// slot 1, or yields null if slot 1 is empty.
 					if (alSbsIds.Count<=n) {
 						// Wrap
-						sNewIndex = (string)aLinearMissions[0][0];
+						sNewIndex = aLinearMissions[0].Count>0 ? (string)aLinearMissions[0][0] : null;
 					}
 					else {
 						sNewIndex = (string)alSbsIds[n];
