@@ -128,7 +128,10 @@ namespace com.nordevo.project.phonefight.model.db
             // After a server recovery the in-game state is stale, so nothing is written until
             // LoadMobiState clears this flag.
             if (needsReloadMobiState)
+            {
+                startTimer();
                 return;
+            }
 
 
             debug("localSave(" + (mobiState == null ? "null" : "mobiState passed") + ") ==> needs = " + needsLocalSave);
@@ -395,6 +398,7 @@ namespace com.nordevo.project.phonefight.model.db
             if (!b)
             {
                 debug("Local MobiState File Does Not Exist");
+                needsReloadMobiState = false;
                 return initMobiState();
             }
 
