@@ -70,9 +70,9 @@ namespace com.nordevo.project.phonefight.model.db
 
         public string getLastMobiStatePath()
         {
-            // Throws on an empty table. This one builds the name from the latest date, not from
-            // the index.
-            return "/MobiState_" + saves.Keys[saves.Count - 1] + ".mob";
+            // Throws on an empty table. This one builds the name from the index of the latest
+            // date.
+            return "/MobiState_" + saves.Values[saves.Count - 1] + ".mob";
         }
 
         public string getLastMobiStatePathBefore(DateTime date)
