@@ -45,9 +45,11 @@ namespace com.nordevo.project.phonefight.model.db
 
         public void addDebit(int amount)
         {
-            // Uses DateTime.UtcNow as the key, so two calls within one clock tick make Add throw
-            // on a duplicate key.
-            debit.Add(DateTime.UtcNow, amount);
+            // Uses DateTime.UtcNow as the key, moved forward one tick at a time while that key
+            // is already taken.
+            DateTime now = DateTime.UtcNow;
+            while (debit.ContainsKey(now)) now = now.AddTicks(1);
+            debit.Add(now, amount);
             //summarize debit if its bigger than 500 values
             if (debit.Count > 500)
             {
@@ -100,7 +102,9 @@ namespace com.nordevo.project.phonefight.model.db
         public void addCredit(int amount)
         {
             // Same compaction rule as addDebit, applied to credits.
-            credit.Add(DateTime.UtcNow, amount);
+            DateTime now = DateTime.UtcNow;
+            while (credit.ContainsKey(now)) now = now.AddTicks(1);
+            credit.Add(now, amount);
             //summarize credits if its bigger than 500 gets summarized
             if (credit.Count > 500)
             {
