@@ -67,7 +67,7 @@ namespace com.nordevo.project.phonefight.model.db
         public string getLastMobiStatePath()
         {
             // Throws when the table is empty.
-            return "/SleepPeriod_" + saves.Keys[saves.Count - 1] + ".mob";
+            return "/SleepPeriod_" + saves.Values[saves.Count - 1] + ".mob";
         }
 
         public string getLastMobiStatePathBefore(DateTime date)
