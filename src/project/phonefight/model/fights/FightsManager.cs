@@ -735,9 +735,9 @@ namespace com.nordevo.project.phonefight.model.fights {
 		public int GetFightReadyCount() {
 			int count = 0;
 			// Only the first tournament of each list is checked. A list that is null is skipped.
-			if (daily != null && daily[0] != null && daily[0].State == "TournamentStateIdNextFightReady") count++;
-			if (created != null && created[0] != null && created[0].State == "TournamentStateIdNextFightReady") count++;
-			if ( joined != null && joined[0] != null && joined[0].State == "TournamentStateIdNextFightReady") count++;
+			if (daily != null && daily.Count > 0 && daily[0] != null && daily[0].State == "TournamentStateIdNextFightReady") count++;
+			if (created != null && created.Count > 0 && created[0] != null && created[0].State == "TournamentStateIdNextFightReady") count++;
+			if ( joined != null && joined.Count > 0 && joined[0] != null && joined[0].State == "TournamentStateIdNextFightReady") count++;
 			return count;
 		}
 	
@@ -796,15 +796,15 @@ namespace com.nordevo.project.phonefight.model.fights {
 			// The displayed fight is recorded against its category by comparing it with the first
 			// tournament of each list.
 			List<String> lastDisplayedFights = new List<String>(new String[]{tournament.ID, f.FightID});
-			if (tournament == daily[0]) {
+			if (daily != null && daily.Count > 0 && tournament == daily[0]) {
 				lastFightDisplayedDaily = lastDisplayedFights;
 			}
 			
-			else if (tournament == created[0]) {
+			else if (created != null && created.Count > 0 && tournament == created[0]) {
 				lastFightDisplayedCreated = lastDisplayedFights;
 			}
 			
-			else if (tournament == joined[0]) {
+			else if (joined != null && joined.Count > 0 && tournament == joined[0]) {
 				lastFightDisplayedJoined = lastDisplayedFights;
 			}
 			

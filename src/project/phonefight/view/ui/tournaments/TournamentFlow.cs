@@ -57,7 +57,8 @@ namespace com.nordevo.project.phonefight.view.ui.tournaments
       // The loader is added back on each refresh and taken off only once a state view exists.
       AddChild(loaderAnim);
 
-      // Uses the first tournament of this type; an empty list throws here.
+      // Uses the first tournament of this type; with none, the loader stays.
+      if (manager.GetTournamentsWithType(type).Count == 0) return;
       tournament = manager.GetTournamentsWithType(type)[0];
       stateID = tournament.State;
       // The state view is rebuilt only when the tournament state changes; other updates just
