@@ -130,6 +130,9 @@ namespace com.nordevo.project.phonefight.model.footer
 			watch.Reset();
 			// A null watch marks the rotation as stopped; check and onStateChanged rely on it.
 			watch = null;
+			if (currentFooterData != null && currentFooterData.FooterType == FooterType.PUB) {
+				mNative.CallNative("{\"type\":\"HideAdBanner\"}");
+			}
 			currentFooterData = getFooterDataFromType(FooterType.DEFAULT);
 			DispatchNotif(new Notif(Notif.CHANGE));
 		}
