@@ -290,6 +290,7 @@ namespace com.nordevo.project.phonefight.model.gainandloss
 			}
 
 			CareBonusMultiplier = System.Convert.ToInt32 (ht ["careBonusMultiplier"]);
+			isCareBonusChecked = ht ["careBonusMultiplier"] != null && CareBonusMultiplier != -1;
 
 			SourceLabel = (string)ht ["sourceLabel"];
 
