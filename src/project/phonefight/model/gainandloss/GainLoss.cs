@@ -304,8 +304,12 @@ namespace com.nordevo.project.phonefight.model.gainandloss
 					return 0;
 				}
 				PropertyInfo info = getPropertyInfo ();
-				// getPropertyInfo is not null here, because isValid succeeded unless the target is
-				// a random item or skin.
+				// isValid lets a random item or skin through with no property info; its value is
+				// then converted as it is.
+				if (info == null)
+				{
+					return System.Convert.ToInt32 (gainValue);
+				}
 				Type t = info.PropertyType;
 				if (t == typeof(int))
 				{
@@ -594,6 +598,10 @@ namespace com.nordevo.project.phonefight.model.gainandloss
 		public virtual GainLoss Negate ()
 		{
 			PropertyInfo info = getPropertyInfo ();
+			if (info == null)
+			{
+				return null;
+			}
 			Type t = info.PropertyType;
 			object val = null;
 			if (t == typeof(int))
@@ -874,7 +882,11 @@ namespace com.nordevo.project.phonefight.model.gainandloss
 
 		public virtual bool Cancel (Notif n)
 		{
-			if (!IsAchievable(true))
+			bool substitutionAllowed = isSubstitutionAllowed;
+			isSubstitutionAllowed = false;
+			bool achievable = IsAchievable(true);
+			isSubstitutionAllowed = substitutionAllowed;
+			if (!achievable)
 			{
 				return false;
 			}
