@@ -206,9 +206,9 @@ namespace com.nordevo.project.phonefight.model.gainandloss
 			bool res = true;
 			foreach(GainLoss g in list)
 			{
-				// Short-circuits: after the first failing sub-gain the rest are not executed, so a
-				// bundle can apply partially.
-				res = res && g.Execute(n);
+				// Every sub-gain is executed even after a failing one; the result is true only if
+				// all succeeded.
+				res = g.Execute(n) && res;
 			}
 			return res;
 		}
@@ -222,7 +222,7 @@ namespace com.nordevo.project.phonefight.model.gainandloss
             bool res = true;
 			foreach(GainLoss g in list)
 			{
-				// Cancels short-circuit the same way as Execute.
+				// Short-circuits: after the first failing sub-gain the rest are not cancelled.
 				res = res && g.Cancel(n);
 			}
 			return res;
