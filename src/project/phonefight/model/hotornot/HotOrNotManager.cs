@@ -83,17 +83,16 @@ namespace com.nordevo.project.phonefight.model.hotornot {
         }
         int candidateCount = 0;
         public HotOrNotCandidate getNextCandidate() {
-            // The index is incremented before it is read, so element 0 is never returned here and
-            // the first call yields element 1. Once the index reaches the count, every later call
-            // returns null until clearCandidates resets it.
-            candidateIndex++;
+            // The index is read before it is incremented, so the first call yields element 0. Once
+            // the index reaches the count, every later call returns null until clearCandidates
+            // resets it.
             if (candidateIndex >= candidateCount)
             {
                 return null;
             }
             // Only a successful step updates Candidate; when the list runs out, Candidate keeps
             // the last returned entry.
-            candidate = Candidates[candidateIndex];
+            candidate = Candidates[candidateIndex++];
             return candidate;
         }
 
