@@ -164,7 +164,7 @@ namespace com.nordevo.project.phonefight.model.skins {
 				this.DispatchNotif(new Notif(Notif.CHANGE));
 				
 				// Owning an item always unlocks it, whatever the level requirement.
-				if(this.IsLocked == true) {
+				if(value && this.IsLocked == true) {
 					this.isUnlocked = true;
 				}
 			}

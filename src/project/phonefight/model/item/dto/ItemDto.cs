@@ -490,7 +490,7 @@ namespace com.nordevo.project.phonefight.model.item.dto
 				DispatchNotif(new Notif(Notif.CHANGE));
 				
 				//an item which is owned (and not gold!) becomes unlocked
-				if (IsLocked)
+				if (value && IsLocked)
 					isUnlocked = true;
 			}
 		}
