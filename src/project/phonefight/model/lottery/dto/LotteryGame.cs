@@ -53,6 +53,7 @@ namespace com.nordevo.project.phonefight.model.lottery.dto {
 
             bool mergedInList = false;
             LotteryGain lg1 = null, lg2 = null;
+            int idx2 = -1;
             while (true) {
                 mergedInList = false;
                 for (int i = 0; i < n; i++) {
@@ -60,6 +61,7 @@ namespace com.nordevo.project.phonefight.model.lottery.dto {
                     for (int j = 0; j < n; j++) {
                         if (j == i) continue;
                         lg2 = gains[j];
+                        idx2 = j;
                         if (lg1.Equals(lg2)) {
                             mergedInList = true;
                             break;
@@ -71,7 +73,7 @@ namespace com.nordevo.project.phonefight.model.lottery.dto {
                 if (!mergedInList) break;
 
                 lg1.MergeWith(lg2, false);
-                gains.Remove(lg2);
+                gains.RemoveAt(idx2);
                 n--;
             }
 
