@@ -600,6 +600,7 @@ namespace com.nordevo.project.phonefight.model.missions
         /// </summary>
         public IMission StartNewParallelMission(string parallelMissionId)
         {
+            initData();
             if (RunningParallelMission(parallelMissionId) != null) return null;
             IMission mission = dbManager.BuildMission(parallelMissionId);
             if (mission == null) return null;
