@@ -137,7 +137,7 @@ namespace com.nordevo.project.phonefight.model.missions.checkers.factory {
 			}
 			
 			if (type == typeof(float)) {
-				ret.ValueTo = (float)ret.ValueFrom + (float)myParam.ValueToAdd;
+				ret.ValueTo = (float)ret.ValueFrom + Convert.ToSingle(myParam.ValueToAdd);
 			}
 			
 			return ret;
