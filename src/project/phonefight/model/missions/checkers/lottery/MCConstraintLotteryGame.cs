@@ -111,7 +111,7 @@ namespace com.nordevo.project.phonefight.model.missions.checkers.lottery
 						} else {
 							nOk++;
 						}
-					} else if (GainTargetPropId != null && gL.TargetPropId.Contains("item") && GainTargetPropId.Contains("item")) {
+					} else if (GainTargetPropId != null && gL.TargetPropId != null && gL.TargetPropId.Contains("item") && GainTargetPropId.Contains("item")) {
 						nOk++;
 					}
 				} else {
