@@ -145,7 +145,7 @@ namespace com.nordevo.project.phonefight.model.missions.checkers.lottery
 				else
 				{
 					// item is a non specific gain
-					if(g.TargetPropId.Contains("item") && GainTargetPropId != null && GainTargetPropId.Contains("item"))
+					if(g.TargetPropId != null && g.TargetPropId.Contains("item") && GainTargetPropId != null && GainTargetPropId.Contains("item"))
 					{
 						NumGainsCurrent += 1;
 					}
