@@ -4,8 +4,7 @@ using System.Collections.Generic;
 namespace com.nordevo.project.phonefight.model.missions.tuto
 {
 	/// <summary>
-	/// Mission "5"; its last two steps carry "2" as the third argument rather than this mission's
-	/// id.
+	/// Mission "5"; all its steps carry this mission's id as the third argument.
 	/// </summary>
 	public class Mission_Tuto_5_SecondFight : MissionStepByStep
 	{
@@ -18,8 +17,8 @@ namespace com.nordevo.project.phonefight.model.missions.tuto
 				new MissionStepNotif ("Mission_Tuto_5_SecondFight_Step_2_SearchFight"	 ,"uiSearchFight"	   ,"5"),
 				new MissionStepNotif ("Mission_Tuto_5_SecondFight_Step_3_AfterFight"	 ,"uiAfterFight"  ,"5"),
 				new MissionStepNotif ("Mission_Tuto_5_SecondFight_Step_4_LevelUp"		 ,"uiMainFace"		   ,"5"),
-				new MissionStepNotif ("Mission_Tuto_5_SecondFight_Step_4_AfterLevelUp"	  ,"uiPopupGains"  ,"2" ),
-				new MissionStepNotif ("Mission_Tuto_5_SecondFight_Step_6_GotoCare"		 ,"uiMainFace"	,"2"),
+				new MissionStepNotif ("Mission_Tuto_5_SecondFight_Step_4_AfterLevelUp"	  ,"uiPopupGains"  ,"5" ),
+				new MissionStepNotif ("Mission_Tuto_5_SecondFight_Step_6_GotoCare"		 ,"uiMainFace"	,"5"),
 			});
 
 			gains = new List<gainandloss.GainLoss>(new gainandloss.GainLoss[] { });
