@@ -58,6 +58,9 @@ namespace com.nordevo.project.phonefight.model.settings
 				case "SOUND_BG": return SOUND_BG;
 				case "SOUND_FX": return SOUND_FX;
 
+				case "OPENGRAPH_ITEM": return OPENGRAPH_ITEM;
+				case "OPENGRAPH_FIGHT": return OPENGRAPH_FIGHT;
+
 				case "NOTIF_LOC_CARE_BONUS": return NOTIF_LOC_CARE_BONUS;
 				case "NOTIF_LOC_NRJ_RECOVERY": return NOTIF_LOC_NRJ_RECOVERY;
 				case "NOTIF_LOC_SKIN_READY": return NOTIF_LOC_SKIN_READY;
