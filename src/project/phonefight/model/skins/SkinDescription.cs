@@ -258,6 +258,15 @@ namespace com.nordevo.project.phonefight.model.skins
 				if(value == sBgSkinItemId) return;
 				
 				sBgSkinItemId = value;				
+				if(d == null) d = new Dictionary<AnchorId, List<string>>();
+				List<string> bgList;
+				if(!d.TryGetValue(AnchorId.Skin, out bgList))
+				{
+					bgList = new List<string>();
+					d.Add(AnchorId.Skin, bgList);
+				}
+				if(bgList.Count < 1) bgList.Add(value);
+				else bgList[0] = value;
 				SkinModelNotif n = new SkinModelNotif( "notifChange", this );
 				n.ItemType = ItemType.Background;
 				n.AnchoId = AnchorId.Skin;
