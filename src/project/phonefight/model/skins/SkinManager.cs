@@ -729,6 +729,10 @@ namespace com.nordevo.project.phonefight.model.skins
 			// one when nothing unowned is reachable. Setting IsOwned raises the item's change
 			// notification, which is handled in onSkinItemChanged.
 			SkinItem si = GetRandomSkinInUnlockedAndUnowned(sgr.SkinCateg);
+			if (si == null)
+			{
+				return;
+			}
 			si.IsOwned = true;
 
 			DispatchNotif(new StringNotif(ON_SKIN_END_GENERATION, false, si.Id));
@@ -1169,20 +1173,25 @@ namespace com.nordevo.project.phonefight.model.skins
 		public override void Destroy()
 		{
 			dbManager.RemoveNotifListener("onDbTypeUpdate", onDbUpdate);
-			foreach (SkinItem skinItem in allSkinItems)
+			if (allSkinItems != null)
 			{
-				skinItem.RemoveNotifListener(Notif.CHANGE, onSkinItemChanged);
-				skinItem.RemoveNotifListener("ON_NEW_CHANGED", onSkinItemChanged);
+				foreach (SkinItem skinItem in allSkinItems)
+				{
+					skinItem.RemoveNotifListener(Notif.CHANGE, onSkinItemChanged);
+					skinItem.RemoveNotifListener("ON_NEW_CHANGED", onSkinItemChanged);
+				}
 			}
 
 			purchaseManager.RemoveNotifListener("onAsynchPruchaseErrorNTF", onSkinGenPurchaseResult);
 			purchaseManager.RemoveNotifListener("onAsynchPruchaseResultNTF", onSkinGenPurchaseResult);
 
-			// Destroy assumes initData has run, since allSkinItems and runningSkinGenerations are
-			// null before that.
-			foreach (SkinGenerationRunning sgr in runningSkinGenerations)
+			// allSkinItems and runningSkinGenerations are null until initData has run.
+			if (runningSkinGenerations != null)
 			{
-				sgr.RemoveNotifListener("ON_SKIN_GENERATION_DESTROY", onDestroyRunningSkinGeneration);
+				foreach (SkinGenerationRunning sgr in runningSkinGenerations)
+				{
+					sgr.RemoveNotifListener("ON_SKIN_GENERATION_DESTROY", onDestroyRunningSkinGeneration);
+				}
 			}
 
 			base.Destroy();
