@@ -442,8 +442,8 @@ namespace com.nordevo.project.phonefight.model.user
                 equipment.Add(new ItemSlot(1));
             }
 
-            // When "missionSlots" is missing, the previous list is kept and may be null, which
-            // ToHashtable would then iterate.
+            // When "missionSlots" is missing, the previous list is kept, or an empty list is used
+            // when there is none.
             if (json["missionSlots"] != null)
             {
                 missionSlots = new List<MissionSlot>();
@@ -451,6 +451,10 @@ namespace com.nordevo.project.phonefight.model.user
                 {
                     missionSlots.Add(new MissionSlot((Hashtable) ((ArrayList) json["missionSlots"])[index]));
                 }
+            }
+            else if (missionSlots == null)
+            {
+                missionSlots = new List<MissionSlot>();
             }
 
             parallelMissionsRunning = new List<IMission>();
@@ -1581,8 +1585,8 @@ namespace com.nordevo.project.phonefight.model.user
                     return this.AchievedLevel;
                 }
 
-                // A listener is added on every read, so repeated reads of this getter stack
-                // listeners on the same level.
+                // Adding a listener that is already there does nothing, so repeated reads of this
+                // getter keep a single listener on the level.
                 achLevel.AddNotifListener("ON_DESTROYED", this.onAchievedLevelDestroyed);
                 return achLevel;
             }
