@@ -93,6 +93,33 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void AFailedFacebookRefreshKeepsTheFriends()
+		{
+			UserModel user = scene.UserModel;
+			bool connected = user.SessionState == FbSessionState.FbSessionStateConnected;
+			if (!connected) scene.DispatchNotif(new Notif("NTF_CMD_FB_TRY_LOGIN", true));
+			try
+			{
+				Assert.True(game.RunUntil(() => user.SessionState == FbSessionState.FbSessionStateConnected && user.User.KnownFacebookFriendsList.Count > 0, 5));
+				game.RunFor(0.5);
+				int known = user.User.KnownFacebookFriendsList.Count;
+				int unknown = user.User.UnknownFacebookFriendsList.Count;
+
+				// the phone's answer to a periodic refresh that failed
+				native("onFbUserData", "{\"success\":false,\"result\":{}}");
+				game.RunFor(0.5);
+
+				Assert.Equal(known, user.User.KnownFacebookFriendsList.Count);
+				Assert.Equal(unknown, user.User.UnknownFacebookFriendsList.Count);
+			}
+			finally
+			{
+				if (!connected) user.FbLogout();
+				game.RunUntil(() => connected == (user.SessionState == FbSessionState.FbSessionStateConnected), 5);
+			}
+		}
+
+		[Fact]
 		public void AnHttpLinkFromThePhoneOpensInTheWebView()
 		{
 			afterTutorial();

@@ -445,7 +445,7 @@ namespace com.nordevo.project.phonefight.model.user
 		
 		public void FbSendRequestToFriends(string message, string notif)
 		{
-			bridge.CallNative("{\"type\":\"FbSendRequestToFiends\", \"param\":{\"message\":\"" + message + (notif != null ? "\", \"notif\":\"" + notif + "\"" : string.Empty) + "}}");
+			bridge.CallNative("{\"type\":\"FbSendRequestToFiends\", \"param\":{\"message\":\"" + message + "\"" + (notif != null ? ", \"notif\":\"" + notif + "\"" : string.Empty) + "}}");
 		}
 		
 		
@@ -671,13 +671,14 @@ namespace com.nordevo.project.phonefight.model.user
 			if(!(bool)ht["success"]) {
 
 				// A failure is fatal only while a connect is pending or before any data was ever
-				// received; it then logs out. Otherwise a failed periodic refresh falls through
-				// and the result is still parsed.
+				// received; it then logs out. Otherwise a failed periodic refresh is ignored
+				// and the previous data is kept.
 				if(bShouldDispatchChangeStatusOnData || !hasAlreadyGotFbData) {
 					dispatchError("INT_ERR_ID__FB_USER_DATA", ht);
 					FbLogout();
 					return;
 				}
+				return;
 			}
 			
 			bool needUserUpdate = false;
