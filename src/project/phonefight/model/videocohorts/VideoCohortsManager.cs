@@ -91,6 +91,9 @@ namespace com.nordevo.project.phonefight.model.videocohorts {
 					return _hasOnlyDaysWith0Video;
 				}
 
+				if (htCohortData == null) {
+					return false;
+				}
 				ArrayList subArr = (ArrayList) htCohortData ["DaysSequences"];
 				ArrayList tmp = (ArrayList)subArr [subArr.Count - 1];
 				_hasOnlyDaysWith0Video = true;
