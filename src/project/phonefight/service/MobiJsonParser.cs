@@ -1,6 +1,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Globalization;
 using com.nordevo.project.phonefight.model.user;
 using com.nordevo.project.phonefight.model.user.dto;
 using com.nordevo.project.phonefight.model.item.dto;
@@ -35,7 +36,7 @@ namespace com.nordevo.project.phonefight.service
 			// Initialisation de l'état du mobi
 			
 			
-			ms.CareBonus = (float)Convert.ToDouble ((string)((ArrayList)jsMobi ["cprailx"]) [0]);
+			ms.CareBonus = (float)Convert.ToDouble ((string)((ArrayList)jsMobi ["cprailx"]) [0], CultureInfo.InvariantCulture);
 			// The "cprailx" array is positional: index 0 is the care bonus as a string, 1 to 6 are
 			// numbers read as doubles and truncated to int.
 			ms.RealPower			= Convert.ToInt32 ((double)((ArrayList)jsMobi ["cprailx"]) [1]);
@@ -80,7 +81,7 @@ namespace com.nordevo.project.phonefight.service
 			if(jsMobi["distance"] != null){
 				// A missing or unparsable distance leaves the previous value untouched.
 				try{
-					dmd.Distance = Convert.ToDouble((String)jsMobi["distance"]);
+					dmd.Distance = Convert.ToDouble((String)jsMobi["distance"], CultureInfo.InvariantCulture);
 				}catch(Exception){}
 			}
 			

@@ -51,7 +51,7 @@ namespace com.nordevo.project.phonefight.model.battery
 			Hashtable jsonResult = MainScene.Scene.JsonParser.DecodeToHashtable(text);
 			string s = (string)((Hashtable)jsonResult["result"])["state"];
 			bool hasChangedState = setStatusFromString(s);
-			float newLevel = (float)Convert.ToDouble((string)((Hashtable)jsonResult["result"])["level"]);
+			float newLevel = (float)Convert.ToDouble((string)((Hashtable)jsonResult["result"])["level"], System.Globalization.CultureInfo.InvariantCulture);
 			
 			// The first reading only sends ON_CHARGE_KNOWN, never an increase or decrease.
 			if (level < 0f)

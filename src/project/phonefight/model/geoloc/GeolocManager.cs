@@ -146,8 +146,8 @@ namespace com.nordevo.project.phonefight.model.geoloc
 			}
 			String notifParam2 = (String)((System.Collections.Hashtable)resultObj["result"])["authStatus"];
 			bool hasChanged2 = setStatusFromString(notifParam2);
-			double lg = System.Convert.ToDouble((String)((System.Collections.Hashtable)resultObj["result"])["lng"]);
-			double la = System.Convert.ToDouble((String)((System.Collections.Hashtable)resultObj["result"])["lat"]);
+			double lg = System.Convert.ToDouble((String)((System.Collections.Hashtable)resultObj["result"])["lng"], System.Globalization.CultureInfo.InvariantCulture);
+			double la = System.Convert.ToDouble((String)((System.Collections.Hashtable)resultObj["result"])["lat"], System.Globalization.CultureInfo.InvariantCulture);
 			// Coordinates of 0,0 mean no position yet, so any first fix is taken.
 			if((lon == 0 && lat == 0) || distance(lat, lon, la, lg, "K")>_MIN_DIST_CONSIDERED)
 			{
