@@ -240,8 +240,8 @@ namespace com.nordevo.project.phonefight.utils
                     break;
 
                 case "{COUNT_SKINS}":
-                    // This checks the dto name but reads the skin count from the player state.
-                    if (mobidto.Name != null) return System.Text.RegularExpressions.Regex.Replace(s, match, mobistate.OwnedSkins.Count.ToString());
+                    // This reads the skin count from the player state.
+                    if (mobistate != null && mobistate.OwnedSkins != null) return System.Text.RegularExpressions.Regex.Replace(s, match, mobistate.OwnedSkins.Count.ToString());
                     break;
 
                 case "{REAL_RESISTANCE}":
