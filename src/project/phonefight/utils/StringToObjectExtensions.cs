@@ -117,7 +117,7 @@ namespace com.nordevo.project.phonefight.utils
 			int occur = 0, i = 0, end = 0;
 			StringBuilder sb;
 
-			foreach ( DictionaryEntry entry in htHtsToEvaluate)
+			foreach ( DictionaryEntry entry in htHtsToEvaluate.Keys)
 			{
 				parent = (Hashtable)entry.Value;
 				value = (string)parent[entry.Key];
@@ -217,9 +217,9 @@ namespace com.nordevo.project.phonefight.utils
 				}
 				else if(entry.Value is string && ((string)entry.Value).Contains("{LEVEL}")) 
 				{
-					// Hashtable.Add throws if the same key has already been recorded, even from a
-					// different nested table.
-					htHtsToEvaluate.Add( entry.Key, ht);
+					// Each key is recorded together with the table holding it, so the same key in
+					// different nested tables is kept apart.
+					htHtsToEvaluate.Add( new DictionaryEntry( entry.Key, ht), ht);
 				}
 			}
 		}
