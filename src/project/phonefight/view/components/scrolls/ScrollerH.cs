@@ -150,9 +150,8 @@ namespace com.nordevo.project.phonefight.view.components.scrolls
 
         protected override void config()
         {
-            // Integer division: leftover entries that don't fill a whole view are not counted as a
-            // row.
-            maxIdx = data.Count / items[0].ItemsCount;
+            // Rounded up: leftover entries that don't fill a whole view still count as a row.
+            maxIdx = (data.Count + items[0].ItemsCount - 1) / items[0].ItemsCount;
             // E.g. 10 rows, 3 visible and a step of 110 give -8 * 110 = -880.
             maxScrollPos = -(maxIdx - itemsVisibleCount + 1) * (realItemSize);
             base.config();
