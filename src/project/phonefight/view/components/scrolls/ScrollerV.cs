@@ -126,7 +126,7 @@ namespace com.nordevo.project.phonefight.view.components.scrolls
 
         protected override void config()
 		{
-			maxIdx = data.Count / items[0].ItemsCount;
+			maxIdx = (data.Count + items[0].ItemsCount - 1) / items[0].ItemsCount;
 			// E.g. 10 rows, 4 visible and a step of 110 give 7 * 110 = 770.
 			maxScrollPos = (maxIdx - itemsVisibleCount + 1) * realItemSize;
             if (data.Count == 1)
