@@ -66,7 +66,7 @@ namespace com.nordevo.project.phonefight.view.shared
 				return;
 			}
 
-			// The wheel index is one less than the list index. CurrentCateg adds the one back.
+			// The wheel index is one less than the list index. CurrentCateg maps it back.
 			var idx = Categories.IndexOf(id) - 1;
 			SelectIdx(idx);
 		}
@@ -99,7 +99,14 @@ namespace com.nordevo.project.phonefight.view.shared
 		{
 			get
 			{
-				return Categories[CurrentIdx + 1];
+				// The wheel reports the negated position, which keeps growing as it spins round, so
+				// it is negated back, the one added, and the result wrapped into the list.
+				int idx = (1 - CurrentIdx) % Categories.Count;
+				if (idx < 0)
+				{
+					idx = Categories.Count + idx;
+				}
+				return Categories[idx];
 			}
 		}
 
