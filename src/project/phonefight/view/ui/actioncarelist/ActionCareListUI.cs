@@ -63,7 +63,7 @@ namespace com.nordevo.project.phonefight.view.ui.actioncarelist
 		{
 			if (uiParam == null)
 			{
-				SetParams(null);
+				SetParams(new ActionCareListUIParam());
 			}
 			
 			this.AddNotifListener(CHANGE_ACTION_LIST, onChangeList);
