@@ -88,9 +88,9 @@ namespace com.nordevo.project.phonefight.view.ui.actioncarelist
 		public override Hashtable ToHashtable()
 		{
 			Hashtable ht = new Hashtable();
-			// Stored as the enum's ToString, so reading it back relies on those names matching the
-			// lowercase constants above.
-			ht.Add("NeedType", NeedType.ToString());
+			// Stored as the enum's name in lower case, so reading it back relies on those names
+			// matching the lowercase constants above.
+			ht.Add("NeedType", NeedType.ToString().ToLowerInvariant());
 			return ht;
 		}
 
