@@ -83,12 +83,15 @@ namespace com.nordevo.project.phonefight.view.ui.afterfight
 			// Hand starts flat and unfolds to full height as it drops from -500 to -30, beginning
 			// 0.3 s in.
 			resultHand.ScaleY = 0;
-			resultText.X = MobiDisplay.Get(290);
-			resultText.Y = MobiDisplay.Get(200);
-			resultText.Scale = 0;
-			// Text starts invisible and spun; it grows to double size while unwinding, then
-			// settles back to scale 1, beginning 0.6 s in.
-			resultText.Rotation = -1500;
+			if (resultText != null)
+			{
+				resultText.X = MobiDisplay.Get(290);
+				resultText.Y = MobiDisplay.Get(200);
+				resultText.Scale = 0;
+				// Text starts invisible and spun; it grows to double size while unwinding, then
+				// settles back to scale 1, beginning 0.6 s in.
+				resultText.Rotation = -1500;
+			}
 
 			
 			AddChild(mobiContainer);
@@ -115,14 +118,17 @@ namespace com.nordevo.project.phonefight.view.ui.afterfight
 					.ScaleY(1)
 					.Easing(Back.EaseOut));
 			
-			Tween.Create(resultText)
-				.Delay(0.6f)
-				.To(0.6f, TweenParams.Create()
-					.Scale(2)
-					.Rotation(0))
-				.To(0.3f, TweenParams.Create()
-					.Scale(1)
-					.Easing(Back.EaseInOut));
+			if (resultText != null)
+			{
+				Tween.Create(resultText)
+					.Delay(0.6f)
+					.To(0.6f, TweenParams.Create()
+						.Scale(2)
+						.Rotation(0))
+					.To(0.3f, TweenParams.Create()
+						.Scale(1)
+						.Easing(Back.EaseInOut));
+			}
 		}
 	}
 }
