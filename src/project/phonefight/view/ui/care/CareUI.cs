@@ -161,7 +161,10 @@ namespace com.nordevo.project.phonefight.view.ui.care
         {
             DebugMM.ALSAREX.LogError("onCareChange :" + uiParam.MobiState.CareBonusMultiplier);
             bonusCareModul.update();
-            needsModul.update();
+            if (needsModul != null)
+            {
+                needsModul.update();
+            }
             faceModul.update();
             
 
