@@ -72,7 +72,7 @@ namespace com.nordevo.project.phonefight.view.ui.care
 			}
 			else
 			{
-				face = new Face(MainScene.Scene.MobiManager.MobiState.Skin, MobiDisplay.Get(130), MobiDisplay.Get(195));
+				face = new Face(param.MobiState.Skin, MobiDisplay.Get(130), MobiDisplay.Get(195));
 			}
 			face.X = faceBG.X + MobiDisplay.Get(6);
 			face.Y = faceBG.Y + MobiDisplay.Get(6);
