@@ -34,8 +34,10 @@ namespace com.nordevo.project.phonefight.view.ui.care
 			txt.Y=bg.Height/2-txt.Height/2;
 			pen.Y=bg.Height/2-pen.Height/2;
 
-			bg.Interactive=true;
-			bg.AddNotifListener(TouchNotif.UP, onBgUp);
+			if(param.ViewMode==CareUIParam.MODE_CARE){
+				bg.Interactive=true;
+				bg.AddNotifListener(TouchNotif.UP, onBgUp);
+			}
 
 			updatePos();
 		}
