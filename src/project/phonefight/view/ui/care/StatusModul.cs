@@ -25,17 +25,18 @@ namespace com.nordevo.project.phonefight.view.ui.care
 		public StatusModul (CareUIParam param)
 		{			
 			bg=new ExpandableBar(Color.white,MobiDisplay.Get(630),"care_status_bg_ending",ExpandableBar.ExpandableBarEndingSide.Left);
-			bg.Interactive=true;
-			bg.AddNotifListener(TouchNotif.UP, onBgUp);
+			if(param.ViewMode==CareUIParam.MODE_CARE){
+				bg.Interactive=true;
+				bg.AddNotifListener(TouchNotif.UP, onBgUp);
+			}
 			pen=Pools.Shape.Create("care_icon_pen");
 			fbBt=new MobiBt("care_fb_bt");
 			fbBt.ForcedZValue = -600;
 			fbBt.AddNotifListener (BtNotif.ACTIVATE, onClickFbBtn);
 			txtStatus=Pools.TextField.Create("font_tekton_25");
 			txtStatus.ForcedZValue = -800;
-			// The text comes from the local player's own Dto, not param.MobiDto, so a visited pet
-			// shows the viewer's status.
-			txtStatus.Text=MainScene.Scene.MobiManager.Dto.Status;
+			// The text comes from param.MobiDto, so a visited pet shows its own status.
+			txtStatus.Text=param.MobiDto.Status;
 
 			AddChild(bg);
 		if(param.ViewMode==CareUIParam.MODE_CARE)
