@@ -72,8 +72,8 @@ namespace com.nordevo.project.phonefight.view.ui.fights
             // already begun its animations.
             if(fight.HasNextRound()) {
                 round = FightRoundFactory.CreateRound(facesByID, modelsByID, fight.NextRound());
-                // USE_ITEM is never subscribed here, so USE_ITEM notifs dispatched by a round are
-                // not forwarded by this player.
+                // USE_ITEM and SHAKE notifs dispatched by a round are forwarded by this player.
+                round.AddNotifListener(FightRoundNotif.USE_ITEM, this.useItemHandler);
                 round.AddNotifListener(FightRoundNotif.SHAKE, this.shakeHandler); 
                 round.AddNotifListener(Notif.COMPLETE, this.roundCompleteHandler); 
                 round.Play();
