@@ -42,9 +42,11 @@ namespace com.nordevo.project.phonefight.view.ui.fights
         private void launchAttackHandler(Notif n) {
             LaunchBehaviorCommand lbc = new LaunchBehaviorCommand(attackerFace, "attack");
 
-            Tween.Create(tweenHandler).Delay(0.6f, false).Apply(
-                TweenParams.Create().OnComplete(lbc), false
-            );
+            if(itemUsed != null) {
+                Tween.Create(tweenHandler).Delay(0.6f, false).Apply(
+                    TweenParams.Create().OnComplete(lbc), false
+                );
+            }
 
             LaunchEffectCommand lec = new LaunchEffectCommand(this);
 
@@ -99,6 +101,7 @@ namespace com.nordevo.project.phonefight.view.ui.fights
             // here.
             if(atkItemID == null) {
                 attackerFace.PlayBehavior("attack");
+                MainScene.Scene.SoundManager.PlayFX("sound_fx_fight_mobi_attack");
             }
 
             wc = new WaiterCommand();
