@@ -97,6 +97,8 @@ namespace com.nordevo.project.phonefight.view.ui.fights
 
 		private void onOpponentResult(Notif n)
 		{
+			mobiManager.RemoveNotifListener("onDistantMobisDetailsResult", onOpponentResult);
+			mobiManager.RemoveNotifListener("onDistantMobisDetailsError", onError);
 			onFightReceived();
 		}
 
