@@ -243,8 +243,8 @@ namespace Game.Tests
 			open("mobislist", mp, "mobislist");
 			MessagePopup ask = find<MessagePopup>(game.Scene);
 			if (ask != null) tapOn(ask.actionBt); // the pre-prompt before the device's location prompt
-			Assert.True(game.RunUntil(() => find<MobisListEntryMobiInfoDisplayer>(game.Scene) != null, 10), "no distance shown");
-			Assert.Equal("500 m", find<MobisListEntryMobiInfoDisplayer>(game.Scene).tf.Text);
+			Assert.True(game.RunUntil(() => find<MobisListEntryMobiInfoDisplayer>(game.Scene, d => d.tf.Text == "500 m") != null, 10), "no distance shown");
+			Assert.NotNull(find<MobisListEntryMobiInfoDisplayer>(game.Scene, d => d.tf.Text.StartsWith("Level ")));
 			Assert.Equal("", game.Exceptions);
 		}
 	}

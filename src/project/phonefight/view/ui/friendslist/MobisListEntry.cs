@@ -86,6 +86,7 @@ namespace com.nordevo.project.phonefight.view.ui.friendslist
             levelDisplayer.Y = distanceDisplayer.Y + distanceDisplayer.Height + MobiDisplay.Get(6);
             
             AddChild(btFight);
+            AddChild(levelDisplayer);
         }
         
 	    /// <summary>
