@@ -92,12 +92,14 @@ namespace com.nordevo.project.phonefight.view.ui.listobjects
 		}
 		
 		/// <summary>
-		/// Only Replacement round-trips; Equipement and unknown strings both come back as None.
+		/// Replacement and Equipement round-trip; unknown strings come back as None.
 		/// </summary>
 		public ListObjectsAction GetListObjectsActionFromString ( string s )
 		{
 			if (s == ListObjectsAction.Replacement.ToString())
 				return ListObjectsAction.Replacement;
+			if (s == ListObjectsAction.Equipement.ToString())
+				return ListObjectsAction.Equipement;
 				
 			return ListObjectsAction.None;
 		}
