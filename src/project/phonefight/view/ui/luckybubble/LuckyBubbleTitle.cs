@@ -153,10 +153,10 @@ namespace com.nordevo.project.phonefight.view.ui.luckybubble
 			Tween.Create(bubbleFrontSmall0).Delay(delay + 0.52F).To(0.4F, TweenParams.Create().Scale(1).Easing(Back.EaseOut));
 			Tween.Create(bubbleFrontSmall1).Delay(delay + 0.37F).To(0.4F, TweenParams.Create().Scale(1).Easing(Back.EaseOut));
 			
-			// Stars end 200 units above their saved Y, because the constructor already added 200
-			// and the saved value excludes it; net rest point is 200 above the computed position.
-			Tween.Create(starLeft).Delay(delay + 0.4F).To(0.4F, TweenParams.Create().PositionY(posYStarLeft - MobiDisplay.Get(200)).Rotation(0).Easing(Back.EaseOut));
-			Tween.Create(starRight).Delay(delay + 0.5F).To(0.4F, TweenParams.Create().PositionY(posYStarRight - MobiDisplay.Get(200)).Rotation(0).Easing(Back.EaseOut));
+			// Stars end at their saved Y, which excludes the 200 the constructor added, so they
+			// come back to rest flanking the word.
+			Tween.Create(starLeft).Delay(delay + 0.4F).To(0.4F, TweenParams.Create().PositionY(posYStarLeft).Rotation(0).Easing(Back.EaseOut));
+			Tween.Create(starRight).Delay(delay + 0.5F).To(0.4F, TweenParams.Create().PositionY(posYStarRight).Rotation(0).Easing(Back.EaseOut));
 			
 			luckyBubble.Show(delay + 0.4F, false);
 		}
@@ -176,7 +176,7 @@ namespace com.nordevo.project.phonefight.view.ui.luckybubble
 			Tween.Create(bubbleFrontSmall0).Delay(0.1F).To(0.4F, TweenParams.Create().Scale(0).Easing(Back.EaseIn));
 			Tween.Create(bubbleFrontSmall1).Delay(0.05F).To(0.4F, TweenParams.Create().Scale(0).Easing(Back.EaseIn));
 			
-			// Stars leave toward their saved Y plus 200, which is 400 below where Show left them.
+			// Stars leave toward their saved Y plus 200, back where the constructor put them.
 			Tween.Create(starLeft).Delay(0.3F).To(0.4F, TweenParams.Create().PositionY(posYStarLeft + MobiDisplay.Get(200)).Rotation(200).Easing(Back.EaseIn));
 			Tween.Create(starRight).Delay(0.2F).To(0.4F, TweenParams.Create().PositionY(posYStarRight + MobiDisplay.Get(200)).Rotation(200).Easing(Back.EaseIn));
 			
