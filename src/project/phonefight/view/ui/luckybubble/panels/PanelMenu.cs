@@ -143,10 +143,7 @@ namespace com.nordevo.project.phonefight.view.ui.luckybubble.panels
 		/// matches none of the three buttons keeps the previous button, which is then added back.
 		/// </summary>
 		public void ShowBt(MenuBtId id){
-			if (currentBt != null)
-			{
-				fw.unity.tween.Tween.Create(currentBt).To(.25f, fw.unity.tween.TweenParams.Create().Alpha(0).OnComplete(new fw.unity.tween.commands.RemoveChildCommand(currentBt)));
-			}
+			MenutBt previousBt = currentBt;
 			
 			if(id == MenuBtId.PLAY){
 				currentBt = btPlay;
@@ -161,6 +158,11 @@ namespace com.nordevo.project.phonefight.view.ui.luckybubble.panels
 				if(isCollectable){
 					fw.unity.tween.Tween.Create(currentBt).To(.25f, fw.unity.tween.TweenParams.Create().Alpha(1));
 				}
+			}
+			
+			if (previousBt != null && previousBt != currentBt)
+			{
+				fw.unity.tween.Tween.Create(previousBt).To(.25f, fw.unity.tween.TweenParams.Create().Alpha(0).OnComplete(new fw.unity.tween.commands.RemoveChildCommand(previousBt)));
 			}
 			
 			// Resets Y in case HideBt slid this button off screen earlier.
