@@ -69,8 +69,9 @@ namespace com.nordevo.project.phonefight.view.ui.mainface
 			}
 			else
 			{
-				// Zero or a negative count shrinks the badge to scale 0 while its old text stays;
-				// a later equal count would then skip the pop-in.
+				// Zero or a negative count shrinks the badge to scale 0 and clears its text, so a
+				// later count always pops in again.
+				bullet.Text = "";
 				Tween.Create(bullet)
 						.Delay(0.50f)
 						.To(0.3f, TweenParams.Create()
