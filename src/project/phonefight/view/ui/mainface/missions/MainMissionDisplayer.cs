@@ -313,7 +313,7 @@ namespace com.nordevo.project.phonefight.view.ui.mainface.missions
 					if(bulNewMessage == null)
 					{
 						bulNewMessage = new Bullet();
-						btOpenContainer.AddChild( bulNewMessage );
+						btOpenMessagesContainer.AddChild( bulNewMessage );
 					}
 					bulNewMessage.Text = sEvent.ToString();
 					bulNewMessage.X = btOpenMessages.X + MobiDisplay.Get(40);
