@@ -169,6 +169,43 @@ namespace Game.Tests
 			Assert.Equal("", game.Exceptions);
 		}
 
+		[Fact]
+		public void J6_ASecondTapOnAClosingProfitRowCollectsNothingMore()
+		{
+			open("main", null, "main");
+			MainFaceUI face = (MainFaceUI)game.Scene.StatesManager.GetUI("uiMainFace");
+			if (find<MainProfitDisplayer>(face) == null)
+			{
+				invoke(face, "initProfitDisplayer");
+				invoke(face, "openProfitDisplayer");
+			}
+			dismissTuto();
+			CollectableGain cg = new CollectableGain();
+			cg.Gain = new GainLoss("state.WeakCurrency", GainLossOperation.ADDITION, false, 25);
+			cg.SourceLabel = "Snack";
+			cg.CumulId = "CareActionGainsEnd_test2";
+			game.Scene.GainsFieldManager.StackGain(cg);
+			game.RunFor(2.5);
+			Profit row = find<Profit>(face, p => p.Gain == cg && !p.Validated);
+			Assert.NotNull(row);
+			int coins = state.WeakCurrency;
+
+			// a quick double tap near the row's left end, still under the finger as the row slides out
+			float x = row.bg.GetRealScaledX(game.Scene) + row.bg.Width / 10;
+			float y = row.bg.GetRealScaledY(game.Scene) + row.bg.Height / 2;
+			for (int i = 0; i < 2; i++)
+			{
+				Input.SimulatePress(x, y);
+				game.RunFor(0.02);
+				Input.SimulateRelease(x, y);
+				game.RunFor(0.02);
+			}
+			game.RunFor(1.5);
+
+			Assert.Equal(coins + cg.Gain.GainValueToInt, state.WeakCurrency);
+			Assert.Equal("", game.Exceptions);
+		}
+
 		private static void invoke(object o, string method)
 		{
 			o.GetType().GetMethod(method, BindingFlags.NonPublic | BindingFlags.Instance).Invoke(o, null);

@@ -80,7 +80,7 @@ namespace com.nordevo.project.phonefight.view.ui.mainface.profits
 		private void update()
 		{
 			List<CollectableGain> invRes = new List<CollectableGain>();
-			DebugUtils.Channel("debugProfits").LogError("N COLLECTABLE GAINS RISKY : "+manager.GetAllGains().Count);
+			DebugUtils.Channel("debugProfits").LogError("N COLLECTABLE GAINS RISKY : "+(manager.GetAllGains() != null ? manager.GetAllGains().Count : 0));
 			if (manager.GetAllGains() != null)
 				invRes.AddRange(manager.GetAllGains());
 			DebugUtils.Channel("debugProfits").LogError("N COLLECTABLE GAINS : "+invRes.Count);
@@ -423,6 +423,8 @@ namespace com.nordevo.project.phonefight.view.ui.mainface.profits
 		{
 			// Validated rows are skipped by the stack animation; the notification bubbles up to
 			// MainProfitDisplayer, which collects the gain.
+			if (validated)
+				return;
 			validated 		= true;
 			if (validateActionData != string.Empty)
 				DispatchNotif(new JsonNotif("NTF_CMD_PROCESS_JSON_ACTION", true, validateActionData));
