@@ -294,11 +294,17 @@ namespace com.nordevo.project.phonefight.view.ui.mobis.faces
 		#region Skin
 
 		/// <summary>
-		/// Listeners are added on every call and are removed only in Destroy for the last skin
-		/// linked.
+		/// Listeners on a previously linked skin are removed on each call; those on the last skin
+		/// linked are removed in Destroy.
 		/// </summary>
 		public virtual void LinkTo(SkinDescription skin)
 		{
+			if (this.skin != null)
+			{
+				this.skin.RemoveNotifListener("notifChange", skinChangedHandler);
+				this.skin.RemoveNotifListener("notifChangeAll", skinChangedAllHandler);
+			}
+
 			this.skin = skin;
 
 			this.skin.AddNotifListener("notifChange", skinChangedHandler);
