@@ -86,6 +86,7 @@ namespace com.nordevo.project.phonefight.view.ui.popup
 		{
 			RemoveChild(miniloader);
 			iconBig.SetSpriteIDAndAssetID(pack.SpriteAssetIdMedium.SpriteID, pack.SpriteAssetIdMedium.AssetID);
+			AddChild(iconBig);
 			iconBig.align(bt, DisplayAlign.Center);
 		}
 
