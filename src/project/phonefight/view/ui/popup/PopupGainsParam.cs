@@ -266,17 +266,18 @@ namespace com.nordevo.project.phonefight.view.ui.popup{
 		}
 
 		/// <summary>
-		/// Order matters here. MissionID and then LevelID go through their setters, and each
-		/// overwrites PopupType, title, message and gains. The gains list is rebuilt last from the
-		/// "Gains" entry, so serialized gains win over the derived ones.
+		/// Order matters here. MissionID and then LevelID, when present, go through their setters,
+		/// and each overwrites PopupType, title, message and gains. The serialized PopupType is set
+		/// after them and the gains list is rebuilt last from the "Gains" entry, so serialized
+		/// values win over the derived ones.
 		/// </summary>
 		public override bool FromHashtable (Hashtable ht)
 		{
 			if(ht == null) return false;
 			base.FromHashtable(ht);
-			PopupType = (string)ht["PopupType"];
-			MissionID = (string)ht["MissionID"];
-			LevelID = (string)ht["LevelID"];
+			if(ht["MissionID"] != null) MissionID = (string)ht["MissionID"];
+			if(ht["LevelID"] != null) LevelID = (string)ht["LevelID"];
+			if(ht["PopupType"] != null) PopupType = (string)ht["PopupType"];
 			// DoNotCollect stays false when the key is absent.
 			if(ht["DoNotCollect"] != null) DoNotCollect = (bool)ht["DoNotCollect"];
 			gains = new List<CollectableGain>();
