@@ -549,6 +549,8 @@ namespace com.nordevo.project.phonefight.view.ui.popup
 			ret.Add("Title", Title);
 			ret.Add("Message", Message);
 			ret.Add("ContentURL", ContentURL);
+			ret.Add("OkTouchText", OkTouchText);
+			ret.Add("CancelTouchText", CancelTouchText);
 			ret.Add("Priority", Priority);
 
 			if (CloseTouchJson != null)
@@ -596,6 +598,8 @@ namespace com.nordevo.project.phonefight.view.ui.popup
 			Title = (string)ht["Title"];
 			Message = (string)ht["Message"];
 			ContentURL = (string)ht["ContentURL"];
+			OkTouchText = (string)ht["OkTouchText"];
+			CancelTouchText = (string)ht["CancelTouchText"];
 			Priority = Convert.ToInt32(ht["Priority"]);
 
 			if (ht["CloseTouchJson"] != null)
