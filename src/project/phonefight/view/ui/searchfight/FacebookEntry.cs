@@ -114,6 +114,7 @@ namespace com.nordevo.project.phonefight.view.ui.searchfight
 			string text = MobiString.GetString("txt_shared_wording", (number > 1) ? "GAIN_LOSS_VALUE_SIMS" : "GAIN_LOSS_VALUE_SIM", new string[] {
 											number.ToString()
 										});
+			tfFbTitle.Text = text;
 			tfFbTitle.X = MobiDisplay.Get(10);
 			tfFbTitle.Y = MobiDisplay.Get(150) + dY;
 			AddChild(tfFbTitle);
