@@ -93,6 +93,43 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void ARetryAfterALoadErrorListsTheNearbyOpponentsAgain()
+		{
+			Assert.True(game.SetState("searchfight"));
+			Assert.True(game.RunUntil(() => listedOpponents().Count > 0, 15), "no opponent listed:\n" + game.Exceptions);
+			dismissTuto();
+
+			// the server stops answering while the list is reloaded: the retry panel shows
+			SearchFightRetryPanel panel = null;
+			game.Server.Answering = false;
+			try
+			{
+				game.Scene.MobiManager.GetClassifiedMobisIDs(true);
+				Assert.True(game.RunUntil(() => (panel = all(game.Scene.StatesManager.GetUI("uiSearchFight")).OfType<SearchFightRetryPanel>().FirstOrDefault()) != null, 20), "no retry panel");
+			}
+			finally
+			{
+				game.Server.Answering = true;
+			}
+
+			// back: the error message is closed, then a tap on retry loads the nearby row again
+			game.RunUntil(() => all(game.Scene).OfType<MessagePopup>().Any(), 5); // none when the error is not relayed
+			for (int i = 0; i < 3 && all(game.Scene).OfType<MessagePopup>().Any(); i++)
+			{
+				game.RunFor(1);
+				tapOn(all(game.Scene.StatesManager.GetUI("uiPopupMessage")).OfType<MobiBt>().Last()); // its close button
+				game.RunUntil(() => !all(game.Scene).OfType<MessagePopup>().Any(), 3);
+			}
+			Assert.False(all(game.Scene).OfType<MessagePopup>().Any(), "the error message stayed\n" + tree());
+			game.ClearLog();
+			tapOn(panel.bt);
+			Assert.True(game.RunUntil(() => panel.Parent == null && listedOpponents().Count > 0, 20), "no opponent listed again:\n" + game.Exceptions);
+			game.RunFor(5); // the ids, then the details, come back
+			Assert.Equal("", game.Exceptions);
+			Assert.True(game.SetState("main"));
+		}
+
+		[Fact]
 		public void J9_WonFightGainsAreCollectedThenAfterFightOpens()
 		{
 			// a rested pet (its care counts) strong enough to win in one blow

@@ -300,6 +300,7 @@ namespace com.nordevo.project.phonefight.view.ui.searchfight
 			//set classifs data
 			classifOrders = new List<MobiManager.MobiClassif>();
 			classifOrders.Add(MobiManager.MobiClassif.Geo);
+			classifIdx = 0;
             
 			
 			// choix de ce qu'on affiche
