@@ -260,7 +260,7 @@ namespace com.nordevo.project.phonefight.view.ui.shop
         public override void SetParams(object param)
         {
             // A param of any other type clears the stored one.
-            shopParam = null;
+            shopParam = new ShopUIParam();
             if (param is ShopUIParam)
             {
                 shopParam = (ShopUIParam)param;
