@@ -74,23 +74,33 @@ namespace com.nordevo.project.phonefight.view.ui.shop.list
 			// left over from a previous item would otherwise stay visible.
 			itemDto = (IShopItem)data[0];
 
-			// With no grouped sprite the picture keeps the asset and position from the previous
-			// binding.
+			// With no grouped sprite the picture is hidden.
 			if (itemDto.SpriteAssetIdGrouped != null)
 			{
+				AddChild(item);
 				item.SpriteAssetID = itemDto.SpriteAssetIdGrouped;
 				// Centers the sprite in the 126-unit picture slot, e.g. a 100-wide sprite gets X =
 				// (126-100)/2 = 13.
 				item.X = (MobiDisplay.Get(126f)-item.Width)*0.5f;
 				item.Y = (MobiDisplay.Get(126f)-item.Height)*0.5f;
 			}
+			else
+			{
+				RemoveChild(item);
+			}
 
 			tfName.Text = itemDto.Name;
 
-			// Owned items show no price; the lock strip and icon are not removed on this path.
+			// Owned items show no price and no lock strip or icon.
 			if (itemDto.IsOwned)
 			{
 				RemoveChild(priceInfos);
+
+				if (iconLock != null)
+					RemoveChild(iconLock);
+
+				if (strip != null)
+					RemoveChild(strip);
 			}
 			else
 			{
@@ -297,6 +307,8 @@ namespace com.nordevo.project.phonefight.view.ui.shop.list
 			{
 				item.Interactive = false;
 				item.RemoveNotifListener(TouchNotif.UP, touchUpHandler);
+				item.Destroy();
+				item = null;
 			}
 			
 			base.Destroy ();
