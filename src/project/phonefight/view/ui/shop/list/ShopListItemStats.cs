@@ -62,6 +62,8 @@ namespace com.nordevo.project.phonefight.view.ui.shop.list
 				base.updateData();
 
 				updateStatsInfos();
+				updateFamilyInfo();
+				updateSpecialEffectInfo();
 			}	
 			
 
