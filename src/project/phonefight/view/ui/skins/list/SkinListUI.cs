@@ -287,6 +287,7 @@ namespace com.nordevo.project.phonefight.view.ui.skins.list
 		private void deleteChrono()
 		{
 			chrono.Destroy();
+			chrono = null;
 		}
 		
 		/// <summary>
