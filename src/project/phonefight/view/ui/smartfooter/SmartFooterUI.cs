@@ -157,10 +157,11 @@ namespace com.nordevo.project.phonefight.view.ui.smartfooter
 				currentFooter = null;
 			}
 
-			// previousLocalAssetIDToRelease is not cleared here, so a later call releases the same
-			// ID again.
+			// previousLocalAssetIDToRelease is cleared once released, so each ID is released
+			// only once.
 			if(previousLocalAssetIDToRelease != null) {
 				MainScene.Scene.AssetsManager.ReleaseAssetsForUis(new List<string>{previousLocalAssetIDToRelease}, new List<string> { "uiSmartFooter" }); 
+				previousLocalAssetIDToRelease = null;
 			}
 		}
 
