@@ -77,11 +77,10 @@ namespace com.nordevo.project.phonefight.view.ui.test {
 				cnt.AddChild(container);
 			}
 			
-			// Children are fetched by index, so this assumes cnt held no children before the first
-			// loop; after a second press without cleaning, indexes 0 to 19 point at the older
-			// containers.
+			// Children are fetched by index, counted back from the end of cnt, so only the
+			// containers added by the first loop receive the new shapes.
 			for (i = 0; i < max; i++) {
-				container = cnt.GetChildAt(i) as Container;
+				container = cnt.GetChildAt(cnt.NumChildren - max + i) as Container;
 				if (colorOrNot%2 == 0) {
 					sha = Pools.Shape.Create("shared_icon_power");
 				} else {
