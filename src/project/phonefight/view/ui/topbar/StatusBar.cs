@@ -286,7 +286,7 @@ namespace com.nordevo.project.phonefight.view.ui.topbar
       updateBonusCare();
     }
 
-    public void Destroy()
+    public override void Destroy()
     {
       // Stop the blink and detach from the mobi state before the base teardown, as both outlive
       // this bar.
