@@ -128,8 +128,8 @@ namespace com.nordevo.project.phonefight.view.ui.tuto
 					)
 					.To (0.5f, 
 						TweenParams.Create ()
-						.PositionX (param.PosX + (Mathf.Cos (param.Rotation))*MobiDisplay.Get(50))
-						.PositionY (param.PosY + (Mathf.Sin (-param.Rotation))*MobiDisplay.Get(50))
+						.PositionX (param.PosX + (Mathf.Cos (param.Rotation * Mathf.Deg2Rad))*MobiDisplay.Get(50))
+						.PositionY (param.PosY + (Mathf.Sin (-param.Rotation * Mathf.Deg2Rad))*MobiDisplay.Get(50))
 					)
 					.To (0.5f, 
 						TweenParams.Create ().OnComplete (new TutoFingerComponentRepeatAnimation (this))
