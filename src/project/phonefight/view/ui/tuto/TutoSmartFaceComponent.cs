@@ -30,8 +30,12 @@ namespace com.nordevo.project.phonefight.view.ui.tuto
 			// Without face data nothing is shown and the component stays empty.
 			if (param.SmartFaceParam == null) return;
 			
-			// Each call builds a new face; an earlier one from a previous call is not destroyed
-			// here.
+			// Each call builds a new face; an earlier one from a previous call is destroyed
+			// here first.
+			if (smartface != null) {
+				smartface.Destroy();
+				smartface = null;
+			}
 			smartface = new FloatingSmartFace(param.SmartFaceParam);
 			
 			smartface.X = param.PosX;
