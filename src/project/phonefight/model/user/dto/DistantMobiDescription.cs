@@ -9,14 +9,14 @@ namespace com.nordevo.project.phonefight.model.user.dto {
 		public double Distance;
 		public string UserID;
 		public string FbUserID;
-		public bool IsSpeeler;
+		public bool IsSleeper;
 		public DistantMobiDescription() {}
 		/// <summary>
 		/// Builds a placeholder for a social-network friend with no mobi yet: empty state and dto,
 		/// with the friend's nickname as the mobi name.
 		/// </summary>
 		public DistantMobiDescription (FacebookFriend fbf ) {
-			IsSpeeler = true;
+			IsSleeper = true;
 			MobiState = new MobiState();
 			MobiDto = new MobiDto();
 			FbUserID = fbf.Id;

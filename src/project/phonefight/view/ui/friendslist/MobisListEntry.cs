@@ -98,9 +98,9 @@ namespace com.nordevo.project.phonefight.view.ui.friendslist
 		    RemoveChild( distanceDisplayer );
 
 		    nameBar.MobiName = mobiName;
-            // Level and distance are shown only for real players. When IsSpeeler is set, the level
+            // Level and distance are shown only for real players. When IsSleeper is set, the level
             // text keeps its earlier value.
-            if (!data.IsSpeeler)
+            if (!data.IsSleeper)
             {
                 levelDisplayer.update(MobiString.GetString("txt_shared_wording", "WORD_LEVEL") + " " + level.ToString());
                 if (MainScene.Scene.GeolocManager.Status == GeolocManager.GeoStatus.Authorized && distance >= 0)
@@ -162,7 +162,7 @@ namespace com.nordevo.project.phonefight.view.ui.friendslist
                 mobiName = data.MobiDto.Name;
             }
 
-            if (!data.IsSpeeler)
+            if (!data.IsSleeper)
             {
                 if (data.MobiState.Skin.HasThumb)
                 {
@@ -208,7 +208,7 @@ namespace com.nordevo.project.phonefight.view.ui.friendslist
             if (data != null)
             {
                 FightUIParam p = new FightUIParam();
-                if (data.IsSpeeler)
+                if (data.IsSleeper)
                 {
                     p.FacebookFriend = data.FacebookFriend;
                 }

@@ -63,7 +63,7 @@ namespace com.nordevo.project.phonefight.view.ui.searchfight
 				FightUIParam p = new FightUIParam ();
 				// Friend entries start the fight against the Facebook friend, not against an
 				// opponent id.
-				if (av.Data.IsSpeeler) {
+				if (av.Data.IsSleeper) {
 					p.FacebookFriend = av.Data.FacebookFriend;
 				} else {
 					p.OpponentID = av.Data.MobiDto.MobiID;
@@ -160,7 +160,7 @@ namespace com.nordevo.project.phonefight.view.ui.searchfight
 				
 				if (i < data.Count) {
 					av.Data = data [i];
-					if (!data [i].IsSpeeler) {
+					if (!data [i].IsSleeper) {
 						if (data [i].MobiState.Skin.HasThumb) {
 							av.AvatarURI = data [i].MobiState.Skin.GetThumbURI ();
 						} else {
