@@ -68,9 +68,9 @@ namespace com.nordevo.project.phonefight.controller.command
                     IPurchasable purch = (IPurchasable)(n as ErrorNotif).Error.UserInfo;
                     if (MainScene.Scene.DbManager.GetNECShopItem(purch) != null)
                     {
-                        var pngpnp = new PopupNECParam();
-                        pngpnp.Purchasable = purch;
-                        MainScene.Scene.DispatchNotif(new SetStateNotif("NTF_CMD_SET_STATE", "popupnec", pngpnp));
+                        var necParam = new PopupNECParam();
+                        necParam.Purchasable = purch;
+                        MainScene.Scene.DispatchNotif(new SetStateNotif("NTF_CMD_SET_STATE", "popupnec", necParam));
 
                         if (purch.Price is GainLoss)
                         {
