@@ -2380,11 +2380,11 @@ namespace com.nordevo.project.phonefight.model.db
 
 			if (eligibles.Count > 0)
 			{
-				foreach (SmartFaceParam prosper in eligibles)
+				foreach (SmartFaceParam smartParam in eligibles)
 				{
-                    if (prosper.IsHighPriority)
+                    if (smartParam.IsHighPriority)
                     {
-                        return prosper;
+                        return smartParam;
                     }
 				}
 			}
