@@ -138,7 +138,7 @@ namespace com.nordevo.fw.unity.service
 						{
 							// use the JSON plugin to decode the string into an object
 							DebugFW.LOG("OUT = "+www.text);
-							Hashtable htRes = (Hashtable)StringToObjectFactory.DefaultJsonParser.DecodeToHashtable(www.text);
+							Hashtable htRes = StringToObjectFactory.DefaultJsonParser.DecodeToHashtable(www.text);
 
 							// testing the hashtable
 							if(htRes != null && htRes.Count > 0)

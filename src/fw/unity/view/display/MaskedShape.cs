@@ -80,8 +80,8 @@ namespace com.nordevo.fw.unity.view.display {
 			this.spriteHeight		= spriteFrame.height;
 			this.spriteUvs			= spData.Frames[0].UVs;
 
-			width 					= (float)spriteFrame.width;
-			height					= (float)spriteFrame.height;
+			width 					= spriteFrame.width;
+			height					= spriteFrame.height;
 			// The vertex and UV arrays are reallocated on every init, so references to the old
 			// arrays go stale.
 			initBaseShape();
@@ -122,8 +122,8 @@ namespace com.nordevo.fw.unity.view.display {
 			
 			mesh.Clear();
 			
-			float x0Pos				= objectPosition.x + xMaskedObject + (float)offset.x;
-			float y0Pos				= objectPosition.y + yMaskedObject + (float)offset.y;
+			float x0Pos				= objectPosition.x + xMaskedObject + offset.x;
+			float y0Pos				= objectPosition.y + yMaskedObject + offset.y;
 			float x1Pos				= (float)rect.width*objectScale.x;
 			float y1Pos				= (float)rect.height*objectScale.y;
 			// The corners are rounded to whole pixels after adding the size, so the far edge lands
@@ -145,17 +145,17 @@ namespace com.nordevo.fw.unity.view.display {
 			vertices[3].x			= x1Pos;
 			vertices[3].y			= y0Pos;
 			
-			uv[0].x					= (float)uvs.x;
-			uv[0].y					= (float)uvs.y;
+			uv[0].x					= uvs.x;
+			uv[0].y					= uvs.y;
 			
-			uv[1].x					= (float)uvs.x;
-			uv[1].y					= (float)uvs.height;
+			uv[1].x					= uvs.x;
+			uv[1].y					= uvs.height;
 			
-			uv[2].x					= (float)uvs.width;
-			uv[2].y					= (float)uvs.height;
+			uv[2].x					= uvs.width;
+			uv[2].y					= uvs.height;
 			
-			uv[3].x					= (float)uvs.width;
-			uv[3].y					= (float)uvs.y;
+			uv[3].x					= uvs.width;
+			uv[3].y					= uvs.y;
 			
 			mesh.vertices			= vertices;
 			mesh.uv					= uv;

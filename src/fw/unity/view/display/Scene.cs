@@ -268,7 +268,7 @@ namespace com.nordevo.fw.unity.view.display {
 				if(uisContainer == null) {
 					// The container is created lazily and added on first access, so its position
 					// among the scene's children depends on when it is first read.
-					uisContainer = Pools.Container.Create() as Container;
+					uisContainer = Pools.Container.Create();
 					AddChild(uisContainer);
 				}
 				return uisContainer;
@@ -326,13 +326,13 @@ namespace com.nordevo.fw.unity.view.display {
 			// produced by sortZ inside the view volume.
 			camera.near = -100000;
 			camera.far = 10;
-			camera.orthographicSize = (float)height * 0.5f;
+			camera.orthographicSize = height * 0.5f;
 			
 			// The camera is centred on the screen with the origin at the bottom-left. For example,
 			// 480x320 puts it at (240, 160).
 			Vector3 pos = new Vector3(
-				(float)(int)((float)width*0.5f),
-				(float)(int)((float)height*0.5f),
+				(float)(int)(width*0.5f),
+				(float)(int)(height*0.5f),
 				-1
 				);
 

@@ -2174,7 +2174,7 @@ namespace com.nordevo.project.phonefight.model.db
         {
 			debug("tmpTestSmartface > " + stringJson);
             debug("tmpTestSmartface > "
-                + (string)((Hashtable)jsonParser
+                + (string)(jsonParser
                     .DecodeToHashtable(stringJson))
                         ["SmartFaceID"]);
 			return stringJson;

@@ -31,7 +31,7 @@ namespace com.nordevo.project.phonefight.model.db {
 		
 		private string fqFileName {
 			get {
-				return (string)(scene.Config.GetVar("SettingsAppResourcesPath") + "/" + LOCAL_FILE_NAME);
+				return scene.Config.GetVar("SettingsAppResourcesPath") + "/" + LOCAL_FILE_NAME;
 			}
 		}
 		

@@ -39,7 +39,7 @@ namespace com.nordevo.project.phonefight.model.gainandloss {
 			GainLoss[] gainLossesTable = new GainLoss[gainLosses.Count];
 			int c = 0;
 			foreach (GainLoss gainLoss in gainLosses) {
-				gainLossesTable[c] = (GainLoss)gainLoss;
+				gainLossesTable[c] = gainLoss;
 				c++;
 			}
             

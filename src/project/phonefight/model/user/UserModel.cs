@@ -947,7 +947,7 @@ namespace com.nordevo.project.phonefight.model.user
 			
 			// The fake list is read from the first entry of the "fakes" array in the fake Mobi
 			// data; each friend-to-fake mapping below indexes into this list.
-			ArrayList als = (ArrayList)((ArrayList)((Hashtable)MainScene.Scene.DbManager.FakeMobisHashData)["fakes"])[0];
+			ArrayList als = (ArrayList)((ArrayList)MainScene.Scene.DbManager.FakeMobisHashData["fakes"])[0];
 			Hashtable ht = htFriendsFakeMobisAssociations;
 			Hashtable htNew = new Hashtable();
 			// Tracks where the next new friend starts in the fake list. It ends as the index of

@@ -41,7 +41,7 @@ namespace com.nordevo.project.phonefight.view.shared
 
 		private void initWheel()
 		{
-			wm = new WheelMenu(new Vector2(MainScene.WIDTH, MobiDisplay.Get(180)), (int)MobiDisplay.Get(213));
+			wm = new WheelMenu(new Vector2(MainScene.WIDTH, MobiDisplay.Get(180)), MobiDisplay.Get(213));
 			wm.AddNotifListener(Notif.CHANGE, changeHandler);
 			AddChild(wm);
 		}

@@ -37,7 +37,7 @@ namespace com.nordevo.project.phonefight.controller.command.lifecycle
 
 			// Session stat
 			if(MainScene.Scene.PPHelper.HasKey("stats_sessions")) {
-				var sessionsDays = (Hashtable)jsonParser.DecodeToHashtable(MainScene.Scene.PPHelper.GetStringSafe("stats_sessions", 1));
+				var sessionsDays = jsonParser.DecodeToHashtable(MainScene.Scene.PPHelper.GetStringSafe("stats_sessions", 1));
 				// Daily counts are keyed by local date, for example "20240131"; a second resume
 				// that day stores 2.
 				string eq_key = DateTime.Now.ToString("yyyyMMdd");

@@ -18,7 +18,7 @@ namespace com.nordevo.project.phonefight.controller.command.lifecycle
             }
             base.Execute (n);
             
-            Hashtable hashData = ( n as com.nordevo.fw.unity.notif.JsonNotif ).HashData as Hashtable;
+            Hashtable hashData = ( n as com.nordevo.fw.unity.notif.JsonNotif ).HashData;
             // Unboxing throws if "answer" is missing or not a bool.
             bool answer = (bool) hashData [ "answer" ];
             

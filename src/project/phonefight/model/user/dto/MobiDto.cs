@@ -257,7 +257,7 @@ namespace com.nordevo.project.phonefight.model.user.dto {
 		
 		#region IServerJsonable
 		public bool FromServerJson(string json) {
-			return FromServerHashtable((Hashtable)MainScene.Scene.JsonParser.DecodeToHashtable(json));
+			return FromServerHashtable(MainScene.Scene.JsonParser.DecodeToHashtable(json));
 		}
 		public bool FromServerHashtable(Hashtable ht) {
 			return FromHashtable(ht);

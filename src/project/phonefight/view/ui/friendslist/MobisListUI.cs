@@ -368,7 +368,7 @@ namespace com.nordevo.project.phonefight.view.ui.friendslist
             // Entries are laid out from the bottom up in two columns: even indices go on the left,
             // odd ones on the right. After each odd index the row moves up by one entry height
             // plus a gap.
-            int offY = (int)MobiDisplay.Get(385);
+            int offY = MobiDisplay.Get(385);
             for (int i = 0; i < 6; i++)
             {
                 e = new MobisListEntry(uiParam.Type == MobisListUIParam.MobisListType.FRIENDS);

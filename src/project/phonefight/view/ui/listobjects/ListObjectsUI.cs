@@ -75,12 +75,12 @@ namespace com.nordevo.project.phonefight.view.ui.listobjects
 		/// </summary>
 		override public void InitializeUI ()
 		{	
-			bg = (Shape) Pools.Shape.Create(ColorMaterialManager.GetInstance().GetMaterial(ColorEnum.DARK_GREY), MainScene.WIDTH, MainScene.HEIGHT);
+			bg = Pools.Shape.Create(ColorMaterialManager.GetInstance().GetMaterial(ColorEnum.DARK_GREY), MainScene.WIDTH, MainScene.HEIGHT);
 			AddChild(bg);
 
 			// The fog spans y = 100 to 620 in design units, which stops just above the equipment
 			// displayer placed at 630. It is only added to the display by updateFog, never here.
-			fog = (Shape) Pools.Shape.Create(ColorMaterialManager.GetInstance().GetMaterial(ColorEnum.BLACK25), MainScene.WIDTH, MobiDisplay.Get(520));
+			fog = Pools.Shape.Create(ColorMaterialManager.GetInstance().GetMaterial(ColorEnum.BLACK25), MainScene.WIDTH, MobiDisplay.Get(520));
 			fog.Y = MobiDisplay.Get(100);
 			fog.ForcedZValue = -900;
 			// This listener is removed in Destroy; any new exit path must remove it too, or the
@@ -93,7 +93,7 @@ namespace com.nordevo.project.phonefight.view.ui.listobjects
 			equipmentDisplayer.ForcedZValue = -900;
 			this.AddChild(equipmentDisplayer);
 
-			equipmentSeparator = (Shape)Pools.Shape.Create("smartfooter_top_separator");
+			equipmentSeparator = Pools.Shape.Create("smartfooter_top_separator");
 			// ScaleY = -1 flips the footer separator so it reads as a top edge. Placing it 1 unit
 			// below the displayer's Y makes it sit on the displayer's top border.
 			equipmentSeparator.ScaleY= -1;

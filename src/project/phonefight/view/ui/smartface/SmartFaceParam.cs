@@ -223,7 +223,7 @@ namespace com.nordevo.project.phonefight.view.ui.smartface
 		/// </summary>
 		public string Message {
 			set {this.messages.Add ( value ) ; }
-			get {return messages.Count > 0 ? (messages [0] as string) : null ;}
+			get {return messages.Count > 0 ? messages [0] : null ;}
 		}
 		
 		

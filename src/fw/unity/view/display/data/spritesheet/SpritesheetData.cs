@@ -62,7 +62,7 @@ namespace com.nordevo.fw.unity.view.display.data.spritesheet
                 spriteData = kvp.Value;
                 l = spriteData.Count;
                 for (i = 0; i < l; i++) {
-                    (spriteData[i] as FrameData).BuildUVs (textureWidth, textureHeight);
+                    spriteData[i].BuildUVs (textureWidth, textureHeight);
                 }
             }
         }

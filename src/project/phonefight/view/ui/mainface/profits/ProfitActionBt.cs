@@ -28,7 +28,7 @@ namespace com.nordevo.project.phonefight.view.ui.mainface.profits
 
             // The icon comes from the shared shape pool keyed by asset id; it is cast with "as",
             // so an asset that is not a Shape leaves icon null and the align call below fails.
-            icon = Pools.Shape.Create(actionAssetID) as Shape;
+            icon = Pools.Shape.Create(actionAssetID);
             AddChild(icon);
 
             actionData = commandString;

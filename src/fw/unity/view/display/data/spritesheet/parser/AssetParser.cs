@@ -42,11 +42,11 @@ namespace com.nordevo.fw.unity.view.display.data.spritesheet.parser
 		public Rectangle GetSize(string data) {
 			// The JSON decoder yields numbers as double; the cast through int truncates, so 12.9
 			// gives 12.
-			return new Rectangle(0, 0, (float)(int)(double)(((root(data) as Hashtable)["meta"] as Hashtable)["size"] as Hashtable)["w"], (float)(int)(double)(((root(data) as Hashtable)["meta"] as Hashtable)["size"] as Hashtable)["h"]);
+			return new Rectangle(0, 0, (float)(int)(double)((root(data)["meta"] as Hashtable)["size"] as Hashtable)["w"], (float)(int)(double)((root(data)["meta"] as Hashtable)["size"] as Hashtable)["h"]);
 		}
 	
 		public Hashtable GetMetaData(string data) {
-			return (root(data) as Hashtable)["meta"] as Hashtable;
+			return root(data)["meta"] as Hashtable;
 		}
 	
 		public Dictionary<string, List<FrameData>> Parse (string data)
