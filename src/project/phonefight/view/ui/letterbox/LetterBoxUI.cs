@@ -3,12 +3,13 @@ using com.nordevo.fw.unity.view.display;
 using com.nordevo.fw.unity.collections.pools;
 using com.nordevo.project.phonefight.view.display;
 using com.nordevo.fw.unity.view.display.materials;
+using com.nordevo.project.phonefight.enums;
 
 namespace com.nordevo.project.phonefight.view.ui.letterbox
 {
 	public class LetterBoxUI : MobiMasterUI   {
 		public LetterBoxUI () {
-			ForcedZValue=-1490;
+			ForcedZValue=ZSortLevel.LETTER_BOX;
 		}
 		static Rect rect1=new Rect(0,0,0,0);
 		static Rect rect2=new Rect(0,0,0,0);
@@ -41,7 +42,7 @@ namespace com.nordevo.project.phonefight.view.ui.letterbox
 			shRect1=Pools.Shape.Create(ColorMaterialManager.GetInstance().GetMaterial(Color.black).Mat,rect1.width,rect1.height);
 			shRect1.X=rect1.x;
 			shRect1.Y=rect1.y;
-			shRect1.ForcedZValue=-1490;
+			shRect1.ForcedZValue=ZSortLevel.LETTER_BOX;
 			// Interactive so touches on the bars stop there instead of reaching what lies under
 			// them.
 			shRect1.Interactive=true;
@@ -50,7 +51,7 @@ namespace com.nordevo.project.phonefight.view.ui.letterbox
 			shRect2=Pools.Shape.Create(ColorMaterialManager.GetInstance().GetMaterial(Color.black).Mat,rect2.width,rect2.height);
 			shRect2.X=rect2.x;
 			shRect2.Y=rect2.y;
-			shRect2.ForcedZValue=-1490;
+			shRect2.ForcedZValue=ZSortLevel.LETTER_BOX;
 			shRect2.Interactive=true;
 			AddChild (shRect2);
 

@@ -11,6 +11,7 @@ using com.nordevo.fw.unity.utils;
 using UnityEngine;
 using com.nordevo.project.phonefight.view.display;
 using com.nordevo.project.phonefight.view.shared;
+using com.nordevo.project.phonefight.enums;
 
 namespace com.nordevo.project.phonefight.view.ui.loader
 {
@@ -31,7 +32,7 @@ namespace com.nordevo.project.phonefight.view.ui.loader
 
     public OmnipresentLoaderUI()
     {
-      ForcedZValue = -1400 - 50;
+      ForcedZValue = ZSortLevel.OMNIPRESENT_LOADER_LEVEL;
 
       activatorsDictionary = new Dictionary<string, int>();
       activationsDates = new Dictionary<string, List<DateNotif>>();

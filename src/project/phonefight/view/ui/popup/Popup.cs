@@ -9,6 +9,7 @@ using com.nordevo.project.phonefight.view.components;
 using com.nordevo.project.phonefight.view.components.notifs;
 using UnityEngine;
 using com.nordevo.fw.unity.file;
+using com.nordevo.project.phonefight.enums;
 namespace com.nordevo.project.phonefight.view.ui.popup
 {
     /// <summary>
@@ -81,11 +82,11 @@ namespace com.nordevo.project.phonefight.view.ui.popup
         /// Negative z keeps the popup in front of ordinary scene content. SetParams and subclasses
         /// overwrite it from the params' ForcedZLevel.
         /// </summary>
-        protected int zLevel = -1100;
+        protected int zLevel = ZSortLevel.POP_UP_LEVEL;
 
         public Popup()
         {
-            this.zLevel = -1100;
+            this.zLevel = ZSortLevel.POP_UP_LEVEL;
         }
 
         public Popup(object param)

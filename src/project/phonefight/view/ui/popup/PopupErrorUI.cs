@@ -6,6 +6,7 @@ using com.nordevo.fw.unity.view.display;
 using com.nordevo.project.phonefight.conf;
 using com.nordevo.project.phonefight.notif;
 using com.nordevo.project.phonefight.utils;
+using com.nordevo.project.phonefight.enums;
 
 namespace com.nordevo.project.phonefight.view.ui.popup
 {
@@ -77,7 +78,7 @@ namespace com.nordevo.project.phonefight.view.ui.popup
             popup = new Popup(popupParam);
             // Set to -1470 so the error popup is ordered against other display objects by this
             // ZLevel.
-            popup.ZLevel = -1470;
+            popup.ZLevel = ZSortLevel.ERROR_LEVEL;
             popup.Open();
             AddChild(popup);
         }

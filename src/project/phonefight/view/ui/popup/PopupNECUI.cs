@@ -13,6 +13,7 @@ using com.nordevo.fw.unity.collections.pools;
 using com.nordevo.fw.unity.file;
 using com.nordevo.project.phonefight.view.shared;
 using com.nordevo.project.phonefight.model.purchase;
+using com.nordevo.project.phonefight.enums;
 
 namespace com.nordevo.project.phonefight.view.ui.popup
 {
@@ -91,7 +92,7 @@ namespace com.nordevo.project.phonefight.view.ui.popup
 
 				popup = new PopupNEC(uiParam);
 
-				popup.ZLevel = -1350;
+				popup.ZLevel = ZSortLevel.POP_UP_NEC_LEVEL;
 				// Only premium-currency and energy packs show an interstitial on close; coin packs
 				// do not.
 				if (_isSimPack(uiParam.NecPack) || _isNrjPack(uiParam.NecPack))

@@ -9,6 +9,7 @@ using com.nordevo.project.phonefight.utils;
 
 using com.nordevo.fw.unity.view.display;
 using com.nordevo.project.phonefight.view.components;
+using com.nordevo.project.phonefight.enums;
 
 namespace com.nordevo.project.phonefight.view.ui.popup
 {
@@ -79,7 +80,7 @@ namespace com.nordevo.project.phonefight.view.ui.popup
 		/// <summary>
 		/// Default z level for popups; PopupNECUI sets -1350 directly on its popup.
 		/// </summary>
-		public int ForcedZLevel = -1100;
+		public int ForcedZLevel = ZSortLevel.POP_UP_LEVEL;
 
 		protected DisplayObject displayContent;
 		protected int priority = 0;

@@ -50,7 +50,7 @@ namespace com.nordevo.project.phonefight.view.ui.tuto
 
 			// The overlay draws at -1200, the cover at -1190 behind it, and the finger at -1230 in
 			// front.
-			ForcedZValue = -1200f;
+			ForcedZValue = ZSortLevel.TUTO_LEVEL;
 
 			AddChild (componentsContainer);
 

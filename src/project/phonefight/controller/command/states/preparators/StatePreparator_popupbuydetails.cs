@@ -19,6 +19,7 @@ using com.nordevo.project.phonefight.model.item.dto;
 using com.nordevo.project.phonefight.utils;
 using com.nordevo.project.phonefight.view.ui.popup;
 using com.nordevo.project.phonefight.view.ui.actioncarelist;
+using com.nordevo.project.phonefight.enums;
 
 namespace com.nordevo.project.phonefight.controller.command.states.preparators
 {
@@ -160,7 +161,7 @@ namespace com.nordevo.project.phonefight.controller.command.states.preparators
 			
 			// Fixed depth for this popup; the bis variant uses -1350, so the two can be shown
 			// together in a fixed order.
-			param.ForcedZLevel = -1300;
+			param.ForcedZLevel = ZSortLevel.POP_UP_BUYDETAILS;
 			
 			stateParam = param;
 			
