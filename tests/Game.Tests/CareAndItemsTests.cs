@@ -96,7 +96,7 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void J5_CarePriceTapPaysGivesXpAndStartsCountdown()
+		public void CarePriceTapPaysGivesXpAndStartsCountdown()
 		{
 			game.SetState("main"); // the care button is on main; the care list opens from there
 			if (state.Level.IsByXpProgressForbidden) state.LevelProgress = 1f; // the tutorial's way out of level 1
@@ -138,7 +138,7 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void J6_TappingAProfitRowCollectsIt()
+		public void TappingAProfitRowCollectsIt()
 		{
 			open("main", null, "main");
 			MainFaceUI face = (MainFaceUI)game.Scene.StatesManager.GetUI("uiMainFace");
@@ -170,7 +170,7 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void J6_ASecondTapOnAClosingProfitRowCollectsNothingMore()
+		public void ASecondTapOnAClosingProfitRowCollectsNothingMore()
 		{
 			open("main", null, "main");
 			MainFaceUI face = (MainFaceUI)game.Scene.StatesManager.GetUI("uiMainFace");
@@ -212,7 +212,7 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void J7_NameBarRenamesThePet()
+		public void NameBarRenamesThePet()
 		{
 			open("care", new CareUIParam(), "actioncarelist");
 			dismissTuto();
@@ -231,7 +231,7 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void J10_PlusOnPowerSpendsASkillPoint()
+		public void PlusOnPowerSpendsASkillPoint()
 		{
 			if (state.SkillPoints < 1) state.SkillPoints = 1;
 			PopupParam pp = new PopupParam();
@@ -251,7 +251,7 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void J11_TappingAnOwnedItemEquipsIt()
+		public void TappingAnOwnedItemEquipsIt()
 		{
 			foreach (List<ItemDto> family in game.Scene.ItemsManager.GetSortedFamilies())
 				foreach (ItemDto it in family)
@@ -273,7 +273,7 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void J22_NearbyListShowsDistances()
+		public void NearbyListShowsDistances()
 		{
 			MobisListUIParam mp = new MobisListUIParam();
 			mp.Type = MobisListUIParam.MobisListType.NEAR;

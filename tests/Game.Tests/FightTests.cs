@@ -16,7 +16,7 @@ using com.nordevo.project.phonefight.view.ui.smartface;
 
 namespace Game.Tests
 {
-	/// <summary>J8 (search an opponent, run a fight) and J9 (after-fight gains) against the game-server stand-in.</summary>
+	/// <summary>Searching an opponent, running a fight and the after-fight gains, against the game-server stand-in.</summary>
 	[Collection("Game")]
 	public class FightTests
 	{
@@ -64,7 +64,7 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void J8_SearchListsServerOpponentsAndTheTappedOneIsFought()
+		public void SearchListsServerOpponentsAndTheTappedOneIsFought()
 		{
 			int nrj = state.ActionNRJ;
 			Assert.True(game.SetState("searchfight"));
@@ -130,7 +130,7 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void J9_WonFightGainsAreCollectedThenAfterFightOpens()
+		public void WonFightGainsAreCollectedThenAfterFightOpens()
 		{
 			// a rested pet (its care counts) strong enough to win in one blow
 			CareActionsManager care = game.Scene.CareActionsManager;

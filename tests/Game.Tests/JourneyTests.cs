@@ -37,7 +37,7 @@ using com.nordevo.project.phonefight.view.ui.topbar;
 namespace Game.Tests
 {
 	/// <summary>
-	/// The player's journeys J1-J4, J19, J26, J28, J31-J35: taps on the real buttons, the notifs the
+	/// The player's journeys: taps on the real buttons, the notifs the
 	/// UIs and the device send, and for a fresh install or a relaunch the built Player run in its
 	/// own process.
 	/// </summary>
@@ -144,7 +144,7 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void J1_CancelOnTheConnectPromptOpensTheAwakening()
+		public void CancelOnTheConnectPromptOpensTheAwakening()
 		{
 			Assert.True(game.SetState("popupfacebookconnect"));
 			game.RunFor(1);
@@ -158,7 +158,7 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void J2_TappingTheSleepingFaceWakesThePetUp()
+		public void TappingTheSleepingFaceWakesThePetUp()
 		{
 			if (!scene.TimeManager.IsSleeping) scene.TimeManager.Sleep(true);
 			scene.DispatchNotif(new TutoNotif(TutoNotif.NTF_CMD_TUTO_CLEAR)); // another job's tutorial bubble
@@ -179,7 +179,7 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void J4_AnAchievedMissionIsCollectedFromTheMainScreen()
+		public void AnAchievedMissionIsCollectedFromTheMainScreen()
 		{
 			// the tutorial's level-up unlocks the second and third mission slots
 			if (state.LevelIndex < 2) state.LevelProgress = 1f;
@@ -229,7 +229,7 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void J19_AnIdlePlayerOnMainGetsTheSmartFaceMessage()
+		public void AnIdlePlayerOnMainGetsTheSmartFaceMessage()
 		{
 			mainAfterTutorial();
 			string id = "tst_j19_" + Guid.NewGuid().ToString("N");
@@ -247,7 +247,7 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void J26_AMilDeepLinkFromTheHostOpensItsState()
+		public void AMilDeepLinkFromTheHostOpensItsState()
 		{
 			mainAfterTutorial(); // which leaves the app in the foreground, its launch flow over
 
@@ -258,7 +258,7 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void J31_TopBarAndBackButtonsNavigate()
+		public void TopBarAndBackButtonsNavigate()
 		{
 			mainAfterTutorial();
 
@@ -286,7 +286,7 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void J28_ChangedCoinsSurviveARelaunch()
+		public void ChangedCoinsSurviveARelaunch()
 		{
 			game.RunUntil(() => !scene.StatesManager.IsRunning, 10);
 			int expected = state.WeakCurrency + 321;
@@ -320,7 +320,7 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void J3_TheTutorialOfAFreshInstallEndsItsFirstTwoMissions()
+		public void TheTutorialOfAFreshInstallEndsItsFirstTwoMissions()
 		{
 			string dir = Path.Combine(Path.GetTempPath(), "journey3_" + Guid.NewGuid().ToString("N"));
 			using (PlayerProcess p = new PlayerProcess(dir))
@@ -375,7 +375,7 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void J32_AndroidBackGoesWhereTheScreensOwnBackButtonGoes()
+		public void AndroidBackGoesWhereTheScreensOwnBackButtonGoes()
 		{
 			mainAfterTutorial();
 			Assert.True(game.SetState("skinmenu"));
@@ -399,7 +399,7 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void J33_ANewerStoreVersionIsSuggestedOnMainAndTheAnswerIsKept()
+		public void ANewerStoreVersionIsSuggestedOnMainAndTheAnswerIsKept()
 		{
 			mainAfterTutorial();
 			var bundle = scene.BundleVersionManager;
@@ -427,7 +427,7 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void J34_TheForcedUpdateMessageStaysOpenWhenTheLaunchFlowOpensItAgain()
+		public void TheForcedUpdateMessageStaysOpenWhenTheLaunchFlowOpensItAgain()
 		{
 			mainAfterTutorial();
 			Hashtable force = new Hashtable { { "AwakeningUI", new Hashtable { { "AwakengingAction", "awakening_force_app_update" } } } };
@@ -456,7 +456,7 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void J35_AnInstallOfTheEarlierBundledDataTakesTheChangedFilesAtItsNextStart()
+		public void AnInstallOfTheEarlierBundledDataTakesTheChangedFilesAtItsNextStart()
 		{
 			game.RunUntil(() => !scene.StatesManager.IsRunning, 10);
 			DbManager db = scene.DbManager;

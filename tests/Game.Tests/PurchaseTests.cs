@@ -13,7 +13,7 @@ using com.nordevo.project.phonefight.view.ui.shop.list.elements;
 
 namespace Game.Tests
 {
-	/// <summary>J14: buying an in-app pack of the shop, paid or refused by the phone's billing.</summary>
+	/// <summary>Buying an in-app pack of the shop, paid or refused by the phone's billing.</summary>
 	[Collection("Game")]
 	public class PurchaseTests
 	{
@@ -45,7 +45,7 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void J14_ARefusedInAppPackEndsWithTheStoreMessageAndNoSims()
+		public void ARefusedInAppPackEndsWithTheStoreMessageAndNoSims()
 		{
 			int sims = state.StrongCurrency;
 			buySimPack("item_sim_pile");
@@ -65,7 +65,7 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void J14_APaidInAppPackGivesItsSims()
+		public void APaidInAppPackGivesItsSims()
 		{
 			int sims = state.StrongCurrency;
 			int packSims = ((ShopPack)game.Scene.ShopManager.GetItem("item_sim_coffre")).Gains.Where(g => g.TargetPropId == "state.StrongCurrency").Sum(g => g.GainValueToInt);

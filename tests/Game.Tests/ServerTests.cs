@@ -5,7 +5,7 @@ using com.nordevo.project.phonefight.notif;
 
 namespace Game.Tests
 {
-	/// <summary>J29 (server account and sync), the server's reachability and J30 (forced update check), against the game-server stand-in.</summary>
+	/// <summary>The server account and sync, the server's reachability and the forced update check, against the game-server stand-in.</summary>
 	[Collection("Game")]
 	public class ServerTests
 	{
@@ -35,7 +35,7 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void J29_ARefusedTokenIsDroppedAndTheNextCallGetsANewOneThatSignsIt()
+		public void ARefusedTokenIsDroppedAndTheNextCallGetsANewOneThatSignsIt()
 		{
 			Assert.True(game.RunUntil(() => token != null, 15), "no token from the launch");
 			string first = token;
@@ -76,7 +76,7 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void J30_OnlyAServerSayingSoForcesTheUpdate()
+		public void OnlyAServerSayingSoForcesTheUpdate()
 		{
 			var bundle = game.Scene.BundleVersionManager;
 			// what the bundle version manager sends at start: the app's version, then the update check

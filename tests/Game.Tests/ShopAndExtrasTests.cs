@@ -144,7 +144,7 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void J12_BuyingAShopItemTakesItsPriceAndOwnsIt()
+		public void BuyingAShopItemTakesItsPriceAndOwnsIt()
 		{
 			closeMessages();
 			ShopManager shop = game.Scene.ShopManager;
@@ -174,7 +174,7 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void J13_TheEnergyGaugeOpensTheTopUpThatRefillsEnergy()
+		public void TheEnergyGaugeOpensTheTopUpThatRefillsEnergy()
 		{
 			closeMessages();
 			Assert.True(game.SetState("main"));
@@ -198,7 +198,7 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void J15_WatchingAVideoFromTheFooterGivesSimsAndARewardPopup()
+		public void WatchingAVideoFromTheFooterGivesSimsAndARewardPopup()
 		{
 			closeMessages();
 			Assert.True(game.SetState("main"));
@@ -216,7 +216,7 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void J15_AVideoWhoseProvidersShareAPriorityScoreOffersBoth()
+		public void AVideoWhoseProvidersShareAPriorityScoreOffersBoth()
 		{
 			closeMessages();
 			Assert.True(game.SetState("main"));
@@ -249,7 +249,7 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void J16_TheSkinLabGeneratesAndAPickedSkinChangesTheFace()
+		public void TheSkinLabGeneratesAndAPickedSkinChangesTheFace()
 		{
 			closeMessages();
 			SkinManager skins = game.Scene.SkinManager;
@@ -279,7 +279,7 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void J17_ALuckyBubbleGameCostsATicketAndPaysItsGains()
+		public void ALuckyBubbleGameCostsATicketAndPaysItsGains()
 		{
 			closeMessages();
 			// the first game of a player is the scripted one: coins, nothing, a sim
@@ -306,7 +306,7 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void J18_TheDailyRewardOfTheNextDayGivesTicketsAndOpensTheLuckyBubble()
+		public void TheDailyRewardOfTheNextDayGivesTicketsAndOpensTheLuckyBubble()
 		{
 			closeMessages();
 			// the last playing day was yesterday: the game starts its day count again
@@ -326,7 +326,7 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void J20_TheMusicToggleFlipsAndIsSavedForTheNextLaunch()
+		public void TheMusicToggleFlipsAndIsSavedForTheNextLaunch()
 		{
 			closeMessages();
 			SettingsManager settings = game.Scene.SettingsManager;
@@ -349,7 +349,7 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void J21_ConnectingFacebookFromTheSettingsFillsTheFriendsRow()
+		public void ConnectingFacebookFromTheSettingsFillsTheFriendsRow()
 		{
 			closeMessages();
 			UserModel user = game.Scene.UserModel;
@@ -380,7 +380,7 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void J25_TheLeaderboardAsksThePhoneForAWebViewAndFallsBackToMain()
+		public void TheLeaderboardAsksThePhoneForAWebViewAndFallsBackToMain()
 		{
 			closeMessages();
 			Assert.True(game.SetState("main"));
@@ -403,7 +403,7 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void J27_LeavingSchedulesRemindersComingBackCancelsThemAndANotificationOpensItsScreen()
+		public void LeavingSchedulesRemindersComingBackCancelsThemAndANotificationOpensItsScreen()
 		{
 			closeMessages();
 			Assert.True(game.SetState("main"));
