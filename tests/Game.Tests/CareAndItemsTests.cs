@@ -206,6 +206,17 @@ namespace Game.Tests
 			Assert.Equal("", game.Exceptions);
 		}
 
+		[Fact]
+		public void ARestoredGainKeepsItsCareBonus()
+		{
+			System.Collections.Hashtable ht = new System.Collections.Hashtable();
+			ht["gain"] = new GainLoss("state.WeakCurrency", GainLossOperation.ADDITION, true, 50).ToHashtable();
+			ht["careBonusMultiplier"] = 2; // a gain already multiplied before it was saved
+			CollectableGain cg = new CollectableGain(ht);
+			cg.CheckCareBonus();
+			Assert.Equal(50, cg.Gain.GainValueToInt);
+		}
+
 		private static void invoke(object o, string method)
 		{
 			o.GetType().GetMethod(method, BindingFlags.NonPublic | BindingFlags.Instance).Invoke(o, null);
