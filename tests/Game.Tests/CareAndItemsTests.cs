@@ -137,11 +137,12 @@ namespace Game.Tests
 			Assert.Equal("", game.Exceptions);
 		}
 
-		[Fact]
-		public void TappingAProfitRowCollectsIt()
+		/// <summary>Main with its profit panel: a 25-coin gain stacked under cumulId, and its row once shown.</summary>
+		private Profit stackProfitRow(string cumulId, out MainFaceUI face, out CollectableGain cg)
 		{
 			open("main", null, "main");
-			MainFaceUI face = (MainFaceUI)game.Scene.StatesManager.GetUI("uiMainFace");
+			MainFaceUI mainFace = (MainFaceUI)game.Scene.StatesManager.GetUI("uiMainFace");
+			face = mainFace;
 			if (find<MainProfitDisplayer>(face) == null)
 			{
 				// During the tutorial the panel comes with the main tour (pm_init); build it the same way.
@@ -149,14 +150,24 @@ namespace Game.Tests
 				invoke(face, "openProfitDisplayer");
 			}
 			dismissTuto();
-			CollectableGain cg = new CollectableGain();
-			cg.Gain = new GainLoss("state.WeakCurrency", GainLossOperation.ADDITION, false, 25);
-			cg.SourceLabel = "Snack";
-			cg.CumulId = "CareActionGainsEnd_test";
-			game.Scene.GainsFieldManager.StackGain(cg);
+			CollectableGain gain = new CollectableGain();
+			gain.Gain = new GainLoss("state.WeakCurrency", GainLossOperation.ADDITION, false, 25);
+			gain.SourceLabel = "Snack";
+			gain.CumulId = cumulId;
+			cg = gain;
+			game.Scene.GainsFieldManager.StackGain(gain);
 			game.RunFor(2.5);
-			Profit row = find<Profit>(face, p => p.Gain == cg && !p.Validated);
+			Profit row = find<Profit>(mainFace, p => p.Gain == gain && !p.Validated);
 			Assert.NotNull(row);
+			return row;
+		}
+
+		[Fact]
+		public void TappingAProfitRowCollectsIt()
+		{
+			MainFaceUI face;
+			CollectableGain cg;
+			Profit row = stackProfitRow("CareActionGainsEnd_test", out face, out cg);
 			int coins = state.WeakCurrency;
 
 			Assert.InRange(row.bg.GetRealScaledX(game.Scene) + row.bg.Width / 2, 0, Screen.width); // a place the player can touch
@@ -172,22 +183,9 @@ namespace Game.Tests
 		[Fact]
 		public void ASecondTapOnAClosingProfitRowCollectsNothingMore()
 		{
-			open("main", null, "main");
-			MainFaceUI face = (MainFaceUI)game.Scene.StatesManager.GetUI("uiMainFace");
-			if (find<MainProfitDisplayer>(face) == null)
-			{
-				invoke(face, "initProfitDisplayer");
-				invoke(face, "openProfitDisplayer");
-			}
-			dismissTuto();
-			CollectableGain cg = new CollectableGain();
-			cg.Gain = new GainLoss("state.WeakCurrency", GainLossOperation.ADDITION, false, 25);
-			cg.SourceLabel = "Snack";
-			cg.CumulId = "CareActionGainsEnd_test2";
-			game.Scene.GainsFieldManager.StackGain(cg);
-			game.RunFor(2.5);
-			Profit row = find<Profit>(face, p => p.Gain == cg && !p.Validated);
-			Assert.NotNull(row);
+			MainFaceUI face;
+			CollectableGain cg;
+			Profit row = stackProfitRow("CareActionGainsEnd_test2", out face, out cg);
 			int coins = state.WeakCurrency;
 
 			// a quick double tap near the row's left end, still under the finger as the row slides out
