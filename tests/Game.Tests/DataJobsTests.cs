@@ -11,6 +11,9 @@ using com.nordevo.project.phonefight.model.care;
 using com.nordevo.project.phonefight.model.db;
 using com.nordevo.project.phonefight.model.footer;
 using com.nordevo.project.phonefight.model.missions;
+using com.nordevo.project.phonefight.model.missions.checkers.factory;
+using com.nordevo.project.phonefight.model.missions.checkers.factory.impl;
+using com.nordevo.project.phonefight.model.missions.checkers.stdproperty;
 using com.nordevo.project.phonefight.model.purchase;
 using com.nordevo.project.phonefight.model.skins;
 using com.nordevo.project.phonefight.model.user;
@@ -264,6 +267,22 @@ namespace Game.Tests
 			finally
 			{
 				slot.RunningMission = before;
+				mobi.WeakCurrency = coins;
+			}
+		}
+
+		[Fact]
+		public void AMultiplyMissionOnCoinsTakesItsFractionalMultiplierWhole()
+		{
+			int coins = mobi.WeakCurrency;
+			try
+			{
+				mobi.WeakCurrency = 40;
+				MissionCheckerProperty checker = (MissionCheckerProperty)MissionCheckersFactory.GetChecker(new MCProdParamPropertyMult(1.5f, "state.WeakCurrency"));
+				Assert.Equal(60, (int)checker.ValueTo);
+			}
+			finally
+			{
 				mobi.WeakCurrency = coins;
 			}
 		}

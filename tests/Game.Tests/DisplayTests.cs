@@ -2,10 +2,15 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 using Xunit;
+using com.nordevo.fw.unity.collections;
+using com.nordevo.fw.unity.collections.pools;
 using com.nordevo.fw.unity.notif;
+using com.nordevo.fw.unity.utils;
 using com.nordevo.fw.unity.view.display;
 using com.nordevo.project.phonefight.view.components;
 using com.nordevo.project.phonefight.view.components.notifs;
+using com.nordevo.project.phonefight.view.ui.mobis.faces.anims.impact;
+using com.nordevo.project.phonefight.view.ui.tuto;
 
 namespace Game.Tests
 {
@@ -102,6 +107,51 @@ namespace Game.Tests
 			back.ForcedZValue = front.Z - 10;
 			tap(200, 200);
 			Assert.Equal(new List<string> { "back" }, touched);
+		}
+
+		[Fact]
+		public void AGameObjectReleasedWithoutDestroyGoesBackToItsPool()
+		{
+			Pool<MilGameObject> pool = Pools.MilGameObject;
+			MilGameObject go = pool.Create();
+			int available = pool.AvailableInPool;
+			pool.Release(go);
+			Assert.Equal(available + 1, pool.AvailableInPool);
+		}
+
+		[Fact]
+		public void ARafaleImpactCompletesOnceItsLastBulletHasPlayed()
+		{
+			List<string> assets = new List<string> { "tir" }, uis = new List<string> { "testRafale" };
+			bool loaded = false;
+			game.Scene.AssetsManager.StackAssetsForUisAndLoad(assets, uis, Priority.VERY_HIGH, n => loaded = true);
+			try
+			{
+				Assert.True(game.RunUntil(() => loaded, 10), "the bullet images did not load");
+				RafaleImpactAnim anim = new RafaleImpactAnim();
+				layer.AddChild(anim);
+				bool completed = false;
+				anim.AddNotifListener(Notif.COMPLETE, n => completed = true);
+				anim.Play();
+				Assert.True(game.RunUntil(() => completed, 3), "no COMPLETE");
+			}
+			finally
+			{
+				game.Scene.AssetsManager.ReleaseAssetsForUis(assets, uis);
+			}
+		}
+
+		[Fact]
+		public void APlacedTutorialFingerStartsItsAnimation()
+		{
+			TutoFingerComponent finger = new TutoFingerComponent();
+			layer.AddChild(finger);
+			TutoFingerParam param = new TutoFingerParam();
+			param.Action = TutoFingerParam.TutoFingerAction.Place;
+			param.Animation = TutoFingerParam.TutoFingerAnimation.Tap;
+			finger.SetTutoComponentParam(param);
+			game.RunFor(0.1);
+			Assert.True(finger.GetChildAt(0).Scale > 1f, "the hand does not tap");
 		}
 	}
 }

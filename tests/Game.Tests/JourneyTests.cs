@@ -27,6 +27,8 @@ using com.nordevo.project.phonefight.notif;
 using com.nordevo.project.phonefight.utils;
 using com.nordevo.project.phonefight.view.components;
 using com.nordevo.project.phonefight.view.shared;
+using com.nordevo.project.phonefight.view.ui.mobiface;
+using com.nordevo.project.phonefight.view.ui.mobis.faces.skeletons.anchors;
 using com.nordevo.project.phonefight.view.ui.mainface.missions;
 using com.nordevo.project.phonefight.view.ui.popup;
 using com.nordevo.project.phonefight.view.ui.searchfight;
@@ -164,7 +166,10 @@ namespace Game.Tests
 			scene.DispatchNotif(new TutoNotif(TutoNotif.NTF_CMD_TUTO_CLEAR)); // another job's tutorial bubble
 			Assert.True(game.SetState("awakening",
 				new Hashtable { { "AwakeningUI", new Hashtable { { "AwakengingAction", "awakening_wake_up" } } } }));
-			game.RunFor(1.5);
+			Func<string> mouth = () => ((MobiFaceUI)scene.StatesManager.GetUI("uiMobiFace")).Face.GetAnchor(AnchorId.Mouth).Model.FeelingId;
+			Assert.True(game.RunUntil(() => mouth() == "sleep", 5), "the sleeping mouth does not show");
+			game.RunFor(3); // a whole looped breath keeps the sleeping mouth
+			Assert.Equal("sleep", mouth());
 
 			for (int i = 0; i < 4; i++) game.Tap(320, 600);
 
@@ -176,6 +181,31 @@ namespace Game.Tests
 				"OK on the wake-up message left the game on " + current);
 			Assert.Equal(1, scene.PPHelper.GetInt("MmHasBeenWakedUpOnce", 0));
 			Assert.True(scene.DbManager.GetLastSleepPeriod(DateTime.UtcNow).IsCompleted);
+		}
+
+		[Fact]
+		public void AForcedContentUpdateTheServerDoesNotAnswerOffersARetry()
+		{
+			game.EndTutorialMissions();
+			scene.DispatchNotif(new TutoNotif(TutoNotif.NTF_CMD_TUTO_CLEAR));
+			Assert.True(game.SetState("awakening",
+				new Hashtable { { "AwakeningUI", new Hashtable { { "AwakengingAction", "awakening_force_content_update" } } } }));
+			Assert.True(game.RunUntil(() => smartFaceOk() != null, 10), "no download prompt\n" + game.Exceptions);
+			Func<string, bool> says = key => ui("uiSmartFace").OfType<TextField>().Any(t => t.Text == MobiString.GetStringList("txt_shared_wording", key)[0]);
+			game.Server.Answering = false;
+			try
+			{
+				tapOn(smartFaceOk());
+				Assert.True(game.RunUntil(() => says("AWAKENING_SMARTFACE_SYNCHRO_ERROR_MESSAGE") && smartFaceOk() != null, 30), "no error message\n" + game.Exceptions);
+			}
+			finally
+			{
+				game.Server.Answering = true;
+			}
+			tapOn(smartFaceOk());
+			Assert.True(game.RunUntil(() => says("AWAKENING_SMARTFACE_SYNCHRO_SUCCESS_MESSAGE") && smartFaceOk() != null, 30), "the retry did not end\n" + game.Exceptions);
+			tapOn(smartFaceOk());
+			Assert.True(game.RunUntil(() => !scene.StatesManager.IsRunning && current != "awakening", 15), "the update kept the game on " + current);
 		}
 
 		[Fact]

@@ -71,10 +71,10 @@ namespace com.nordevo.fw.unity.collections
 		}
 
 		/// <summary>
-		/// Hides PooledObject.Destroy with new, so calls made through a PooledObject reference do
-		/// not reach this method.
+		/// Overrides PooledObject.Destroy, so calls made through a PooledObject reference (as
+		/// Pool.Release makes) reach this method.
 		/// </summary>
-		public new void Destroy() {
+		public override void Destroy() {
 			if (Pools.ShouldCancelDestroy(this)) return;
 
 			// Pooled objects are cleared, flagged Cleared by the base call, then released; this

@@ -157,6 +157,8 @@ namespace com.nordevo.fw.unity.dal
 		/// Keys and values share index i, so entry i of each array forms one pair.
 		/// </summary>
 		public void setVariable3(Dictionary<string, string> dict) {
+			// A dictionary never set leaves both arrays null.
+			if (dict == null) return;
 			variable3Keys = new string[dict.Count];
 			variable3Values = new string[dict.Count];
 			int i = 0;
@@ -168,9 +170,10 @@ namespace com.nordevo.fw.unity.dal
 		}
 		
 		public Dictionary<string, string> getVariable3() {
+			// Null arrays, as after the default constructor, give back a null dictionary; arrays
+			// that differ in length fail.
+			if (variable3Keys == null) return null;
 			Dictionary<string, string> dict = new Dictionary<string, string>();
-			// Fails if the arrays are null, as after the default constructor, or if they differ in
-			// length.
 			for(int i = 0; i < variable3Keys.Length; i ++) {
 				dict.Add(variable3Keys[i], variable3Values[i]);
 			}

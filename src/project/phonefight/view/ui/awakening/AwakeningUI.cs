@@ -517,7 +517,7 @@ namespace com.nordevo.project.phonefight.view.ui.awakening {
 			if (dbSynchroNotif.Type == DbSynchroNotif.ON_PROCESS_START) {
 				return;
 			} else if (dbSynchroNotif.Type == DbSynchroNotif.ON_PROCESS_END_WITH_SUCCESS) {
-				// On success and fatal error all synchro listeners are removed before the prompt,
+				// On success and on error all synchro listeners are removed before the prompt,
 				// so a retry through tryUpdate can register them again without duplicates.
 				removeAllDbSynchroManagerNotifListeners();
 				EndLoadingAnim();
@@ -534,7 +534,7 @@ namespace com.nordevo.project.phonefight.view.ui.awakening {
 			} else if (dbSynchroNotif.Type == DbSynchroNotif.ON_DOWNLOAD_PROGRESS) {
 				// Progress is taken as a fraction: 0.456 is shown as "46 %".
 				loader.Text = Math.Round ((double)(dbSynchroNotif.Progress*100)) + " %";
-			} else if (dbSynchroNotif.Type == DbSynchroNotif.ON_PROCESS_END_WITH_FATAL_ERROR) {
+			} else if (dbSynchroNotif.Type == DbSynchroNotif.ON_PROCESS_END_WITH_FATAL_ERROR || dbSynchroNotif.Type == DbSynchroNotif.ON_PROCESS_END_WITH_ERROR) {
 				removeAllDbSynchroManagerNotifListeners();
 				EndLoadingAnim();
 				SmartFaceParam smartFaceParam = new SmartFaceParam ();

@@ -1,5 +1,6 @@
 namespace com.nordevo.project.phonefight.view.ui.tournaments {
     using com.nordevo.fw.unity.collections.pools;
+    using com.nordevo.fw.unity.file;
     using com.nordevo.fw.unity.notif;
     using com.nordevo.fw.unity.utils;
     using com.nordevo.fw.unity.view.display;
@@ -62,6 +63,8 @@ namespace com.nordevo.project.phonefight.view.ui.tournaments {
             this.fighter1.X = MobiDisplay.Get(25);
             this.fighter1.Y = MobiDisplay.Get(48 + 0);
             SkinDescription skinDesc = MainScene.Scene.MobiManager.MobiState.Skin;
+            if (skinDesc.HasThumb) this.fighter1.AvatarURI = skinDesc.GetThumbURI();
+            else this.fighter1.AvatarSpriteAssetID = new SpriteAssetID("shared_pnj_mobi", "shared");
             this.AddChild(this.fighter1);
 
             this.fighter2 = new AvatarDetails();
@@ -71,6 +74,8 @@ namespace com.nordevo.project.phonefight.view.ui.tournaments {
             var distantUser = MainScene.Scene.MobiManager.GetCacheDataLightOrFull(this.flow.Tournament.NextFightOpponentID);
 
             skinDesc = distantUser.MobiState.Skin;
+            if (skinDesc.HasThumb) this.fighter2.AvatarURI = skinDesc.GetThumbURI();
+            else this.fighter2.AvatarSpriteAssetID = new SpriteAssetID("shared_pnj_mobi", "shared");
             this.AddChild(this.fighter2);
 
             // Called once here so the right control (timer or play button) shows before the first

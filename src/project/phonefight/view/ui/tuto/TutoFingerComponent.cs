@@ -41,13 +41,14 @@ namespace com.nordevo.project.phonefight.view.ui.tuto
 			// hand.
 			resetAnimation ();
 			
-			// None and Place both snap the hand without animating; animate is not started for
-			// them.
+			// None snaps the hand without animating; Place snaps it and starts the animation.
 			if (param.Action == TutoFingerParam.TutoFingerAction.None)
 				place ();
 			
-			if (param.Action == TutoFingerParam.TutoFingerAction.Place)
+			if (param.Action == TutoFingerParam.TutoFingerAction.Place) {
 				place ();
+				animate ();
+			}
 			
 			if (param.Action == TutoFingerParam.TutoFingerAction.Move)
 				move ();

@@ -95,9 +95,8 @@ namespace com.nordevo.project.phonefight.model.missions.checkers.factory {
 			Type type = info.PropertyType;
 			
 			if (type == typeof(int)) {
-				// For int properties the multiplier is rounded first, so 40 and 1.5 give 40 times
-				// 2, which is 80, not 60.
-				ret.ValueTo = (int)ret.ValueFrom * Convert.ToInt32(myParam.Multiplier);
+				// For int properties the product is rounded, so 40 and 1.5 give 60.
+				ret.ValueTo = Convert.ToInt32((int)ret.ValueFrom * myParam.Multiplier);
 			}
 			
 			if (type == typeof(double)) {

@@ -63,11 +63,8 @@ namespace com.nordevo.project.phonefight.view.ui.mobis.faces.anims.impact
                 this.mc3 = null;
 
 			    this.DispatchNotif(new Notif(Notif.COMPLETE));
+                this.Destroy();
             }
-
-            // Destroy runs for every finished clip, not only the last, so it is called up to three
-            // times.
-            this.Destroy();
 		}
 
 		public override void Play()

@@ -101,7 +101,7 @@ namespace com.nordevo.project.phonefight.view.ui.mobis.faces.behaviors.types
 			;
 			AddTweenModel (AnchorId.Nose, tm);
 
-			// Mouth timeline. It sets "closed" rather than the Sleep skin, and its pose returns to
+			// Mouth timeline. It keeps the Sleep skin, and its pose returns to
 			// (0.61, 0.24) at the end. Length: 0.03+1.17+0.17+1.23+0.2 = 2.8 s.
 			tm = TweenModel.Create()
 				.Delay (0.0f)
@@ -110,7 +110,7 @@ namespace com.nordevo.project.phonefight.view.ui.mobis.faces.behaviors.types
 					.PositionY (MobiDisplay.Get (361.55f))
 					.ScaleX (0.61f)
 					.ScaleY (0.24f)
-					.OnComplete (new SkinCommand ("closed"))
+					.OnComplete (new SkinCommand (Sleep))
 				)
 				.Delay (0.03f)
 				.To (1.17f, TweenParams.Create ()
