@@ -43,5 +43,25 @@ namespace com.nordevo.fw.unity.tween
             }
             target = null;
         }
+
+        /// <summary>
+        /// Drops the step when the target's tweens are killed before it runs: the command is
+        /// disposed unrun and the chained tweens are destroyed unstarted.
+        /// </summary>
+        internal void Kill(DisplayObject killed)
+        {
+            if (target != killed) return;
+            if (completeCommand != null) completeCommand.Dispose();
+            completeCommand = null;
+            if (chain != null)
+            {
+                for (int i = 0, count = chain.Count; i < count; ++i)
+                {
+                    chain[i].Destroy();
+                }
+                chain = null;
+            }
+            target = null;
+        }
     }
 }

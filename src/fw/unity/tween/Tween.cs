@@ -40,6 +40,11 @@ namespace com.nordevo.fw.unity.tween
         private bool overwrite;
 
         static private Tween head = null;
+        /// <summary>
+        /// The completions of the pass being run, and the index of the one running.
+        /// </summary>
+        private static List<CompleteData> completing;
+        private static int completingIndex;
 
         private Tween(view.display.DisplayObject target) : this(target, true)
         { }
@@ -143,10 +148,12 @@ namespace com.nordevo.fw.unity.tween
 
             // do complete callbacks if any
             int count = completeList.Count;
-            for (int i = 0; i < count; i++)
+            completing = completeList;
+            for (completingIndex = 0; completingIndex < count; completingIndex++)
             {
-                completeList[i].Execute();
+                completeList[completingIndex].Execute();
             }
+            completing = null;
         }
 
         public static void Init()
@@ -174,12 +181,18 @@ namespace com.nordevo.fw.unity.tween
         }
 
         /// <summary>
-        /// Killed tweens stay in the frame list marked dead; the next tick unlinks them. Null or
-        /// untracked targets are ignored.
+        /// Killed tweens stay in the frame list marked dead; the next tick unlinks them. Null
+        /// targets are ignored; for an untracked one only the completions still to run are killed.
         /// </summary>
         public static void KillTweensOf(view.display.DisplayObject target)
         {
             if (target == null) return;
+            // The target's tweens that ended in this pass but whose completions are still to run
+            // are killed as well.
+            if (completing != null)
+            {
+                for (int i = completingIndex + 1; i < completing.Count; i++) completing[i].Kill(target);
+            }
             if (!running.ContainsKey(target)) return;
 
             Tween tween = running[target];
