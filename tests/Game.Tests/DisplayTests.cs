@@ -6,6 +6,7 @@ using com.nordevo.fw.unity.collections;
 using com.nordevo.fw.unity.collections.pools;
 using com.nordevo.fw.unity.notif;
 using com.nordevo.fw.unity.tween;
+using com.nordevo.fw.unity.tween.commands;
 using com.nordevo.fw.unity.utils;
 using com.nordevo.fw.unity.view.display;
 using com.nordevo.project.phonefight.view.components;
@@ -155,21 +156,17 @@ namespace Game.Tests
 			Assert.True(finger.GetChildAt(0).Scale > 1f, "the hand does not tap");
 		}
 
-		private class Call : TweenCommand
-		{
-			private readonly Action action;
-			public Call(Action action) { this.action = action; }
-			public override void Execute() { action(); }
-		}
-
 		[Fact]
 		public void TweensKilledByACompletionOfTheSameFrameDoNotCompleteAfterIt()
 		{
 			// as a face's new behaviour, started by a screen that opens, kills its old loop
 			Shape screen = new Shape(), face = new Shape();
 			bool oldLoopRan = false;
-			Tween.Create(screen).Apply(TweenParams.Create().OnComplete(new Call(() => Tween.KillTweensOf(face))));
-			Tween.Create(face).Apply(TweenParams.Create().OnComplete(new Call(() => oldLoopRan = true)));
+			WaiterCommand opened = new WaiterCommand(), loop = new WaiterCommand();
+			opened.AddNotifListener(Notif.COMPLETE, n => Tween.KillTweensOf(face));
+			loop.AddNotifListener(Notif.COMPLETE, n => oldLoopRan = true);
+			Tween.Create(screen).Apply(TweenParams.Create().OnComplete(opened));
+			Tween.Create(face).Apply(TweenParams.Create().OnComplete(loop));
 			game.RunFor(0.1);
 			Assert.False(oldLoopRan);
 		}
